@@ -1,0 +1,719 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using ICSharpCode.SharpZipLib.Zip;
+using Nova.Control.ColorGamut;
+using Nova.Equipment.Protocol.TGProtocol;
+using Nova.LCT.GigabitSystem.Assistant;
+using Nova.LCT.GigabitSystem.Common;
+using Nova.LCT.GigabitSystem.Log;
+using Nova.LCT.GigabitSystem.HardwareCaculator;
+using Nova.LCT.GigabitSystem.LEDConfigAccessor;
+using Nova.LCT.GigabitSystem.MonitorClientManager;
+using Nova.LCT.GigabitSystem.PollingScannerRegister;
+using Nova.Resource.Language;
+using Nova.Message.Common;
+using Nova.IO.Port;
+using Nova.Windows.Forms;
+
+namespace ImagequalityEngine
+{
+    public partial class ImagequalityEdit : Form
+    {
+        /// <summary>
+        /// Reads the correction switch byte from the first sender and port of the selected screen
+        /// and waits at most 2000 ms for the reply. Returns false when the list or the port
+        /// addresses are empty, or when the reply reports a failure. A timeout leaves data at 0 and
+        /// still returns true.
+        /// </summary>
+        private bool ReadCorrectData(out byte data)
+        {
+            data = 0;
+            // When LEDDisplayInfoList is null, the null-conditional comparison is false, so
+            // execution continues and the indexer below throws.
+            if (LEDDisplayInfoList?.Count < 1) return false;
+            byte[] da = null;
+            bool re = true;
+            List<ScreenPortAddrInfo> screenPortAddrInfos;
+            LEDDisplayInfoList[_curSelectScreenIndex].GetScreenPortAddrInfo(out screenPortAddrInfos);
+            if (screenPortAddrInfos.Count < 1)
+            {
+                return false;
+            }
+
+            // The callback runs on another thread; this event lets the caller block until it sets
+            // re or da.
+            var waitForMoudelInfo = new AutoResetEvent(false);
+            PackageRequestReadData request = TGProtocolParser.ReadCorrectionOn(_selectedPortName, screenPortAddrInfos[0].SenderIndex, screenPortAddrInfos[0].PortIndex, 0, CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "",
+                                                                                                          null, delegate(object sender, CompletePackageRequestEventArgs e)
+                                                                                                                {
+                                                                                                                    if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != 0)
+                                                                                                                    {
+                                                                                                                        re                                = false;
+                                                                                                                        SystemLogCtrl.Info(string.Format("ImagequalityEditFunction >> ReadAdjustMatrixAndEnable >> 读取颜色管理开关状态失败 Faild!!!!!e.Request.PackResult：{0}, e.Request.CommResult:{1}, e.Request.AckCode:{2}"
+                                                                                                                                                             , e.Request.PackResult, e.Request.CommResult, e.Request.AckCode));
+                                                                                                                    }
+                                                                                                                    else
+                                                                                                                    {
+                                                                                                                        da = ((PackageRequestReadData)e.Request).Data;
+                                                                                                                    }
+
+                                                                                                                    waitForMoudelInfo.Set();
+                                                                                                                }
+                                                                                                         );
+            _serverProxy.SendRequestReadData(request);
+            // The result of WaitOne is ignored. After a timeout, re keeps its initial true and da
+            // stays null, so the caller cannot tell a timeout from a zero reply.
+            waitForMoudelInfo.WaitOne(2000, false);
+            if (da != null)
+            {
+                // Only the first byte of the reply is used as the switch state.
+                data = da[0];
+            }
+            return re;
+        }
+        /// <summary>
+        /// Writes the correction byte to every sender of the selected screen, broadcast to all of
+        /// its ports and scan boards. The senders are handled one at a time, and the method stops
+        /// at the first reply that reports a failure.
+        /// </summary>
+        private bool SetCorrectData(byte data)
+        {
+            bool re = true;
+            List<ScreenPortAddrInfo> screenPortAddrInfos;
+            LEDDisplayInfoList[_curSelectScreenIndex].GetScreenPortAddrInfo(out screenPortAddrInfos);
+            if (screenPortAddrInfos.Count < 1)
+            {
+                return false;
+            }
+
+            var waitForMoudelInfo = new AutoResetEvent(false);
+            // All senders share one AutoResetEvent. A late reply from a sender that timed out can
+            // set it and release the wait meant for the next sender.
+            for (int i = 0; i < screenPortAddrInfos.Count; i++)
+            {
+                CompletePackageRequestEventHandler de = null;
+                de = delegate(object sender, CompletePackageRequestEventArgs e)
+                     {
+                         if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != 0)
+                         {
+                             re = false;
+                         }
+                         else
+                         {
+                             re = true;
+                         }
+
+                         waitForMoudelInfo.Set();
+                     };
+
+                PackageRequestWriteData request = null;
+                // A request is sent once per entry in screenPortAddrInfos. Several entries with
+                // the same SenderIndex send the same broadcast more than once.
+                request = TGProtocolParser.SetCorrectionOnROELine(_selectedPortName, screenPortAddrInfos[i].SenderIndex, SystemAddress.PORT_BROADCAST_ADDRESS, SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
+                                                                  CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "", false, new[] {data},
+                                                                  null, de);
+                _serverProxy.SendRequestWriteData(request);
+                if (waitForMoudelInfo.WaitOne(2000, false))
+                {
+                    if (!re)
+                    {
+                        return false;
+                    }
+                }
+                else
+                {
+                    // A timeout is only logged and the loop moves on, so the method can return
+                    // true even though a sender never acknowledged.
+                    SystemLogCtrl.Info("超时！");
+                }
+            }
+            // After the last sender, re holds the result of the last reply received. If that
+            // sender timed out, re keeps the value from the sender before it.
+            return re;
+        }
+
+        /// <summary>
+        /// Reads the HD enable mode of one sending card. On failure or timeout, hdEable is
+        /// HDEnableMode.None and the method returns false.
+        /// </summary>
+        private bool ReadSenderHDState(byte senderIndex, out HDEnableMode hdEable)
+        {
+            bool re = false;
+            HDEnableMode senderHdEnableMode = HDEnableMode.None;
+            var waitForMoudelInfo = new AutoResetEvent(false);
+            PackageRequestReadData request = TGProtocolParser.ReadHDEnable(_selectedPortName, senderIndex, CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "",
+                                                                            null, delegate(object sender, CompletePackageRequestEventArgs e)
+                {                                                                 
+                    if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != 0)
+                    {
+                        re = false;
+                        SystemLogCtrl.Info(string.Format("ImagequalityEditFunction >> ReadSenderHDState >> 读取HD状态失败 Faild!!!!!e.Request.PackResult：{0}, e.Request.CommResult:{1}, e.Request.AckCode:{2}"
+                                                         , e.Request.PackResult, e.Request.CommResult, e.Request.AckCode));
+                    }
+                    else
+                    {
+                        re = true;
+                        senderHdEnableMode = HDEnableMode.None;
+                        TGProtocolParser.ParseHDEnable((PackageRequestReadData)e.Request, out senderHdEnableMode);
+                    }
+
+                    waitForMoudelInfo.Set();
+                }
+            );
+            _serverProxy.SendRequestReadData(request);
+            // On a timeout, re stays false and the mode stays None, because both are set only
+            // inside the callback.
+            waitForMoudelInfo.WaitOne(2000, false);
+            hdEable = senderHdEnableMode;
+            return re;
+        }
+        /// <summary>
+        /// Builds a length-prefixed UTF-8 message: 4 little-endian length bytes, then the encoded
+        /// text. Null or empty input gives an empty array with no prefix.
+        /// </summary>
+        private byte[] GetReComMessage(string str)
+        {
+            if (string.IsNullOrEmpty(str))
+            {
+                return new byte[0];
+            }
+
+            byte[] byData = Encoding.UTF8.GetBytes(str);
+            // The prefix holds the character count, not the byte count. They differ for non-ASCII
+            // text; for example, "色" is 1 character but 3 UTF-8 bytes, so the payload is 3 bytes
+            // long while the prefix says 01 00 00 00.
+            int length = str.Length;
+
+            byte[] inbytes = new byte[byData.Length + 4];
+            inbytes[0] = (byte)length;
+            inbytes[1] = (byte)(length >> 8);
+            inbytes[2] = (byte)(length >> 16);
+            inbytes[3] = (byte)(length >> 24);
+
+            for (int i = 4; i < inbytes.Length; i++)
+            {
+                inbytes[i] = byData[i - 4];
+            }
+
+            return inbytes;
+        }
+        /// <summary>
+        /// First writes dataByte to select which coefficient block to read back, then reads that
+        /// block from one live receiving card. The result is always lenth bytes long. On a read
+        /// failure or timeout those bytes are all zero, yet the method still returns true; it
+        /// returns false only when no live card is found.
+        /// </summary>
+        private bool ReadColorManageCoefData(out byte[] da, int lenth = 256, byte dataByte = 0)
+        {
+            da = new byte[lenth];
+            var data = new byte[lenth];
+
+            var aliveScanner = GetAliveScan(_ledDisplayInfoList[_curSelectScreenIndex]);
+            if (aliveScanner == null)
+            {
+                SystemLogCtrl.Info("获取活动状态接收卡失败");
+                return false;
+            }
+            PackageRequestWriteData wRequest = TGProtocolParser.SetReadColorCoef(_selectedPortName, aliveScanner.Sender, aliveScanner.Port, SystemAddress.SCANBOARD_BROADCAST_ADDRESS, CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "",
+                                                                              false, dataByte, null,
+                                                                              null);
+            _serverProxy.SendRequestWriteData(wRequest);
+
+            // Gives the card time to apply the select command before the read request goes out.
+            // The write above is sent without a completion callback, so nothing else waits for it.
+            CustomTransform.Delay(20, 1);
+            var waitForMoudelInfo = new AutoResetEvent(false);
+            PackageRequestReadData request = TGProtocolParser.ReadColorManageCoefData(_selectedPortName, aliveScanner.Sender, aliveScanner.Port, aliveScanner.Scanner, CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "",
+                                                                          null, delegate(object sender, CompletePackageRequestEventArgs e)
+                                                                                {
+                                                                                    if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != 0)
+                                                                                    {
+                                                                                        SystemLogCtrl.Info(string.Format("ImagequalityEditFunction >> ReadAdjustMatrixAndEnable >> 读取颜色管理系数失败 Faild!!!!!e.Request.PackResult：{0}, e.Request.CommResult:{1}, e.Request.AckCode:{2}",
+                                                                                                                         e.Request.PackResult, e.Request.CommResult, e.Request.AckCode));
+                                                                                    }
+                                                                                    else
+                                                                                    {
+                                                                                        data = ((PackageRequestReadData)e.Request).Data;
+                                                                                    }
+
+                                                                                    waitForMoudelInfo.Set();
+                                                                                }
+                                                                         );
+            _serverProxy.SendRequestReadData(request);
+            waitForMoudelInfo.WaitOne(2000, false);
+            // Throws if the reply is shorter than lenth bytes.
+            Array.Copy(data, 0, da, 0, lenth);
+            return true;
+
+        }
+        /// <summary>
+        /// Reads the hardware state on a worker task, but all of the work, including the blocking
+        /// 2000 ms waits, runs on the UI thread through Invoke. Afterwards it fills in the gamut
+        /// list and the grey-coefficient and 22-bit switches, then selects the gamut stored in the
+        /// card parameters.
+        /// </summary>
+        private void readHardwareData()
+        {
+            Task.Factory.StartNew(() =>
+                                  {
+                                      byte[] RecvCardParam = null;
+                                      string msg="";
+                                      this.Invoke(new Action(() =>
+                                      {
+                                          //从连接的发送卡读取硬件信息
+                                          if (!GetHardMessage(out RecvCardParam,ref msg))
+                                          {
+                                              CloseProcessForm();
+                                              ChangeButtonStatue(false);
+                                              CustomMessageBox.ShowCustomMessageBox(this, msg, "", MessageBoxButtons.OK, MessageBoxIconType.ERROR);
+                                              // This returns only from the Invoke delegate.
+                                              // CloseProcessForm below still runs.
+                                              return;
+                                          }
+                                          else
+                                          {
+                                              crystalButton_start.Enabled = true;                                              
+                                          }
+
+                                          SystemLogCtrl.Info("开始回读软件空间……");
+                                          byte[] data = new byte[256];
+                                          if (ReadColorManageCoefData(out data, 256, 0))
+                                          {
+                                              SystemLogCtrl.Info (" 开始解析软件空间……");
+                                              byte[] softData = new byte[256];
+                                              Array.Copy(data, 0, softData, 0, 256);
+                                              // Keeps a copy of the 256-byte software space so the
+                                              // last known state can be used later.
+                                              Array.Copy(data, 0, _lastInfoList.softData, 0, 256);
+                                              this.SetCoefLog(softData, "软件空间数据：");
+                                              // Byte 0xc0 holds the number of colour labels, byte
+                                              // 0xc1 enables the grey coefficient, and byte 0xc2
+                                              // enables colour management.
+                                              int labelCollor = softData[0xc0];
+                                              if (softData[0xc1] == 1)
+                                              {
+                                                  label_GrayCoefficient.Enabled = true;
+                                                  button_SGrayCoefficient.Enabled = true;
+                                                  byte b = ReadGrayCoeffSwitchStatue();
+                                                  // The switch counts as on only when it reads exactly
+                                                  // 0x03; any other value shows it as off.
+                                                  if (b == 0x03)
+                                                  {
+                                                      _isopenSGrayCoefficient = true;
+                                                      button_SGrayCoefficient.Image = Properties.Resources.btnopen;
+                                                  }
+                                                  else
+                                                  {
+                                                      _isopenSGrayCoefficient = false;
+                                                      button_SGrayCoefficient.Image = Properties.Resources.btnclose;
+                                                  }
+                                              }
+                                              else
+                                              {
+                                                  label_GrayCoefficient.Enabled = false;
+                                                  _isopenSGrayCoefficient = false;
+                                                  button_SGrayCoefficient.Enabled = false;
+                                                  button_SGrayCoefficient.Image = Properties.Resources.btnclose;
+                                              }
+
+                                              if (softData[0xc2] != 1)
+                                              {
+                                                  comboBox_colorManageType.Enabled = false;
+                                                  label_Color.Enabled = false;
+                                              }
+                                              else
+                                              {
+                                                  label_Color.Enabled = true;
+                                                  comboBox_colorManageType.Enabled = true;
+                                                  int[] labels = new int[labelCollor];
+                                                  // With 20 or more labels, the list is left as it was
+                                                  // and the handler is not unhooked. The bound keeps j
+                                                  // + 226 below the end of the 256-byte buffer.
+                                                  if (labelCollor < 20)
+                                                  {
+                                                      byte[] labels2 = new byte[labelCollor];
+                                                      for (int j = 0; j < labelCollor; j++)
+                                                      {
+                                                          // The labels start at offset 226 (10 + 24 + 192),
+                                                          // one byte per label.
+                                                          labels[j] = softData[j + 10 + 24 + 192];
+                                                          labels2[j] = softData[j + 10 + 24 + 192];
+                                                      }
+                                                      comboBox_colorManageType.Items.Clear();
+                                                      List<ColorGamutModel> list = new List<ColorGamutModel>();
+                                                      SetCoefLog(labels2, "软件空间记录的所有颜色标签：");
+                                                      foreach (int t in labels)
+                                                      {
+                                                          // Label 4 adds no entry. Any unknown label adds a
+                                                          // "CLOSE" entry with index -1, so several unknown
+                                                          // labels give duplicate entries.
+                                                          switch (t)
+                                                          {
+                                                              case 8:
+                                                                  ColorGamutModel add409 = new ColorGamutModel();
+                                                                  add409.index = 8;
+                                                                  add409.name = "NSTC";
+                                                                  add409.datatag = "NSTC";
+                                                                  list.Add(add409);
+                                                                  break;
+
+                                                              case 1:
+                                                                  ColorGamutModel add408 = new ColorGamutModel();
+                                                                  add408.index = 1;
+                                                                  add408.name = "BT.709";
+                                                                  add408.datatag = "BT.709";
+                                                                  list.Add(add408);
+                                                                  break;
+
+                                                              case 3:
+                                                                  ColorGamutModel add407 = new ColorGamutModel();
+                                                                  add407.index = 3;
+                                                                  add407.name = "DCI-P3";
+                                                                  add407.datatag = "DCI-P3";
+                                                                  list.Add(add407);
+                                                                  break;
+
+                                                              case 9:
+                                                                  ColorGamutModel add406 = new ColorGamutModel();
+                                                                  add406.index = 9;
+                                                                  add406.name = "PAL";
+                                                                  add406.datatag = "PAL";
+                                                                  list.Add(add406);
+                                                                  break;
+
+                                                              case 2:
+                                                                  ColorGamutModel add405 = new ColorGamutModel();
+                                                                  add405.index = 2;
+                                                                  add405.name = "BT.2020";
+                                                                  add405.datatag = "BT.2020";
+                                                                  list.Add(add405);
+                                                                  break;
+
+                                                              case 4:
+                                                                  break;
+
+                                                              case 5:
+                                                                  ColorGamutModel add403 = new ColorGamutModel();
+                                                                  add403.index = 5;
+                                                                  add403.name = "LED.2020";
+                                                                  add403.datatag = "LED.2020";
+                                                                  list.Add(add403);
+                                                                  break;
+
+                                                              case 6:
+                                                                  ColorGamutModel add402 = new ColorGamutModel();
+                                                                  add402.index = 6;
+                                                                   string language2 = GetLanguageInfo("custom", "自定义色域");
+                                                                  add402.name = language2;
+                                                                  add402.datatag = "CUSTOM";
+                                                                  list.Add(add402);
+
+                                                                  break;
+
+                                                              case 7:
+                                                                  ColorGamutModel add401 = new ColorGamutModel();
+                                                                  add401.index = 7;
+                                                                  add401.name = "sRGB";
+                                                                  add401.datatag = "sRGB";
+                                                                  list.Add(add401);
+
+                                                                  break;
+
+                                                              case 10:
+                                                                  ColorGamutModel add400 = new ColorGamutModel();
+                                                                  add400.index = 10;
+                                                                  add400.name = "AdobeRGB";
+                                                                  add400.datatag = "AdobeRGB";
+                                                                  list.Add(add400);
+                                                                  break;
+
+                                                              case 11:
+                                                                  ColorGamutModel add4000 = new ColorGamutModel();
+                                                                  add4000.index = 11;
+                                                                  add4000.name = "LEDCIE";
+                                                                  add4000.datatag = "LEDCIE";
+                                                                  list.Add(add4000);
+                                                                  break;
+                                                              default:
+                                                                  ColorGamutModel add399 = new ColorGamutModel();
+                                                                  add399.index = -1;
+                                                                  add399.name = "CLOSE";
+                                                                  add399.datatag = "CLOSE";
+                                                                  list.Add(add399);
+                                                                  break;
+                                                          }
+                                                      }
+
+                                                      // "Original colour" with index -1 always comes
+                                                      // first. NSTC, BT.709, DCI-P3 and PAL follow in that
+                                                      // fixed order, then the rest in the order of the
+                                                      // labels.
+                                                      ColorGamutModel ColorGamutModel = new ColorGamutModel();
+                                                      ColorGamutModel.index = -1;
+                                                      ColorGamutModel.name = GetLanguageInfo("OriginalColor", "原始色域");
+                                                      comboBox_colorManageType.Items.Add(ColorGamutModel);
+                                                      if (list.Find(a => a.name == "NSTC") != null)
+                                                      {
+                                                          comboBox_colorManageType.Items.Add(list.Find(a => a.name == "NSTC"));
+                                                          list.RemoveAll(a => a.name == "NSTC");
+                                                      }
+                                                      if (list.Find(a => a.name == "BT.709") != null)
+                                                      {
+                                                          comboBox_colorManageType.Items.Add(list.Find(a => a.name == "BT.709"));
+                                                          list.RemoveAll(a => a.name == "BT.709");
+                                                      }
+
+                                                      if (list.Find(a => a.name == "DCI-P3") != null)
+                                                      {
+                                                          comboBox_colorManageType.Items.Add(list.Find(a => a.name == "DCI-P3"));
+                                                          list.RemoveAll(a => a.name == "DCI-P3");
+                                                      }
+
+                                                      if (list.Find(a => a.name == "PAL") != null)
+                                                      {
+                                                          comboBox_colorManageType.Items.Add(list.Find(a => a.name == "PAL"));
+                                                          list.RemoveAll(a => a.name == "PAL");
+                                                      }
+
+                                                      foreach (ColorGamutModel tt in list)
+                                                      {
+                                                          comboBox_colorManageType.Items.Add(tt);
+                                                      }
+
+                                                      comboBox_colorManageType.DisplayMember = "name";
+                                                      comboBox_colorManageType.ValueMember = "index";
+                                                      // The handler is detached so that setting the
+                                                      // default selection does not fire it; PanelDraw
+                                                      // redraws instead, and then the handler is attached
+                                                      // again.
+                                                      comboBox_colorManageType.SelectedIndexChanged -= comboBox_colorManageType_SelectedIndexChanged;
+                                                      comboBox_colorManageType.SelectedIndex = 0;
+                                                      PanelDraw(null, null, false);
+                                                      comboBox_colorManageType.SelectedIndexChanged += comboBox_colorManageType_SelectedIndexChanged;
+                                                  }
+                                              }
+                                          }
+                                          else
+                                          {
+                                              SystemLogCtrl.Info("回读软件空间256字节失败……");
+                                          }
+
+                                          SystemLogCtrl.Info("开始解析xbit开关状态……");
+                                          xbitdata = ReadXbitSwitchStatue();
+                                          SystemLogCtrl.Info(string.Format("#tkr >> TcpServer >> 22bit回读数据为：{0}", xbitdata));
+                                          // 22-bit mode counts as on only when it reads 0x65.
+                                          if (xbitdata == 0x65)
+                                          {
+                                              _isopen22bit = true;
+                                              button_22bit.Image = Properties.Resources.btnopen;
+                                          }
+                                          else
+                                          {
+                                              _isopen22bit = false;
+                                              button_22bit.Image = Properties.Resources.btnclose;
+                                          }
+                                          
+                                          SystemLogCtrl.Info("开始刷新上位机内存中的硬件信息");
+                                          int num = 0;
+                                          // Parameter byte 487 holds the stored gamut index and is
+                                          // used only when byte 304 equals 4. RecvCardParam is
+                                          // filled by GetHardMessage, and the array must be longer
+                                          // than 487 bytes.
+                                          if (RecvCardParam[487] != 0 && RecvCardParam[304] == 4)
+                                          {
+                                              try
+                                              {
+                                                  num = RecvCardParam[487];
+                                                  for (int index = 0; index < comboBox_colorManageType.Items.Count; index++)
+                                                  {
+                                                      ColorGamutModel item = (ColorGamutModel)comboBox_colorManageType.Items[index];
+                                                      if (item.index == num)
+                                                      {
+                                                          // Selecting an item here raises
+                                                          // SelectedIndexChanged, because the handler is
+                                                          // attached again. If no item has the stored index,
+                                                          // the selection stays unchanged.
+                                                          comboBox_colorManageType.SelectedItem = item;
+                                                          break;
+                                                      }
+                                                  }
+                                              }
+                                              catch (Exception ex)
+                                              {
+                                                  SystemLogCtrl.Info(string.Format("#tkr >> ImagequalityEditFunction >> GetHardMessage  Error:{0}", ex.Message));
+                                              }
+                                          }
+                                          else
+                                          {
+                                              // With no stored gamut, the handler is run directly
+                                              // so that the current selection is applied.
+                                              comboBox_colorManageType_SelectedIndexChanged(null, null);
+                                          }
+                                      }
+                                ));
+                                       
+                                 // Runs on the task thread after Invoke returns, whether the
+                                 // hardware read succeeded or not.
+                                 CloseProcessForm();
+                              }
+                              );
+        }
+
+        private void SetIsEnableSmartBright(int screenIndex, bool isEnable)
+        {
+            MonitorClient.Instance().SetIsEnableSmartBright(_selectedPortName, screenIndex, isEnable);
+        }
+
+        //用于备份光色校正和Gamma调节关闭之前的状态或数据
+        private class ScanBoardGammaBackUpInfo
+        {
+            public byte GammaValue;
+            public byte Brightness;
+            public byte RBrightness;
+            public byte GBrightness;
+            public byte BBrightness;
+            public byte[] RedGamma;
+            public byte[] ExtendRedGamma;
+            public byte[] GreenGamma;
+            public byte[] ExtendGreenGamma;
+            public byte[] BlueGamma;
+            public byte[] ExtendBlueGamma;
+            public bool IsOpen22bit;
+        }
+
+        public class LastStatusdata
+        {
+            public ScanBoardProperty ScanBdProp = new ScanBoardProperty();
+            public byte[] LastRedGammaTable;
+            public byte[] LastRedExtendGammaTable;
+            public byte[] LastGreenGammaTable;
+            public byte[] LastGreenExtendGammaTable;
+            public byte[] LastBlueGammaTable;
+            public byte[] LastBlueExtendGammaTable;
+            public bool IsEnterCorrenct;
+            /// <summary>
+            /// Default values: the grey-coefficient enable byte starts at 0xbb and the grey bit
+            /// depth starts at 16.
+            /// </summary>
+            public byte GrayCoefficientEN = 0xbb;
+            public int Graybit = 16;
+            public byte HighLowEnable;
+            /// <summary>
+            /// Same size as the software space read back from the card, so Array.Copy of 256 bytes
+            /// fits.
+            /// </summary>
+            public byte[] softData = new byte[256];
+        }
+
+        public class ColorGamutMode
+        {
+            public double Rlum;
+            public double Glum;
+            public double Blum;
+            public double Wlum;
+
+            public PointF rp;
+            public PointF gp;
+            public PointF bp;
+            public PointF wp;
+        }
+
+        public delegate void HClosed();
+        private delegate void ShowProcessFormDele(string msg, bool isShowCancel);
+        private delegate void CloseProcessFormDele();
+        private delegate void delegateUpdateRecv(string msg);
+        public delegate void IsShow(bool isshow);
+        private delegate void ShowCustomMessageDele(Form parent, string sMsg, string sTitle, MessageBoxButtons Button, MessageBoxIconType messageType);
+
+        private static readonly object obj = new object();
+
+
+        /// <summary>
+        /// 光色校正
+        /// </summary>
+        public enum CorrectTypeInfo
+        {
+            close,
+            layer,                 //层
+            brightness,         //亮度
+            chroma,         //色度
+            layerAndChroma,     //色层
+        }		
+        /// <summary>
+        /// The numeric values start at 1 and each following member adds one, so inserting a member
+        /// in the middle changes every value after it.
+        /// </summary>
+        public enum ImagequalityEngineCMD
+        {
+            READYTOGRAYCOEFFICIENT = 1,
+            EXITTOGRAYCOEFFICIENT,
+            READYTOCOLORMANAGE,
+            EXITTOCOLORMANAGE,
+            READYTOQCMANAGE,
+            EXITTOQCMANAGE,
+            GRAYSCALECREATEIMAGE,
+            COLORGAMUTCREATEIMAGE,
+            GETCONFIGURATIONFILE,
+            UPLOADCOEF,
+            GRAYCOEFFICIENTSWITCHSTATUE,
+            SETGRAYCOEFFICIENTSWITCHSTATUE,
+            COLORMANAGECHANGEINDEX,
+            SETCOLORMANAGESWITCHSTATUE,
+            SETXBITSHOWSWITCHSTATUE,
+            SOLIDSCANERPARAM,
+            GETHIGHLOWENABLE,
+            FUNCTIONLIST,
+            GETGAMMA,
+            OPENENDEXE,
+            CLOSEDEXE,
+            MaxGamma,
+            SetTargetCoordinates,//设置色域目标值
+            GetTargetCoordinates,//获取色域目标值
+            SetScreenMeasuredCoordinates,//设置打开屏幕的实测色域值(调试模式为勾选的相应色域的色坐标，用户模式为实测值)
+            GetScreenMeasuredCoordinates,//获取屏幕实测的色坐标值(用于解决不开屏幕计算或者计算误差导致的屏幕所测色域小于或者等于目标色域导致的计算或者上传不成功的问题)
+
+            GetIsDoneGrayAndNicc,	//判断是否屏幕是否做过亮度和色度校正(针对免做灰度，截图类型文件)
+            GetGrayCoef, //回读灰度系数(针对于截图类型文件，因为截图类型文件不能提交论坛，无法升级，必须保留灰度系数的功能)
+            UpLoadCoefNewWays,//修正可能确定卡灯类效果图残留的10通道标志位的完全擦除flash
+            GetColorGamutFilepath,//获取自定义色域配置文件路径(处理自定义色域中带空格的路径)
+            GetColorManargeState,//获取下位机色域模式开关状态
+            GetXBitState,//获取下位机22位数据格式开关状态
+            SetXbitSwitch,//设置22位特效开关状态
+            DeleteSelectColorGamut,//删除下拉框列表中选择的色域
+            CloseEXE,
+            FunctionList2,
+            Get18BitState,//获取用户使用的18位开关状态
+            Set18BitState,//积分时间文件开关
+            GetImageQyalityParm,//获取图像质量功能
+            PrepareMGCollection,//准备亮色度均匀性采集
+            MGDrawing,//采集单个区域亮色度均匀性
+            ExitMGCollection,//退出亮色度均匀性采集
+            UploadMGCoef, //上传当前采集的亮色度均匀性系数
+            DownloadMGCoef, //下载亮色度均匀性校正系数
+            GetScreenTopology,//获取屏体拓补关系
+            PreparePeekCollection, //准备采集峰值亮度
+            AreaDrawing, //采集峰值亮度
+            ExitPeekCollection,//退出采集峰值亮度
+            SetScreemParm,  //峰值亮度设置屏参
+            UpLoadPeekLight,    //根据峰值亮度上传系数
+            SetMGState,//设置亮色度开关状态
+            SetSuperGrayState, //设置超厚功能开关状态
+            SetImageQEState, //设置特效功能开关状态
+            SetMorelayerState,//设置多层降灰功能开关状态
+            UpLoadGrayCoef,//上传灰度系数到848
+            UpLoadBinFile,//加载加载校正文件
+            SetEDEInfo,//设置工程参数(interval/NearDistance)
+            IECloseEXE,
+            READYTOCOLORMANAGE3,
+            EXITTOCOLORMANAGE3,
+            GetGainInfo,
+            
+        }
+    }
+}
