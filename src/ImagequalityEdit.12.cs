@@ -31,7 +31,6 @@ using Nova.Equipment.Protocol.TGProtocol;
 using RSG;
 using Nova.LCT.GigabitSystem.HardwareCaculator;
 using Nova.LCT.GigabitSystem.MonitorClientManager;
-using Nova.Control.CrystalButton;
 using Newtonsoft.Json;
 using Nova.LCT.GigabitSystem.ScanBoardCapability;
 
@@ -535,17 +534,6 @@ namespace ImagequalityEngine
                 }
             }
             return re;
-        }
-
-        /// <summary>
-        /// 设置整体亮度类
-        /// </summary>
-        class ScanBoardGammaBackUpInfo
-        {
-            public byte Brightness;
-            public byte RBrightness;
-            public byte GBrightness;
-            public byte BBrightness;
         }
 
         /// <summary>

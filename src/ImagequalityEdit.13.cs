@@ -28,33 +28,6 @@ namespace ImagequalityEngine
     public partial class ImagequalityEdit : Form
     {
         /// <summary>
-        /// 与服务器交互代理
-        /// </summary>
-        private ILCTServerBaseProxy _serverProxy;
-
-        /// <summary>
-        /// 电脑所在LED组中所有的屏体基础信息
-        /// </summary>
-        private List<ILEDDisplayInfo> _ledDisplayInfoList;
-
-        public List<ILEDDisplayInfo> LEDDisplayInfoList { get; set; }
-
-        /// <summary>
-        /// 当前选中的屏体索引号=0，第一屏，自动选中
-        /// </summary>
-        public int _curSelectScreenIndex = 0;
-
-        /// <summary>
-        /// 表示一个端口名
-        /// </summary>
-        private string _selectedPortName;
-
-        /// <summary>
-        /// 成员变量——"反馈卡状态数据"类型的列表变量（_activelist,取“有效接收卡”）
-        /// </summary>
-        private ImagequalityEdit.LastStatusdata _lastInfoList;//获取回读"反馈卡状态数据"的结构数组(共计_lastInfoList.length个字节)
-
-        /// <summary>
         /// 设置灰度状态
         /// </summary>
         /// <param name="colorType">RGB</param>

@@ -1,4 +1,5 @@
 using Nova.Equipment.Protocol;
+using TGProtocol = Nova.Equipment.Protocol.TGProtocol;
 using Nova.LCT.GigabitSystem.Common;
 using Nova.LCT.GigabitSystem.DataClass;
 using Nova.LCT.GigabitSystem.Files;

@@ -1,4 +1,3 @@
-using Nova.Control.CrystalButton;
 using Nova.Correct.ComputeCommon;
 using Nova.Equipment.Protocol.TGProtocol;
 using Nova.IO.Port;

@@ -649,70 +649,70 @@ namespace ImagequalityEngine
         /// The numeric values start at 1 and each following member adds one, so inserting a member
         /// in the middle changes every value after it.
         /// </summary>
-        public enum ImagequalityEngineCMD
+        public enum ImagequalityEngineCmd
         {
-            READYTOGRAYCOEFFICIENT = 1,
-            EXITTOGRAYCOEFFICIENT,
-            READYTOCOLORMANAGE,
-            EXITTOCOLORMANAGE,
-            READYTOQCMANAGE,
-            EXITTOQCMANAGE,
-            GRAYSCALECREATEIMAGE,
-            COLORGAMUTCREATEIMAGE,
-            GETCONFIGURATIONFILE,
-            UPLOADCOEF,
-            GRAYCOEFFICIENTSWITCHSTATUE,
-            SETGRAYCOEFFICIENTSWITCHSTATUE,
-            COLORMANAGECHANGEINDEX,
-            SETCOLORMANAGESWITCHSTATUE,
-            SETXBITSHOWSWITCHSTATUE,
-            SOLIDSCANERPARAM,
-            GETHIGHLOWENABLE,
-            FUNCTIONLIST,
-            GETGAMMA,
-            OPENENDEXE,
-            CLOSEDEXE,
-            MaxGamma,
-            SetTargetCoordinates,//设置色域目标值
-            GetTargetCoordinates,//获取色域目标值
-            SetScreenMeasuredCoordinates,//设置打开屏幕的实测色域值(调试模式为勾选的相应色域的色坐标，用户模式为实测值)
-            GetScreenMeasuredCoordinates,//获取屏幕实测的色坐标值(用于解决不开屏幕计算或者计算误差导致的屏幕所测色域小于或者等于目标色域导致的计算或者上传不成功的问题)
+            ReadyToGrayCoefFicient = 1,
+            ExitToGrayCoefFicient,
+            ReadyToColorManage,
+            ExitToColorManage,
+            ReadyToQCManage,
+            ExitToQCManage,
+            QCImageCreate,
+            ColorGamutCreateImage,
+            GetHardwareFile,
+            UploadCoef,
+            ReadGrayCoeffSwitch,
+            SetGrayCoefSwitch,
+            SetColorManageIndex,
+            SetColorManageEn,
+            SetXbitSetting,
+            SaveTohard,
+            ReadHighAndLowGrayMode,
+            ReflashScannerBlc,
+            ReadConfigInfo,
+            HiddenSub,
+            ShowSub,
+            ReadMaxGamma,
+            SetColorCoordinates,//设置色域目标值
+            ReadColorCoordinates,//获取色域目标值
+            SetColorCoordinatesSource,//设置打开屏幕的实测色域值(调试模式为勾选的相应色域的色坐标，用户模式为实测值)
+            ReadColorCoordinatesSource,//获取屏幕实测的色坐标值(用于解决不开屏幕计算或者计算误差导致的屏幕所测色域小于或者等于目标色域导致的计算或者上传不成功的问题)
 
-            GetIsDoneGrayAndNicc,	//判断是否屏幕是否做过亮度和色度校正(针对免做灰度，截图类型文件)
-            GetGrayCoef, //回读灰度系数(针对于截图类型文件，因为截图类型文件不能提交论坛，无法升级，必须保留灰度系数的功能)
-            UpLoadCoefNewWays,//修正可能确定卡灯类效果图残留的10通道标志位的完全擦除flash
-            GetColorGamutFilepath,//获取自定义色域配置文件路径(处理自定义色域中带空格的路径)
-            GetColorManargeState,//获取下位机色域模式开关状态
-            GetXBitState,//获取下位机22位数据格式开关状态
-            SetXbitSwitch,//设置22位特效开关状态
-            DeleteSelectColorGamut,//删除下拉框列表中选择的色域
-            CloseEXE,
-            FunctionList2,
-            Get18BitState,//获取用户使用的18位开关状态
-            Set18BitState,//积分时间文件开关
-            GetImageQyalityParm,//获取图像质量功能
+            ReadColorBOrNot,	//判断是否屏幕是否做过亮度和色度校正(针对免做灰度，截图类型文件)
+            RefreshCoef, //回读灰度系数(针对于截图类型文件，因为截图类型文件不能提交论坛，无法升级，必须保留灰度系数的功能)
+            UploadThreeCoef,//修正可能确定卡灯类效果图残留的10通道标志位的完全擦除flash
+            GetColorPath,//获取自定义色域配置文件路径(处理自定义色域中带空格的路径)
+            GetColorManageEn,//获取下位机色域模式开关状态
+            GetSuperGrayScaleInfo,//获取下位机22位数据格式开关状态
+            SetSuperGrayScaleInfo,//设置22位特效开关状态
+            DeleteComGamut,//删除下拉框列表中选择的色域
+            HiddenSub2,
+            ReflashScannerBlc2,
+            GetSuperGrayScaleInfo2,//获取用户使用的18位开关状态
+            Set18bitSwitch,//积分时间文件开关
+            GetAblSetting,//获取图像质量功能
             PrepareMGCollection,//准备亮色度均匀性采集
-            MGDrawing,//采集单个区域亮色度均匀性
+            MGCollectionCreateImg,//采集单个区域亮色度均匀性
             ExitMGCollection,//退出亮色度均匀性采集
-            UploadMGCoef, //上传当前采集的亮色度均匀性系数
-            DownloadMGCoef, //下载亮色度均匀性校正系数
-            GetScreenTopology,//获取屏体拓补关系
+            UploadMGCoefs, //上传当前采集的亮色度均匀性系数
+            ReadMGcoefficient, //下载亮色度均匀性校正系数
+            ReadSectionInfo,//获取屏体拓补关系
             PreparePeekCollection, //准备采集峰值亮度
-            AreaDrawing, //采集峰值亮度
+            PeekCollectionCreateImg, //采集峰值亮度
             ExitPeekCollection,//退出采集峰值亮度
-            SetScreemParm,  //峰值亮度设置屏参
-            UpLoadPeekLight,    //根据峰值亮度上传系数
-            SetMGState,//设置亮色度开关状态
-            SetSuperGrayState, //设置超厚功能开关状态
-            SetImageQEState, //设置特效功能开关状态
-            SetMorelayerState,//设置多层降灰功能开关状态
-            UpLoadGrayCoef,//上传灰度系数到848
-            UpLoadBinFile,//加载加载校正文件
-            SetEDEInfo,//设置工程参数(interval/NearDistance)
-            IECloseEXE,
-            READYTOCOLORMANAGE3,
-            EXITTOCOLORMANAGE3,
-            GetGainInfo,
+            SetABLParms,  //峰值亮度设置屏参
+            SetScreenPeakLum,    //根据峰值亮度上传系数
+            SetMGStatueIsChange,//设置亮色度开关状态
+            SetSuperGray3Statue, //设置超厚功能开关状态
+            SetImageQualityEn3Statue, //设置特效功能开关状态
+            SetShowMonitorWindow,//设置多层降灰功能开关状态
+            SetGrayScaleCoef,//上传灰度系数到848
+            UploadThreeFile,//加载加载校正文件
+            SetEDELevel,//设置工程参数(interval/NearDistance)
+            AdoptionEDE,
+            ReadyToColorManage_3,
+            ExitToColorManage_4,
+            GetGainInfo_61,
             
         }
     }

@@ -2,7 +2,6 @@ using Nova.Control;
 using Nova.LCT.GigabitSystem.Common;
 using Nova.LCT.GigabitSystem.Log;
 using Nova.LCT.GigabitSystem.Protocol.Esp;
-using Nova.Windows.Forms.CustomMessageBox;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -463,7 +463,7 @@ namespace ImagequalityEngine
 					}
 
 					//自动模式
-					if (softData[1] == 5)
+					if (softData[2] == 5)
 					{
 						_haveMG = true;
 					}

@@ -95,7 +95,7 @@ namespace ImagequalityEngine
 
         private System.Threading.AutoResetEvent au = new System.Threading.AutoResetEvent(false);
         private System.Threading.AutoResetEvent auBright = new System.Threading.AutoResetEvent(false);
-        private readonly ScanBoardGammaBackUpInfo _scanBoardGammaBackUp = new ScanBoardGammaBackUpInfo();
+        private ScanBoardGammaBackUpInfo _scanBoardGammaBackUp = new ScanBoardGammaBackUpInfo();
         private SenderProperty _senderProp = new SenderProperty();
         private ColorGamutMode measuredcolorGamut = new ColorGamutMode();
         private readonly string STR_TAG_ISpecialRegister = "ISpecialRegister";

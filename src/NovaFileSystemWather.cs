@@ -3,14 +3,6 @@ using System.Windows.Forms;
 
 namespace ImagequalityEngine
 {
-    public delegate void RenamedHandle(object fullpath, object filename);
-
-    public delegate void CreatedHandle(object fullpath,object filename);
-
-    public delegate void DeletedHandle(object fullpath,object filename);
-
-    public delegate void ChangedHandle(object fullpath,object filename);
-
     public class NovaFileSystemWather
     {
         private FileSystemWatcher fsWather;

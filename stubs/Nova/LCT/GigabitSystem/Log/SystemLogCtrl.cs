@@ -1,0 +1,18 @@
+// Stand-in for the vendor's system log: writes each line to standard error.
+using System;
+
+namespace Nova.LCT.GigabitSystem.Log
+{
+    public static class SystemLogCtrl
+    {
+        public static void Info(string msg)
+        {
+            Console.Error.WriteLine("[Info] " + msg);
+        }
+
+        public static void Error(string msg)
+        {
+            Console.Error.WriteLine("[Error] " + msg);
+        }
+    }
+}

@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using ImagequalityEngine;
+using Nova.LCT.GigabitSystem.Common;
+using Nova.SiteManager;
+using Xunit;
+
+namespace ImagequalityEngine.Tests
+{
+    [Collection("Tcp")]
+    public class TcpServerTests
+    {
+        private static readonly string IniPath = ConstValue.CONFIG_FOLDER + "ImageEqualityAddress.ini";
+
+        internal static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        internal static void Send(Socket client, string json)
+        {
+            byte[] body = Encoding.UTF8.GetBytes(json);
+            byte[] frame = new byte[body.Length + 4];
+            Array.Copy(body, 0, frame, 4, body.Length);
+            client.Send(frame);
+        }
+
+        [Fact]
+        public void ClientMessageRaisesEventWithCmdDataAndSocket()
+        {
+            int port = FreePort();
+            File.WriteAllText(IniPath, "127.0.0.1:" + port);
+            TcpServer server = new TcpServer();
+            object sender = null;
+            RecvRequestEventArgs args = null;
+            ManualResetEvent got = new ManualResetEvent(false);
+            server.ReceiveMsgEvent += (s, e) => { sender = s; args = e; got.Set(); };
+            server.startService();
+            try
+            {
+                using (Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    client.Connect(IPAddress.Loopback, port);
+                    string json = "{\"cmd\":30,\"data\":\"x\"}";
+                    Send(client, json);
+                    Assert.True(got.WaitOne(5000));
+                    Assert.Equal(30, args.Request.Cmd);
+                    Assert.Equal(json, args.Request.Data);
+                    Assert.Equal(PackageIntegralityType.Integrality, args.RecvPackIntegrality);
+                    Assert.Equal(client.LocalEndPoint, ((Socket)sender).RemoteEndPoint);
+                }
+            }
+            finally
+            {
+                server.stopService();
+            }
+        }
+
+        [Fact]
+        public void BusyPortMovesToNextAndIsWrittenBack()
+        {
+            int port = FreePort();
+            File.WriteAllText(IniPath, "127.0.0.1:" + port);
+            TcpListener busy = new TcpListener(IPAddress.Loopback, port);
+            busy.Start();
+            TcpServer server = new TcpServer();
+            try
+            {
+                server.startService();
+                Assert.Equal("127.0.0.1:" + (port + 1), File.ReadAllText(IniPath));
+                using (Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    client.Connect(IPAddress.Loopback, port + 1);
+                }
+            }
+            finally
+            {
+                server.stopService();
+                busy.Stop();
+            }
+        }
+
+        [Fact]
+        public void NonJsonIsLoggedAndConnectionKeepsWorking()
+        {
+            int port = FreePort();
+            File.WriteAllText(IniPath, "127.0.0.1:" + port);
+            TcpServer server = new TcpServer();
+            int cmd = -1;
+            ManualResetEvent got = new ManualResetEvent(false);
+            server.ReceiveMsgEvent += (s, e) => { cmd = e.Request.Cmd; got.Set(); };
+            StringWriter log = new StringWriter();
+            TextWriter oldError = Console.Error;
+            Console.SetError(TextWriter.Synchronized(log));
+            server.startService();
+            try
+            {
+                using (Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    client.Connect(IPAddress.Loopback, port);
+                    Send(client, "not json");
+                    Thread.Sleep(300);
+                    Send(client, "{\"cmd\":7}");
+                    Assert.True(got.WaitOne(5000));
+                    Assert.Equal(7, cmd);
+                    Assert.Contains("not json", log.ToString());
+                }
+            }
+            finally
+            {
+                Console.SetError(oldError);
+                server.stopService();
+            }
+        }
+    }
+}
