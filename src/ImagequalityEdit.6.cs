@@ -264,7 +264,7 @@ namespace ImagequalityEngine
 			byte[] GammaSend = GetGammaTable(gammaValue);
 			// The same table goes to R, G and B; the extended table carries the bits beyond 16 for
 			// the 18-bit path.
-			byte[] extandGammaSend = GetExtendGammaTable(gammaValue);
+			byte[] extGammaSend = GetExtendGammaTable(gammaValue);
 			
 			//3.下发Gamma数值
 			string GammaR = ConstValue.TEMP_GAMMA_FILE;

@@ -1,28 +1,7 @@
 // Stand-in: namespaces of the vendor framework that src names in its using lines; each holds one internal
 // type so that the namespace exists for the compiler.
 
-namespace Nova.Control
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.Control.ColorGamut
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Nova.Control.GradualColorPanel
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.Control.Panel
 {
     internal static class NamespaceMarker
     {
@@ -57,21 +36,7 @@ namespace Nova.Equipment.Protocol
     }
 }
 
-namespace Nova.Equipment.Protocol.TGProtocol
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Nova.Equipment.ProtocolStruct.TGProtocol
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.IO.Port
 {
     internal static class NamespaceMarker
     {
@@ -106,20 +71,6 @@ namespace Nova.LCT.GigabitSystem.Canbus
     }
 }
 
-namespace Nova.LCT.GigabitSystem.ChipDataClass.ChipCommonData
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.LCT.GigabitSystem.ChipMaker
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Nova.LCT.GigabitSystem.CommandClass
 {
     internal static class NamespaceMarker
@@ -127,21 +78,7 @@ namespace Nova.LCT.GigabitSystem.CommandClass
     }
 }
 
-namespace Nova.LCT.GigabitSystem.Common
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Nova.LCT.GigabitSystem.Common.Extend
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.LCT.GigabitSystem.Common.MessageTransmit
 {
     internal static class NamespaceMarker
     {
@@ -156,13 +93,6 @@ namespace Nova.LCT.GigabitSystem.Common.Request
 }
 
 namespace Nova.LCT.GigabitSystem.CommunicationMessageForm
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.LCT.GigabitSystem.Correction
 {
     internal static class NamespaceMarker
     {
@@ -253,13 +183,6 @@ namespace Nova.LCT.GigabitSystem.Equipment.Manager
     }
 }
 
-namespace Nova.LCT.GigabitSystem.Files
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Nova.LCT.GigabitSystem.Files.Assistant
 {
     internal static class NamespaceMarker
@@ -275,27 +198,6 @@ namespace Nova.LCT.GigabitSystem.HDR
 }
 
 namespace Nova.LCT.GigabitSystem.HDR.ChipInf
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.LCT.GigabitSystem.HWConfigAccessor
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.LCT.GigabitSystem.HWConfigAccessor.Accessors
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.LCT.GigabitSystem.HardwareCaculator
 {
     internal static class NamespaceMarker
     {
@@ -358,21 +260,35 @@ namespace Nova.LCT.GigabitSystem.LEDConfigAccessor
     }
 }
 
+namespace Nova.LCT.GigabitSystem.LS9926Calculate
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Nova.LCT.GigabitSystem.LS9929Calculate
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Nova.LCT.GigabitSystem.LS9930Calculate
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Nova.LCT.GigabitSystem.LS9935Calculate
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
 namespace Nova.LCT.GigabitSystem.Language
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.LCT.GigabitSystem.Log
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.LCT.GigabitSystem.MonitorClientManager
 {
     internal static class NamespaceMarker
     {
@@ -387,13 +303,6 @@ namespace Nova.LCT.GigabitSystem.MonitorClientManager.CommonPackage
 }
 
 namespace Nova.LCT.GigabitSystem.Parameters.Config
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.LCT.GigabitSystem.PollingScannerRegister
 {
     internal static class NamespaceMarker
     {
@@ -470,13 +379,6 @@ namespace Nova.LCT.GigabitSystem.Test.MonitorTest
     }
 }
 
-namespace Nova.LCT.GigabitSystem.UI
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Nova.LCT.GigabitSystem.UI.ApplicationEngine
 {
     internal static class NamespaceMarker
@@ -540,13 +442,6 @@ namespace Nova.LCT.LowestWorkingLib.HardwareFiles
     }
 }
 
-namespace Nova.LCT.Message.Client
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Nova.LCT.Monitor.Client
 {
     internal static class NamespaceMarker
@@ -575,35 +470,7 @@ namespace Nova.LCT.StyleTool
     }
 }
 
-namespace Nova.Message.Common
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.Resource.Language
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.SiteManager
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Nova.Transfer.Common
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Nova.Windows.Forms
 {
     internal static class NamespaceMarker
     {
@@ -631,21 +498,21 @@ namespace NovaLctFrameworkGlobal
     }
 }
 
-namespace NovaLctHardwareCaculate
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace RSG
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace ScanBoardConfig.ThridLedGyConfig
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Nova.LCT.GigabitSystem.ImagequalityEngine.ImageHelper.InterfaceObject
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Nova.LCT.GigabitSystem.ImagequalityEngine.ImageHelper.Utils
 {
     internal static class NamespaceMarker
     {
