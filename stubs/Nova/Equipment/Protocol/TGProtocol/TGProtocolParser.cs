@@ -45,9 +45,12 @@ namespace Nova.Equipment.Protocol.TGProtocol
 
         public const uint Magnitudes = 0x05000000;
         public const uint StoreToFlash = 0x05000100;
-        public const uint Scanner18BitEnable = 0x05000200;
         public const uint XBit1d9 = 0x05000300;
+        /// <summary>
+        /// x-bit 开关字节：0x65 为 22 位，低位 0x05 为 18 位
+        /// </summary>
         public const uint XBitEnable = 0x05000400;
+        public const uint Scanner18BitEnable = XBitEnable;
         public const uint XBit1d8 = 0x05000500;
         public const uint ColorAdjustMatrixEnable = 0x05000600;
         public const uint ColorAdjustMatrixData = 0x05000700;
@@ -290,7 +293,8 @@ namespace Nova.Equipment.Protocol.TGProtocol
         public static PackageRequestWriteData SetScanner18BitEnable(string com, byte sender, byte port, ushort scanner, int timeout,
             string tag, bool broadcast, bool enable, BeginPackageRequestEventHandler begin, CompletePackageRequestEventHandler complete)
         {
-            return Write(com, sender, port, scanner, TGRegister.Scanner18BitEnable, timeout, tag, broadcast, Bool(enable), begin, complete);
+            return Write(com, sender, port, scanner, TGRegister.Scanner18BitEnable, timeout, tag, broadcast,
+                new byte[] { (byte)(enable ? 0x05 : 0x00) }, begin, complete);
         }
 
         public static PackageRequestReadData ReadScanner18BitEnable(string com, byte sender, byte port, ushort scanner, int timeout,

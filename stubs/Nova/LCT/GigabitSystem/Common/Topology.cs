@@ -76,6 +76,11 @@ namespace Nova.LCT.GigabitSystem.Common
         /// 接收卡的初始配置（参数块、功能列表）
         /// </summary>
         public ScanBoardProperty Property { get; private set; }
+
+        /// <summary>
+        /// 接收卡第一软件空间的初始内容（256 字节）
+        /// </summary>
+        public byte[] SoftSpace { get; set; }
     }
 
     /// <summary>

@@ -213,6 +213,10 @@ namespace Nova.LCT.Message.Client
             {
                 initial = card.Property.RedGammaTable;
             }
+            if (register == TGRegister.ColorManageCoef)
+            {
+                initial = card.SoftSpace;
+            }
             if (register == TGRegister.ScannerFunctionList)
             {
                 initial = BitConverter.GetBytes(card.Property.Functions.Where(f => f.Value).Aggregate(0, (mask, f) => mask | (1 << (int)f.Key)));

@@ -1,0 +1,112 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using ImagequalityEngine;
+using Nova.LCT.GigabitSystem.Common;
+using Nova.LCT.Message.Client;
+
+namespace ImagequalityEngine.Example
+{
+    /// <summary>
+    /// 示例宿主：建立模拟的 LED 控制系统，按宿主的方式创建并显示画质引擎窗口
+    /// </summary>
+    public static class Program
+    {
+        public const string CommPort = "COM3";
+
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            Application.EnableVisualStyles();
+            LCTServerProxy proxy = CreateSystem();
+            ImagequalityEdit form = CreateForm(proxy, args.Length > 0 ? args[0] : null);
+            form.HClosedEvent += () => Console.WriteLine("HClosedEvent");
+            Application.Run(form);
+        }
+
+        /// <summary>
+        /// 宿主创建窗口的步骤；langFile 不为空时更新语言
+        /// </summary>
+        public static ImagequalityEdit CreateForm(LCTServerProxy proxy, string langFile)
+        {
+            ImagequalityEdit form = new ImagequalityEdit(proxy, "zh-CN", new SenderProperty());
+            form.ServerProxy = proxy;
+            form.AllCommPortLedDisplayDic = proxy.Screens;
+            form.SelectedPortName = CommPort;
+            if (langFile != null)
+            {
+                form.UpdateLanguage(langFile, "zh-CN");
+            }
+            return form;
+        }
+
+        /// <summary>
+        /// 一个系统控制器端口，两个屏：屏 1 为第二代接收卡，屏 2 为第一代接收卡
+        /// </summary>
+        public static LCTServerProxy CreateSystem()
+        {
+            LCTServerProxy proxy = new LCTServerProxy();
+            LEDDisplayInfo screen2 = new LEDDisplayInfo(new[]
+            {
+                Card(0, 0, 0, new Rectangle(0, 0, 128, 128), Gen2()),
+                Card(0, 0, 1, new Rectangle(128, 0, 128, 128), Gen2()),
+                Card(0, 1, 0, new Rectangle(0, 128, 128, 128), Gen2()),
+                Card(0, 1, 1, new Rectangle(128, 128, 128, 128), Gen2()),
+            });
+            LEDDisplayInfo screen1 = new LEDDisplayInfo(new[]
+            {
+                Gen1Card(1, 0, 0, new Rectangle(0, 0, 160, 90)),
+                Gen1Card(1, 0, 1, new Rectangle(160, 0, 160, 90)),
+            });
+            proxy.AddCommPort(CommPort, CustomTransform.SystemControllerModuleID, screen2, screen1);
+            return proxy;
+        }
+
+        private static ScannerInfo Card(byte sender, byte port, ushort index, Rectangle area, ScanBoardProperty property)
+        {
+            return new ScannerInfo(sender, port, index, area, property);
+        }
+
+        private static ScanBoardProperty Gen2()
+        {
+            ScanBoardProperty property = new ScanBoardProperty();
+            property.StandardLedModuleProp.DriverChipType = ChipType.Chip_ICN2053;
+            property.StandardLedModuleProp.ScanType = ScanType.Scan_16;
+            property.Functions[ScannerFunctionListEnum.LowGrayFlickerRemoval] = true;
+            property.Functions[ScannerFunctionListEnum.Func_CorrectCoefStoreType] = true;
+            property.Functions[ScannerFunctionListEnum.GammaLinkSupport] = true;
+            property.Functions[ScannerFunctionListEnum.Expand22Support] = true;
+            property.Functions[ScannerFunctionListEnum.FN_BLC_WhiteBalanceCoef] = true;
+            property.Functions[ScannerFunctionListEnum.FN_BLC_ColorManage] = true;
+            return property;
+        }
+
+        /// <summary>
+        /// 第一代接收卡：第一软件空间记录了实测色域与可选的目标色域标签
+        /// </summary>
+        private static ScannerInfo Gen1Card(byte sender, byte port, ushort index, Rectangle area)
+        {
+            ScanBoardProperty property = new ScanBoardProperty();
+            property.StandardLedModuleProp.DriverChipType = ChipType.Chip_ICN2053;
+            property.StandardLedModuleProp.ScanType = ScanType.Scan_8;
+            property.Functions[ScannerFunctionListEnum.LowGrayFlickerRemoval] = true;
+            property.Functions[ScannerFunctionListEnum.Func_ImageEEdition] = true;
+            property.Functions[ScannerFunctionListEnum.FN_BLC_WhiteBalanceCoef] = true;
+            property.Functions[ScannerFunctionListEnum.FN_BLC_ColorManage] = true;
+
+            byte[] softSpace = new byte[256];
+            // 实测 R、G、B、W：亮度，x×1000，y×1000（小端）
+            int[] measured = { 180, 690, 305, 610, 170, 730, 90, 135, 50, 880, 295, 310 };
+            for (int i = 0; i < measured.Length; i++)
+            {
+                softSpace[202 + i * 2] = (byte)measured[i];
+                softSpace[203 + i * 2] = (byte)(measured[i] >> 8);
+            }
+            byte[] labels = { 1, 2, 3, 8, 9, 7 };
+            softSpace[0xC0] = (byte)labels.Length;
+            softSpace[0xC2] = 1;
+            labels.CopyTo(softSpace, 226);
+            return new ScannerInfo(sender, port, index, area, property) { SoftSpace = softSpace };
+        }
+    }
+}

@@ -1,0 +1,139 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using ImagequalityEngine.Example;
+using Newtonsoft.Json.Linq;
+using Nova.LCT.GigabitSystem.Common;
+using Nova.LCT.Message.Client;
+
+namespace ImagequalityEngine.Tests
+{
+    /// <summary>
+    /// Runs the example host's window on its own UI thread, as the host does, with its TCP server on a
+    /// free port, and talks to it as the calibration tool does.
+    /// </summary>
+    internal sealed class FormHost : IDisposable
+    {
+        private readonly Thread _ui;
+        private Socket _tool;
+
+        public LCTServerProxy Proxy { get; private set; }
+        public ImagequalityEdit Form { get; private set; }
+        public int Port { get; private set; }
+        public bool Closed { get; private set; }
+
+        private FormHost(string langFile)
+        {
+            Port = TcpServerTests.FreePort();
+            File.WriteAllText(ConstValue.CONFIG_FOLDER + "ImageEqualityAddress.ini", "127.0.0.1:" + Port);
+            Proxy = Program.CreateSystem();
+            ManualResetEvent shown = new ManualResetEvent(false);
+            _ui = new Thread(() =>
+            {
+                Form = Program.CreateForm(Proxy, langFile);
+                Form.HClosedEvent += () => Closed = true;
+                Form.Shown += (s, e) => shown.Set();
+                Application.Run(Form);
+            });
+            _ui.SetApartmentState(ApartmentState.STA);
+            _ui.Start();
+            if (!shown.WaitOne(20000))
+            {
+                throw new TimeoutException("form not shown");
+            }
+        }
+
+        public static FormHost Start(string langFile = null)
+        {
+            return new FormHost(langFile);
+        }
+
+        public T Get<T>(string field)
+        {
+            return (T)typeof(ImagequalityEdit).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Form);
+        }
+
+        public T OnUi<T>(Func<T> action)
+        {
+            return (T)Form.Invoke(action);
+        }
+
+        public void OnUi(Action action)
+        {
+            Form.Invoke(action);
+        }
+
+        /// <summary>
+        /// Waits until the condition holds on the UI thread.
+        /// </summary>
+        public void WaitFor(Func<bool> condition, int ms = 20000)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            while (!OnUi(condition))
+            {
+                if (DateTime.Now > end)
+                {
+                    throw new TimeoutException("condition not met");
+                }
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>
+        /// Sends one framed command and returns the reply.
+        /// </summary>
+        public JObject Send(string json)
+        {
+            if (_tool == null)
+            {
+                _tool = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                _tool.ReceiveTimeout = 30000;
+                _tool.Connect(IPAddress.Loopback, Port);
+            }
+            TcpServerTests.Send(_tool, json);
+            byte[] header = Receive(4);
+            int length = BitConverter.ToInt32(header, 0);
+            StringBuilder text = new StringBuilder();
+            Decoder decoder = Encoding.UTF8.GetDecoder();
+            while (text.Length < length)
+            {
+                byte[] one = Receive(1);
+                char[] chars = new char[2];
+                int n = decoder.GetChars(one, 0, 1, chars, 0);
+                text.Append(chars, 0, n);
+            }
+            return JObject.Parse(text.ToString());
+        }
+
+        private byte[] Receive(int count)
+        {
+            byte[] data = new byte[count];
+            int got = 0;
+            while (got < count)
+            {
+                int n = _tool.Receive(data, got, count - got, SocketFlags.None);
+                if (n == 0)
+                {
+                    throw new IOException("connection closed");
+                }
+                got += n;
+            }
+            return data;
+        }
+
+        public void Dispose()
+        {
+            _tool?.Close();
+            if (!Form.IsDisposed)
+            {
+                Form.BeginInvoke(new Action(Form.Close));
+            }
+            _ui.Join(20000);
+        }
+    }
+}
