@@ -10,6 +10,7 @@ using ImagequalityEngine.Example;
 using Newtonsoft.Json.Linq;
 using Nova.LCT.GigabitSystem.Common;
 using Nova.LCT.Message.Client;
+using Xunit;
 
 namespace ImagequalityEngine.Tests
 {
@@ -17,7 +18,7 @@ namespace ImagequalityEngine.Tests
     /// Runs the example host's window on its own UI thread, as the host does, with its TCP server on a
     /// free port, and talks to it as the calibration tool does.
     /// </summary>
-    internal sealed class FormHost : IDisposable
+    public sealed class FormHost : IDisposable
     {
         private readonly Thread _ui;
         private Socket _tool;
@@ -26,6 +27,11 @@ namespace ImagequalityEngine.Tests
         public ImagequalityEdit Form { get; private set; }
         public int Port { get; private set; }
         public bool Closed { get; private set; }
+
+        public FormHost()
+            : this(null)
+        {
+        }
 
         private FormHost(string langFile)
         {
@@ -41,11 +47,13 @@ namespace ImagequalityEngine.Tests
                 Application.Run(Form);
             });
             _ui.SetApartmentState(ApartmentState.STA);
+            _ui.IsBackground = true;
             _ui.Start();
             if (!shown.WaitOne(20000))
             {
                 throw new TimeoutException("form not shown");
             }
+            WaitFor(() => Get<Control>("crystalButton_start").Enabled);
         }
 
         public static FormHost Start(string langFile = null)
@@ -66,6 +74,27 @@ namespace ImagequalityEngine.Tests
         public void OnUi(Action action)
         {
             Form.Invoke(action);
+        }
+
+        /// <summary>
+        /// Runs the action on the UI thread and waits for it, modal dialogs it opens included.
+        /// </summary>
+        public void Run(Action action, int ms = 30000)
+        {
+            IAsyncResult result = Form.BeginInvoke(action);
+            if (!result.AsyncWaitHandle.WaitOne(ms))
+            {
+                throw new TimeoutException("UI action did not finish");
+            }
+            Form.EndInvoke(result);
+        }
+
+        /// <summary>
+        /// Selects a screen in the window as a user does and waits until its cards are read.
+        /// </summary>
+        public void SelectScreen(int index)
+        {
+            Run(() => Get<ComboBox>("comboBox_screenList").SelectedIndex = index);
         }
 
         /// <summary>
@@ -135,5 +164,10 @@ namespace ImagequalityEngine.Tests
             }
             _ui.Join(20000);
         }
+    }
+
+    [CollectionDefinition("Form")]
+    public class FormCollection : ICollectionFixture<FormHost>
+    {
     }
 }

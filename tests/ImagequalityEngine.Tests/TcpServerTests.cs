@@ -11,7 +11,6 @@ using Xunit;
 
 namespace ImagequalityEngine.Tests
 {
-    [Collection("Tcp")]
     public class TcpServerTests
     {
         private static readonly string IniPath = ConstValue.CONFIG_FOLDER + "ImageEqualityAddress.ini";
