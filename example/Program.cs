@@ -62,9 +62,22 @@ namespace ImagequalityEngine.Example
             return proxy;
         }
 
+        /// <summary>
+        /// 第二代接收卡：第二软件空间记录了校准时实测的源色域与目标色域 BT709
+        /// </summary>
         private static ScannerInfo Card(byte sender, byte port, ushort index, Rectangle area, ScanBoardProperty property)
         {
-            return new ScannerInfo(sender, port, index, area, property);
+            byte[] softSpace = new byte[256];
+            softSpace[0] = 0x05;
+            // R、G、B、W：x，y，亮度
+            double[] measured = { 0.690, 0.305, 180, 0.170, 0.730, 610, 0.135, 0.050, 90, 0.295, 0.310, 880 };
+            double[] target = { 0.640, 0.330, 187, 0.300, 0.600, 629, 0.150, 0.060, 64, 0.3127, 0.3290, 880 };
+            WriteGamut(softSpace, 16, measured);
+            WriteGamut(softSpace, 64, target);
+            System.Text.Encoding.UTF8.GetBytes("BT709").CopyTo(softSpace, 48);
+            ScannerInfo card = new ScannerInfo(sender, port, index, area, property);
+            card.SoftSpaces[1] = softSpace;
+            return card;
         }
 
         private static ScanBoardProperty Gen2()
@@ -79,6 +92,22 @@ namespace ImagequalityEngine.Example
             property.Functions[ScannerFunctionListEnum.FN_BLC_WhiteBalanceCoef] = true;
             property.Functions[ScannerFunctionListEnum.FN_BLC_ColorManage] = true;
             return property;
+        }
+
+        /// <summary>
+        /// 软件空间中的一个色域：每个灯 x、y（16 位小数）、亮度整数与小数部分，各两个字节
+        /// </summary>
+        private static void WriteGamut(byte[] softSpace, int offset, double[] gamut)
+        {
+            for (int led = 0; led < 4; led++)
+            {
+                int at = offset + led * 8;
+                int lum = (int)gamut[led * 3 + 2];
+                ColorManageConvert.CovertDoubleToBtye(gamut[led * 3]).CopyTo(softSpace, at);
+                ColorManageConvert.CovertDoubleToBtye(gamut[led * 3 + 1]).CopyTo(softSpace, at + 2);
+                softSpace[at + 4] = (byte)lum;
+                softSpace[at + 5] = (byte)(lum >> 8);
+            }
         }
 
         /// <summary>
@@ -106,7 +135,9 @@ namespace ImagequalityEngine.Example
             softSpace[0xC0] = (byte)labels.Length;
             softSpace[0xC2] = 1;
             labels.CopyTo(softSpace, 226);
-            return new ScannerInfo(sender, port, index, area, property) { SoftSpace = softSpace };
+            ScannerInfo card = new ScannerInfo(sender, port, index, area, property);
+            card.SoftSpaces[0] = softSpace;
+            return card;
         }
     }
 }

@@ -33,8 +33,31 @@ namespace ImagequalityEngine.Tests
         {
         }
 
+        /// <summary>
+        /// The window reads its files beside the host's exe (Application.StartupPath), which under the
+        /// test runner is the runner's folder: the shipped files are put there for the run.
+        /// </summary>
+        private static readonly string[] Shipped = { "colorgamut.cfg", "colorgamut2.cfg" };
+
+        public static void ShipFiles()
+        {
+            foreach (string name in Shipped)
+            {
+                File.Copy(Path.Combine(Path.GetDirectoryName(typeof(FormHost).Assembly.Location), name), Path.Combine(Application.StartupPath, name), true);
+            }
+        }
+
+        private static void RemoveFiles()
+        {
+            foreach (string name in Shipped)
+            {
+                File.Delete(Path.Combine(Application.StartupPath, name));
+            }
+        }
+
         private FormHost(string langFile)
         {
+            ShipFiles();
             Port = TcpServerTests.FreePort();
             File.WriteAllText(ConstValue.CONFIG_FOLDER + "ImageEqualityAddress.ini", "127.0.0.1:" + Port);
             Proxy = Program.CreateSystem();
@@ -163,6 +186,7 @@ namespace ImagequalityEngine.Tests
                 Form.BeginInvoke(new Action(Form.Close));
             }
             _ui.Join(20000);
+            RemoveFiles();
         }
     }
 

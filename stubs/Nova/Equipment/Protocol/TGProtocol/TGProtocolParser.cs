@@ -4,6 +4,8 @@ using System;
 using Nova.LCT.GigabitSystem.Common;
 using Nova.Message.Common;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("ImagequalityEngine.Tests")]
+
 namespace Nova.Equipment.Protocol.TGProtocol
 {
     /// <summary>

@@ -78,9 +78,9 @@ namespace Nova.LCT.GigabitSystem.Common
         public ScanBoardProperty Property { get; private set; }
 
         /// <summary>
-        /// 接收卡第一软件空间的初始内容（256 字节）
+        /// 接收卡两块软件空间的初始内容（各 256 字节，null 为全 0）
         /// </summary>
-        public byte[] SoftSpace { get; set; }
+        public byte[][] SoftSpaces { get; } = new byte[2][];
     }
 
     /// <summary>

@@ -213,9 +213,9 @@ namespace Nova.LCT.Message.Client
             {
                 initial = card.Property.RedGammaTable;
             }
-            if (register == TGRegister.ColorManageCoef)
+            if (register >= TGRegister.ColorManageCoef && register < TGRegister.ColorManageCoef + 0x2000)
             {
-                initial = card.SoftSpace;
+                initial = card.SoftSpaces[(register - TGRegister.ColorManageCoef) / 0x1000];
             }
             if (register == TGRegister.ScannerFunctionList)
             {
