@@ -54,7 +54,7 @@ namespace ImagequalityEngine.Tests
                 {
                     Assert.InRange(coef[row * 3] + coef[row * 3 + 1] + coef[row * 3 + 2], 1, 4097);
                 }
-                Assert.Equal(1, Card(TGRegister.ColorAdjustMatrixEnable, 1)[0]);
+                Assert.Equal(0x04, Card(TGRegister.ColorAdjustMatrixEnable, 1)[0]);
                 byte[] soft = Card(TGRegister.ColorManageCoef + 0x1000, 256);
                 Assert.Equal(5, soft[0]);
                 Assert.Equal(0.690, ColorManageConvert.CovertToDouble(soft[17], soft[16]), 3);
@@ -105,7 +105,7 @@ namespace ImagequalityEngine.Tests
                     combo.SelectedIndex = combo.Items.Cast<ColorGamutModel>().ToList().FindIndex(m => m.name == "BT.709");
                 });
                 byte[] card = _host.Proxy.ReadRegister(Program.CommPort, 1, 0, 1, TGRegister.ColorAdjustMatrixEnable, 1);
-                Assert.Equal(1, card[0]);
+                Assert.Equal(0x04, card[0]);
                 Assert.Equal(1, _host.Proxy.ReadRegister(Program.CommPort, 1, 0, 1, TGRegister.ColorAdjustMatrixType, 1)[0]);
                 Assert.Equal(2, _host.OnUi(() => _host.Get<Nova.Control.ColorGamut.ColorGamut>("colorGamutColorAdjust").ChromaList.Count));
                 string[] texts = _host.OnUi(() => _host.Get<Panel>("panel_draw").Controls.Cast<Control>().Select(c => c.Text).ToArray());

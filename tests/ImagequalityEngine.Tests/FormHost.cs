@@ -37,7 +37,7 @@ namespace ImagequalityEngine.Tests
         /// The window reads its files beside the host's exe (Application.StartupPath), which under the
         /// test runner is the runner's folder: the shipped files are put there for the run.
         /// </summary>
-        private static readonly string[] Shipped = { "colorgamut.cfg", "colorgamut2.cfg" };
+        private static readonly string[] Shipped = { "colorgamut.cfg", "colorgamut2.cfg", "Gamma2.8_18bitLC_step8_OFSET16" };
 
         public static void ShipFiles()
         {
@@ -148,6 +148,14 @@ namespace ImagequalityEngine.Tests
                 _tool.Connect(IPAddress.Loopback, Port);
             }
             TcpServerTests.Send(_tool, json);
+            return ReadReply();
+        }
+
+        /// <summary>
+        /// Reads one reply frame: 4-byte little-endian length in characters, then UTF-8 JSON.
+        /// </summary>
+        public JObject ReadReply()
+        {
             byte[] header = Receive(4);
             int length = BitConverter.ToInt32(header, 0);
             StringBuilder text = new StringBuilder();
@@ -160,6 +168,11 @@ namespace ImagequalityEngine.Tests
                 text.Append(chars, 0, n);
             }
             return JObject.Parse(text.ToString());
+        }
+
+        public byte[] Card(uint register, int length, byte sender = 0, byte port = 0, ushort card = 0)
+        {
+            return Proxy.ReadRegister(Program.CommPort, sender, port, card, register, length);
         }
 
         private byte[] Receive(int count)

@@ -54,8 +54,11 @@ namespace Nova.Equipment.Protocol.TGProtocol
         public const uint XBitEnable = 0x05000400;
         public const uint Scanner18BitEnable = XBitEnable;
         public const uint XBit1d8 = 0x05000500;
+        /// <summary>
+        /// 色域矩阵字节：0x04 为开启，其余位由 SetColorAdjustMatrixAndDataNew 直接写入
+        /// </summary>
         public const uint ColorAdjustMatrixEnable = 0x05000600;
-        public const uint ColorAdjustMatrixData = 0x05000700;
+        public const uint ColorAdjustMatrixData = ColorAdjustMatrixEnable;
         public const uint ColorAdjustMatrixType = 0x05000800;
         public const uint LowCoef = 0x05000900;
         public const uint HighCoef = 0x05000A00;
@@ -72,12 +75,15 @@ namespace Nova.Equipment.Protocol.TGProtocol
         public const uint ScannerFunctionList = 0x07300000;
         public const uint Gain = 0x07400000;
 
-        public const uint SenderImageEnState = 0x10000000;
-        public const uint SenderEDEState = 0x10000010;
+        /// <summary>
+        /// 发送卡亮度参数块：+0 自动亮度参数（4 字节），+4 EDE，+5 画质增强，+6 峰值亮度（3 字节）
+        /// </summary>
+        public const uint SenderABLParms = 0x10000200;
+        public const uint SenderEDEState = SenderABLParms + 4;
+        public const uint SenderImageEnState = SenderABLParms + 5;
+        public const uint SenderScrenPeakLum = SenderABLParms + 6;
         public const uint SenderConrectionMode = 0x10000020;
         public const uint SenderHWScreenDisplayInfo = 0x10000100;
-        public const uint SenderABLParms = 0x10000200;
-        public const uint SenderScrenPeakLum = 0x10000300;
         public const uint SenderHDEnable = 0x10000400;
         public const uint SenderFunctionList = 0x10000500;
     }
@@ -414,7 +420,8 @@ namespace Nova.Equipment.Protocol.TGProtocol
             int timeout, string tag, bool broadcast, bool enable, BeginPackageRequestEventHandler begin,
             CompletePackageRequestEventHandler complete)
         {
-            return Write(com, sender, port, scanner, TGRegister.ColorAdjustMatrixEnable, timeout, tag, broadcast, Bool(enable), begin, complete);
+            return Write(com, sender, port, scanner, TGRegister.ColorAdjustMatrixEnable, timeout, tag, broadcast,
+                new byte[] { (byte)(enable ? 0x04 : 0x00) }, begin, complete);
         }
 
         public static PackageRequestReadData ReadAdjustMatrixAndEnable(string com, byte sender, byte port, ushort scanner, int timeout,
@@ -560,7 +567,7 @@ namespace Nova.Equipment.Protocol.TGProtocol
         public static PackageRequestReadData ReadSenderABLInfo(string com, byte sender, int timeout, string tag,
             BeginPackageRequestEventHandler begin, CompletePackageRequestEventHandler complete)
         {
-            return ReadSender(com, sender, TGRegister.SenderABLParms, timeout, tag, 8, begin, complete);
+            return ReadSender(com, sender, TGRegister.SenderABLParms, timeout, tag, 16, begin, complete);
         }
 
         public static PackageRequestWriteData SetSenderScrenPeakLum(string com, byte sender, int timeout, string tag, bool broadcast,

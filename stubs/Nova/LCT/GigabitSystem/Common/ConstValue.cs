@@ -59,13 +59,14 @@ namespace Nova.LCT.GigabitSystem.Common
         }
 
         /// <summary>
-        /// 等待 ms 毫秒，共 count 次
+        /// 延时 ms 毫秒，每 step 毫秒一段
         /// </summary>
-        public static void Delay(int ms, int count)
+        public static void Delay(int ms, int step)
         {
-            for (int i = 0; i < count; i++)
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            while (DateTime.Now < end)
             {
-                System.Threading.Thread.Sleep(ms);
+                System.Threading.Thread.Sleep(Math.Max(1, step));
             }
         }
 

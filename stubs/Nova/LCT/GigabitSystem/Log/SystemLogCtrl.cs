@@ -7,12 +7,12 @@ namespace Nova.LCT.GigabitSystem.Log
     {
         public static void Info(string msg)
         {
-            Console.Error.WriteLine("[Info] " + msg);
+            Console.Error.WriteLine("[Info] " + DateTime.Now.ToString("HH:mm:ss.fff") + " " + msg);
         }
 
         public static void Error(string msg)
         {
-            Console.Error.WriteLine("[Error] " + msg);
+            Console.Error.WriteLine("[Error] " + DateTime.Now.ToString("HH:mm:ss.fff") + " " + msg);
         }
     }
 }

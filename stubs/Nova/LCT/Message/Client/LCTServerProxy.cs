@@ -42,6 +42,8 @@ namespace Nova.LCT.Message.Client
 
     public class LCTServerProxy : ILCTServerBaseProxy
     {
+        private const int SenderBlockLength = 16;
+
         private readonly Dictionary<string, List<ILEDDisplayInfo>> _screens = new Dictionary<string, List<ILEDDisplayInfo>>();
         private readonly Dictionary<string, Dictionary<uint, byte[]>> _memory = new Dictionary<string, Dictionary<uint, byte[]>>();
 
@@ -111,7 +113,7 @@ namespace Nova.LCT.Message.Client
 
         public byte[] ReadSenderRegister(string portName, byte sender, uint register, int length)
         {
-            return ReadMemory(SenderKey(portName, sender), register, length, null);
+            return ReadMemory(SenderKey(portName, sender), register, length, null, TGRegister.SenderABLParms, SenderBlockLength, null);
         }
 
         private IEnumerable<ScannerInfo> Scanners(string portName)
@@ -145,12 +147,12 @@ namespace Nova.LCT.Message.Client
                 Log(request, "sender " + sender, writeData);
                 if (writeData != null)
                 {
-                    Memory(key)[request.Register] = (byte[])writeData.Clone();
+                    WriteMemory(key, request.Register, writeData, TGRegister.SenderABLParms, SenderBlockLength, null);
                 }
                 else
                 {
                     PackageRequestReadData read = (PackageRequestReadData)request;
-                    read.Data = ReadMemory(key, request.Register, read.DataLength, null);
+                    read.Data = ReadMemory(key, request.Register, read.DataLength, null, TGRegister.SenderABLParms, SenderBlockLength, null);
                     return true;
                 }
             }
@@ -182,16 +184,7 @@ namespace Nova.LCT.Message.Client
 
         private void WriteCard(string portName, ScannerInfo card, uint register, byte[] data)
         {
-            Dictionary<uint, byte[]> memory = Memory(ScannerKey(portName, card));
-            if (register < ScanBoardProperty.ParamLength)
-            {
-                // 参数块内的字段写入参数块
-                byte[] block = ReadCard(portName, card, TGRegister.ParamBlock, ScanBoardProperty.ParamLength);
-                Array.Copy(data, 0, block, register, Math.Min(data.Length, block.Length - register));
-                memory[TGRegister.ParamBlock] = block;
-                return;
-            }
-            memory[register] = (byte[])data.Clone();
+            WriteMemory(ScannerKey(portName, card), register, data, TGRegister.ParamBlock, ScanBoardProperty.ParamLength, card.Property.ToArray());
         }
 
         private byte[] ReadCard(string portName, ScannerInfo card, uint register, int length)
@@ -200,13 +193,6 @@ namespace Nova.LCT.Message.Client
             if (register == TGRegister.ColorManageCoef)
             {
                 register += (uint)ReadMemory(key, TGRegister.ReadColorCoefSelect, 1, null)[0] * 0x1000;
-            }
-            if (register < ScanBoardProperty.ParamLength)
-            {
-                byte[] block = ReadMemory(key, TGRegister.ParamBlock, ScanBoardProperty.ParamLength, card.Property.ToArray());
-                byte[] field = new byte[length];
-                Array.Copy(block, register, field, 0, Math.Min(length, block.Length - register));
-                return field;
             }
             byte[] initial = null;
             if (register == TGRegister.RedGamma || register == TGRegister.GreenGamma || register == TGRegister.BlueGamma)
@@ -220,6 +206,35 @@ namespace Nova.LCT.Message.Client
             if (register == TGRegister.ScannerFunctionList)
             {
                 initial = BitConverter.GetBytes(card.Property.Functions.Where(f => f.Value).Aggregate(0, (mask, f) => mask | (1 << (int)f.Key)));
+            }
+            return ReadMemory(key, register, length, initial, TGRegister.ParamBlock, ScanBoardProperty.ParamLength, card.Property.ToArray());
+        }
+
+        /// <summary>
+        /// 块内的寄存器（接收卡参数块、发送卡亮度参数块）是整块中的一段
+        /// </summary>
+        private void WriteMemory(string key, uint register, byte[] data, uint blockBase, int blockLength, byte[] blockInitial)
+        {
+            if (register >= blockBase && register < blockBase + blockLength)
+            {
+                byte[] block = ReadMemory(key, blockBase, blockLength, blockInitial);
+                int offset = (int)(register - blockBase);
+                Array.Copy(data, 0, block, offset, Math.Min(data.Length, blockLength - offset));
+                Memory(key)[blockBase] = block;
+                return;
+            }
+            Memory(key)[register] = (byte[])data.Clone();
+        }
+
+        private byte[] ReadMemory(string key, uint register, int length, byte[] initial, uint blockBase, int blockLength, byte[] blockInitial)
+        {
+            if (register >= blockBase && register < blockBase + blockLength)
+            {
+                byte[] block = ReadMemory(key, blockBase, blockLength, blockInitial);
+                byte[] field = new byte[length];
+                int offset = (int)(register - blockBase);
+                Array.Copy(block, offset, field, 0, Math.Min(length, blockLength - offset));
+                return field;
             }
             return ReadMemory(key, register, length, initial);
         }

@@ -1,0 +1,223 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using ICSharpCode.SharpZipLib.Zip;
+using ImagequalityEngine.Example;
+using Newtonsoft.Json.Linq;
+using Nova.Equipment.Protocol.TGProtocol;
+using Nova.LCT.GigabitSystem.Common;
+using Nova.LCT.GigabitSystem.MonitorClientManager;
+using Xunit;
+
+namespace ImagequalityEngine.Tests
+{
+    /// <summary>
+    /// The calibration tool's commands, framed as the tool sends them to the shown window (screen 1).
+    /// </summary>
+    [Collection("Form")]
+    public class ToolCommandTests
+    {
+        private readonly FormHost _host;
+
+        public ToolCommandTests(FormHost host)
+        {
+            _host = host;
+            _host.SelectScreen(0);
+        }
+
+        private JObject Ok(string json)
+        {
+            JObject reply = _host.Send(json);
+            Assert.Equal(0, (int)reply["error"]);
+            return reply;
+        }
+
+        private const string Lxy = "\"rLxy\":{\"cx\":0.64,\"cy\":0.33,\"lum\":21},\"gLxy\":{\"cx\":0.3,\"cy\":0.6,\"lum\":72},"
+            + "\"bLxy\":{\"cx\":0.15,\"cy\":0.06,\"lum\":7},\"wLxy\":{\"cx\":0.3127,\"cy\":0.329,\"lum\":100}";
+
+        [Fact]
+        public void GreyCollectionShowsPatternsAndExitRestoresTestMode()
+        {
+            Ok("{\"cmd\":1}");
+            Assert.Equal(0, _host.Card(TGRegister.CorrectionOn, 1)[0]);
+            Ok("{\"cmd\":8,\"data\":{\"r\":255,\"g\":10,\"b\":0}}");
+            Assert.Equal(new byte[] { 255, 10, 0 }, _host.Card(TGRegister.ScannerRGBColor, 3));
+            Ok("{\"cmd\":7,\"data\":{\"rgbMode\":\"1\",\"gray\":\"128\"}}");
+            Assert.NotEqual(new byte[16], _host.Card(TGRegister.GrayScale + 0x10000, 16));
+            Ok("{\"cmd\":2}");
+            Assert.Equal((byte)TestMode.NORMAL_TEST, _host.Card(TGRegister.SelfTestMode, 1)[0]);
+        }
+
+        [Fact]
+        public void ColourAndQcCollectionExitRestoresBrightness()
+        {
+            byte[] before = _host.Card(TGRegister.Brightness, 4);
+            Ok("{\"cmd\":3}");
+            Ok("{\"cmd\":4}");
+            Ok("{\"cmd\":5,\"contrast\":1}");
+            Ok("{\"cmd\":6}");
+            Ok("{\"cmd\":59}");
+            Ok("{\"cmd\":60}");
+            Assert.Equal(before, _host.Card(TGRegister.Brightness, 4));
+        }
+
+        [Fact]
+        public void CoefficientPackageWritesParametersAndGreyCoefficients()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "iqe-vglc");
+            Directory.CreateDirectory(dir);
+            byte[] param = _host.Card(TGRegister.ParamBlock, ScanBoardProperty.ParamLength);
+            param[100] = 0x5A;
+            string package = Path.Combine(dir, "screen.vglc");
+            using (ZipOutputStream zip = new ZipOutputStream(File.Create(package)))
+            {
+                zip.PutNextEntry(new ZipEntry("param"));
+                zip.Write(param, 0, param.Length);
+                byte[] gray = System.Text.Encoding.UTF8.GetBytes("{\"rGrayCoeffs\":\"[1,2,3]\",\"gGrayCoeffs\":\"[4,5,6]\",\"bGrayCoeffs\":\"[7,8,9]\",\"magnitudes\":\"[1,2,3,4,5,6,7,8,9]\"}");
+                zip.PutNextEntry(new ZipEntry("screen.gray"));
+                zip.Write(gray, 0, gray.Length);
+            }
+            Ok("{\"cmd\":10,\"data\":\"" + package + "\"}");
+            Assert.Equal(0x5A, _host.Card(TGRegister.ParamBlock + 100, 1, 0, 1, 1)[0]);
+            Assert.Equal(new byte[] { 4, 5, 6 }, _host.Card(TGRegister.GrayScaleCoef + 0x10000, 3));
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 }, _host.Card(TGRegister.Magnitudes, 9));
+        }
+
+        [Fact]
+        public void GreyCoefficientsWrittenAreReadBack()
+        {
+            Ok("{\"cmd\":55,\"data\":{\"rGrayCoeffs\":\"[11,12]\",\"gGrayCoeffs\":\"[13,14]\",\"bGrayCoeffs\":\"[15,16]\",\"magnitude\":\"[1,1,1,1,1,1,1,1,2]\"}}");
+            JObject data = (JObject)Ok("{\"cmd\":28}")["data"];
+            Assert.StartsWith("11,12,0", (string)data["rGrayCoeffs"]);
+            Assert.StartsWith("15,16,0", (string)data["bGrayCoeffs"]);
+            Assert.Equal(1, (int)Ok("{\"cmd\":27}")["data"]["hasGray"]);
+        }
+
+        [Fact]
+        public void SwitchesReadBackWhatWasSet()
+        {
+            Ok("{\"cmd\":12,\"data\":\"1\"}");
+            Assert.Equal("1", (string)Ok("{\"cmd\":11}")["data"]);
+            Ok("{\"cmd\":12,\"data\":\"0\"}");
+            Assert.Equal("0", (string)Ok("{\"cmd\":11}")["data"]);
+            Ok("{\"cmd\":14,\"data\":\"1\"}");
+            Assert.Equal(1, (int)Ok("{\"cmd\":31}")["data"]);
+            Ok("{\"cmd\":14,\"data\":\"0\"}");
+            Assert.Equal(0, (int)Ok("{\"cmd\":31}")["data"]);
+            Ok("{\"cmd\":33,\"data\":{\"enable\":1,\"type\":2}}");
+            JToken info = Ok("{\"cmd\":32}")["data"];
+            Assert.Equal(1, (int)info["enable"]);
+            Assert.Equal(2, (int)info["type"]);
+            Ok("{\"cmd\":38,\"data\":\"0\"}");
+            Assert.Equal(0, (int)Ok("{\"cmd\":37}")["data"]);
+            Ok("{\"cmd\":38,\"data\":\"1\"}");
+            Assert.Equal(1, (int)Ok("{\"cmd\":37}")["data"]);
+            Ok("{\"cmd\":51,\"data\":\"1\"}");
+            Assert.Equal(0xE0, _host.Card(TGRegister.MaskOpreation, 6)[5]);
+            Ok("{\"cmd\":13,\"data\":\"3\"}");
+            Assert.Equal(3, _host.Card(TGRegister.ColorAdjustMatrixType, 1)[0]);
+            Ok("{\"cmd\":16}");
+        }
+
+        [Fact]
+        public void InfoReadsReportTheScreenAndCards()
+        {
+            JToken size = Ok("{\"cmd\":45}")["data"]["size"];
+            Assert.Equal(256, (int)size["w"]);
+            Assert.Equal(256, (int)size["h"]);
+            Assert.Equal(16, (int)Ok("{\"cmd\":17}")["data"]["level"]);
+            Ok("{\"cmd\":3}");
+            Ok("{\"cmd\":4}");
+            Assert.Equal(16, (int)Ok("{\"cmd\":19}")["data"]["graybit"]);
+            Assert.Equal(40, (int)Ok("{\"cmd\":22}")["data"]);
+            Assert.Equal(255, (int)Ok("{\"cmd\":61}")["data"]["MaxGain"]);
+            string folder = (string)Ok("{\"cmd\":9}")["data"];
+            Assert.Equal(2, Directory.GetFiles(folder.Replace('\\', '/'), "Scanner_0_0_*.bin").Length);
+        }
+
+        [Fact]
+        public void WindowControlHidesAndShowsTheWindow()
+        {
+            Ok("{\"cmd\":20}");
+            Assert.False(_host.OnUi(() => _host.Form.Visible));
+            Assert.False(MonitorClient.Instance().IsSmartBrightEnabled(Program.CommPort, 0));
+            Ok("{\"cmd\":21}");
+            _host.WaitFor(() => _host.Form.Visible);
+            Assert.True(MonitorClient.Instance().IsSmartBrightEnabled(Program.CommPort, 0));
+            _host.WaitFor(() => _host.Get<Control>("crystalButton_start").Enabled);
+        }
+
+        [Fact]
+        public void GamutCoordinatesAreAddedReadAndDeleted()
+        {
+            string path = _host.Get<string>("_colorPath");
+            string saved = File.ReadAllText(path);
+            try
+            {
+                Ok("{\"cmd\":23,\"data\":{\"name\":\"MyGamut\"," + Lxy + "}}");
+                JToken read = Ok("{\"cmd\":24}")["data"];
+                Assert.Equal("MyGamut", (string)read["name"]);
+                Assert.Equal(0.64, (double)read["rLxy"]["cx"], 3);
+                XmlDocument doc = new XmlDocument();
+                doc.Load(path);
+                Assert.NotNull(doc.SelectSingleNode("ColorGamutInfo/MyGamut"));
+
+                Ok("{\"cmd\":25,\"data\":{" + Lxy + "}}");
+                Assert.Equal(0.06, (double)Ok("{\"cmd\":26}")["data"]["bLxy"]["cy"], 3);
+
+                Ok("{\"cmd\":34,\"data\":\"MyGamut\"}");
+                doc.Load(path);
+                Assert.Null(doc.SelectSingleNode("ColorGamutInfo/MyGamut"));
+            }
+            finally
+            {
+                File.WriteAllText(path, saved);
+                _host.SelectScreen(1);
+                _host.SelectScreen(0);
+            }
+        }
+
+        [Fact]
+        public void UniformityCoefficientsUploadedAreReadBack()
+        {
+            Ok("{\"cmd\":40,\"data\":\"0\"}");
+            Ok("{\"cmd\":41,\"data\":{\"rGrayPWM\":100,\"gGrayPWM\":100,\"bGrayPWM\":100,\"current\":10,\"type\":\"0\"}}");
+            Ok("{\"cmd\":42,\"data\":\"0\"}");
+            Ok("{\"cmd\":43,\"data\":{\"compGainLUT\":\"[1,2,3]\",\"comGainLUTOdd\":\"[4,5]\",\"comGainLUTEven\":\"[6,7]\",\"compBase\":3,\"maxDataShiftBase\":2,\"maxBlendRatio\":5}}");
+            JToken data = Ok("{\"cmd\":44}")["data"];
+            Assert.Equal(new[] { 1, 2, 3 }, data["compGainLUT"].Take(3).Select(t => (int)t));
+            Assert.Equal(new[] { 4, 5 }, data["comGainLUTOdd"].Take(2).Select(t => (int)t));
+            Assert.Equal(3, (int)data["compBase"]);
+            Assert.Equal(5, (int)data["maxBlendRatio"]);
+        }
+
+        [Fact]
+        public void PeakAblAndEdeSettingsAreReadBack()
+        {
+            Ok("{\"cmd\":46}");
+            Ok("{\"cmd\":47,\"data\":{\"size\":{\"w\":64,\"h\":32},\"point\":{\"x\":8,\"y\":8},\"r\":255,\"g\":255,\"b\":255}}");
+            Assert.NotEqual(new byte[8], _host.Proxy.ReadSenderRegister(Program.CommPort, 0, TGRegister.SenderHWScreenDisplayInfo, 8));
+            Ok("{\"cmd\":48}");
+            Ok("{\"cmd\":49,\"data\":{\"maxLum\":200,\"peakLum\":250}}");
+            Ok("{\"cmd\":50,\"data\":\"1000\"}");
+            Ok("{\"cmd\":57,\"data\":\"3\"}");
+            JToken data = Ok("{\"cmd\":39}")["data"];
+            Assert.Equal(1, (int)data["isPeakValid"]);
+            Assert.Equal(1000, (int)data["screenPara"]["peakMeasure"]);
+            Assert.Equal(200, (int)data["screenPara"]["maxLum"]);
+            Assert.Equal(250, (int)data["screenPara"]["peakLum"]);
+            Assert.Equal(3, (int)data["edeLevel"]);
+        }
+
+        [Fact]
+        public void RequestsThatCannotBeDoneReplyWithError()
+        {
+            Assert.Equal(1, (int)_host.Send("{\"cmd\":12}")["error"]);
+            Assert.Equal(1, (int)_host.Send("{\"cmd\":56,\"data\":\"/nonexistent/file.vglcx\"}")["error"]);
+            JObject unknown = _host.Send("{\"cmd\":99}");
+            Assert.Equal(99, (int)unknown["cmd"]);
+            Assert.Equal(1, (int)unknown["error"]);
+        }
+    }
+}
