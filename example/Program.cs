@@ -69,6 +69,7 @@ namespace ImagequalityEngine.Example
         {
             byte[] softSpace = new byte[256];
             softSpace[0] = 0x05;
+            softSpace[1] = 0x05;
             // R、G、B、W：x，y，亮度
             double[] measured = { 0.690, 0.305, 180, 0.170, 0.730, 610, 0.135, 0.050, 90, 0.295, 0.310, 880 };
             double[] target = { 0.640, 0.330, 187, 0.300, 0.600, 629, 0.150, 0.060, 64, 0.3127, 0.3290, 880 };
@@ -133,6 +134,7 @@ namespace ImagequalityEngine.Example
             }
             byte[] labels = { 1, 2, 3, 8, 9, 7 };
             softSpace[0xC0] = (byte)labels.Length;
+            softSpace[0xC1] = 1;
             softSpace[0xC2] = 1;
             labels.CopyTo(softSpace, 226);
             ScannerInfo card = new ScannerInfo(sender, port, index, area, property);

@@ -26,24 +26,31 @@ namespace ImagequalityEngine.Tests
         public LCTServerProxy Proxy { get; private set; }
         public ImagequalityEdit Form { get; private set; }
         public int Port { get; private set; }
-        public bool Closed { get; private set; }
-
-        public FormHost()
-            : this(null)
-        {
-        }
 
         /// <summary>
         /// The window reads its files beside the host's exe (Application.StartupPath), which under the
         /// test runner is the runner's folder: the shipped files are put there for the run.
         /// </summary>
-        private static readonly string[] Shipped = { "colorgamut.cfg", "colorgamut2.cfg", "Gamma2.8_18bitLC_step8_OFSET16" };
+        private static readonly string[] Shipped = { "colorgamut.cfg", "colorgamut2.cfg", "Gamma2.8_18bitLC_step8_OFSET16", "LCTQuality", "ImageHelp" };
 
         public static void ShipFiles()
         {
+            string from = Path.GetDirectoryName(typeof(FormHost).Assembly.Location);
             foreach (string name in Shipped)
             {
-                File.Copy(Path.Combine(Path.GetDirectoryName(typeof(FormHost).Assembly.Location), name), Path.Combine(Application.StartupPath, name), true);
+                string source = Path.Combine(from, name);
+                if (File.Exists(source))
+                {
+                    File.Copy(source, Path.Combine(Application.StartupPath, name), true);
+                    continue;
+                }
+                foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                {
+                    string target = Path.Combine(Application.StartupPath, file.Substring(from.Length + 1));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target, true);
+                }
+                System.Diagnostics.Process.Start("chmod", "-R a+x \"" + Path.Combine(Application.StartupPath, name) + "\"").WaitForExit();
             }
         }
 
@@ -51,11 +58,16 @@ namespace ImagequalityEngine.Tests
         {
             foreach (string name in Shipped)
             {
-                File.Delete(Path.Combine(Application.StartupPath, name));
+                string path = Path.Combine(Application.StartupPath, name);
+                if (Directory.Exists(path))
+                {
+                    Directory.Delete(path, true);
+                }
+                File.Delete(path);
             }
         }
 
-        private FormHost(string langFile)
+        public FormHost()
         {
             ShipFiles();
             Port = TcpServerTests.FreePort();
@@ -64,8 +76,7 @@ namespace ImagequalityEngine.Tests
             ManualResetEvent shown = new ManualResetEvent(false);
             _ui = new Thread(() =>
             {
-                Form = Program.CreateForm(Proxy, langFile);
-                Form.HClosedEvent += () => Closed = true;
+                Form = Program.CreateForm(Proxy, null);
                 Form.Shown += (s, e) => shown.Set();
                 Application.Run(Form);
             });
@@ -77,11 +88,6 @@ namespace ImagequalityEngine.Tests
                 throw new TimeoutException("form not shown");
             }
             WaitFor(() => Get<Control>("crystalButton_start").Enabled);
-        }
-
-        public static FormHost Start(string langFile = null)
-        {
-            return new FormHost(langFile);
         }
 
         public T Get<T>(string field)
@@ -117,7 +123,12 @@ namespace ImagequalityEngine.Tests
         /// </summary>
         public void SelectScreen(int index)
         {
-            Run(() => Get<ComboBox>("comboBox_screenList").SelectedIndex = index);
+            ComboBox screens = Get<ComboBox>("comboBox_screenList");
+            if (OnUi(() => screens.SelectedIndex) == index && Get<int>("_curSelectScreenIndex") != index)
+            {
+                Run(() => screens.SelectedIndex = 1 - index);
+            }
+            Run(() => screens.SelectedIndex = index);
         }
 
         /// <summary>

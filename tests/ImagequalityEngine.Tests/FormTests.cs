@@ -45,6 +45,7 @@ namespace ImagequalityEngine.Tests
                 _host.SelectScreen(0);
                 Assert.True(_host.OnUi(() => _host.Get<Panel>("panel_Ver2").Visible));
                 Assert.False(_host.OnUi(() => _host.Get<Panel>("panel_Ver1").Visible));
+                Assert.False(_host.OnUi(() => _host.Get<Panel>("panel_Ver3").Visible));
                 Assert.True(_host.Get<bool>("_isopen22bit2"));
                 Assert.Equal(2, _host.OnUi(() => _host.Get<ComboBox>("comboBox_GammaMode").SelectedIndex));
                 Assert.True(_host.OnUi(() => _host.Get<ComboBox>("comboBox_GammaMode").Enabled));

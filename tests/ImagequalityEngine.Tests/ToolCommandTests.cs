@@ -126,10 +126,13 @@ namespace ImagequalityEngine.Tests
             JToken size = Ok("{\"cmd\":45}")["data"]["size"];
             Assert.Equal(256, (int)size["w"]);
             Assert.Equal(256, (int)size["h"]);
-            Assert.Equal(16, (int)Ok("{\"cmd\":17}")["data"]["level"]);
+            _host.SelectScreen(1);
+            _host.SelectScreen(0);
+            int grayBit = _host.Card(TGRegister.GrayBit, 1)[0] & 0x7F;
+            Assert.Equal(grayBit, (int)Ok("{\"cmd\":17}")["data"]["level"]);
             Ok("{\"cmd\":3}");
             Ok("{\"cmd\":4}");
-            Assert.Equal(16, (int)Ok("{\"cmd\":19}")["data"]["graybit"]);
+            Assert.Equal(grayBit, (int)Ok("{\"cmd\":19}")["data"]["graybit"]);
             Assert.Equal(40, (int)Ok("{\"cmd\":22}")["data"]);
             Assert.Equal(255, (int)Ok("{\"cmd\":61}")["data"]["MaxGain"]);
             string folder = (string)Ok("{\"cmd\":9}")["data"];
