@@ -48,10 +48,10 @@ namespace ImagequalityEngine.Example
             LCTServerProxy proxy = new LCTServerProxy();
             LEDDisplayInfo screen2 = new LEDDisplayInfo(new[]
             {
-                Card(0, 0, 0, new Rectangle(0, 0, 128, 128), Gen2()),
-                Card(0, 0, 1, new Rectangle(128, 0, 128, 128), Gen2()),
-                Card(0, 1, 0, new Rectangle(0, 128, 128, 128), Gen2()),
-                Card(0, 1, 1, new Rectangle(128, 128, 128, 128), Gen2()),
+                Gen2Card(0, 0, 0, new Rectangle(0, 0, 128, 128)),
+                Gen2Card(0, 0, 1, new Rectangle(128, 0, 128, 128)),
+                Gen2Card(0, 1, 0, new Rectangle(0, 128, 128, 128)),
+                Gen2Card(0, 1, 1, new Rectangle(128, 128, 128, 128)),
             });
             LEDDisplayInfo screen1 = new LEDDisplayInfo(new[]
             {
@@ -65,8 +65,10 @@ namespace ImagequalityEngine.Example
         /// <summary>
         /// 第二代接收卡：第二软件空间记录了校准时实测的源色域与目标色域 BT709
         /// </summary>
-        private static ScannerInfo Card(byte sender, byte port, ushort index, Rectangle area, ScanBoardProperty property)
+        private static ScannerInfo Gen2Card(byte sender, byte port, ushort index, Rectangle area)
         {
+            ScanBoardProperty property = Property(ScanType.Scan_16, ScannerFunctionListEnum.Func_CorrectCoefStoreType,
+                ScannerFunctionListEnum.GammaLinkSupport, ScannerFunctionListEnum.Expand22Support);
             byte[] softSpace = new byte[256];
             softSpace[0] = 0x05;
             softSpace[1] = 0x05;
@@ -81,17 +83,21 @@ namespace ImagequalityEngine.Example
             return card;
         }
 
-        private static ScanBoardProperty Gen2()
+        /// <summary>
+        /// ICN2053 接收卡的参数与功能（低灰闪烁消除、白平衡与色彩管理系数之外的功能由 functions 给出）
+        /// </summary>
+        private static ScanBoardProperty Property(ScanType scanType, params ScannerFunctionListEnum[] functions)
         {
             ScanBoardProperty property = new ScanBoardProperty();
             property.StandardLedModuleProp.DriverChipType = ChipType.Chip_ICN2053;
-            property.StandardLedModuleProp.ScanType = ScanType.Scan_16;
+            property.StandardLedModuleProp.ScanType = scanType;
             property.Functions[ScannerFunctionListEnum.LowGrayFlickerRemoval] = true;
-            property.Functions[ScannerFunctionListEnum.Func_CorrectCoefStoreType] = true;
-            property.Functions[ScannerFunctionListEnum.GammaLinkSupport] = true;
-            property.Functions[ScannerFunctionListEnum.Expand22Support] = true;
             property.Functions[ScannerFunctionListEnum.FN_BLC_WhiteBalanceCoef] = true;
             property.Functions[ScannerFunctionListEnum.FN_BLC_ColorManage] = true;
+            foreach (ScannerFunctionListEnum function in functions)
+            {
+                property.Functions[function] = true;
+            }
             return property;
         }
 
@@ -116,13 +122,7 @@ namespace ImagequalityEngine.Example
         /// </summary>
         private static ScannerInfo Gen1Card(byte sender, byte port, ushort index, Rectangle area)
         {
-            ScanBoardProperty property = new ScanBoardProperty();
-            property.StandardLedModuleProp.DriverChipType = ChipType.Chip_ICN2053;
-            property.StandardLedModuleProp.ScanType = ScanType.Scan_8;
-            property.Functions[ScannerFunctionListEnum.LowGrayFlickerRemoval] = true;
-            property.Functions[ScannerFunctionListEnum.Func_ImageEEdition] = true;
-            property.Functions[ScannerFunctionListEnum.FN_BLC_WhiteBalanceCoef] = true;
-            property.Functions[ScannerFunctionListEnum.FN_BLC_ColorManage] = true;
+            ScanBoardProperty property = Property(ScanType.Scan_8, ScannerFunctionListEnum.Func_ImageEEdition);
 
             byte[] softSpace = new byte[256];
             // 实测 R、G、B、W：亮度，x×1000，y×1000（小端）
