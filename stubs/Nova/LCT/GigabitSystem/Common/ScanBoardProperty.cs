@@ -21,10 +21,8 @@ namespace Nova.LCT.GigabitSystem.Common
         public const int BrightnessIndex = 1;
         public const int ChipTypeIndex = 8;
         public const int ScanTypeIndex = 9;
-        public const int ColorManageModeIndex = 304;
         public const int GammaModeIndex = 402;
         public const int GrayDepthIndex = 0x1D9;
-        public const int SoftSpaceModeIndex = 0x1E7;
 
         private byte[] _param = new byte[ParamLength];
 
@@ -121,14 +119,6 @@ namespace Nova.LCT.GigabitSystem.Common
             Array.Copy(data, _param, Math.Min(data.Length, ParamLength));
             StandardLedModuleProp.DriverChipType = (ChipType)_param[ChipTypeIndex];
             StandardLedModuleProp.ScanType = (ScanType)_param[ScanTypeIndex];
-        }
-
-        /// <summary>
-        /// 按下标设置参数块中的一个字节
-        /// </summary>
-        public void SetParam(int index, byte value)
-        {
-            _param[index] = value;
         }
 
         public object Clone()
