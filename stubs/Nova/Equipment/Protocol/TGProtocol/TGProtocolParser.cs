@@ -114,7 +114,7 @@ namespace Nova.Equipment.Protocol.TGProtocol
                 timeout, tag, broadcast, data, data.Length, begin, complete);
         }
 
-        private static PackageRequestReadData ReadSender(string com, byte sender, uint register, int timeout, string tag, int length,
+        internal static PackageRequestReadData ReadSender(string com, byte sender, uint register, int timeout, string tag, int length,
             BeginPackageRequestEventHandler begin, CompletePackageRequestEventHandler complete)
         {
             return new PackageRequestReadData(com, 0xFE, sender, 0, 0, 0, (ushort)(register >> 16), (ushort)register, 0,

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using Nova.LCT.GigabitSystem.Common;
+using Nova.LCT.GigabitSystem.HardwareCaculator;
 
 namespace Nova.LCT.GigabitSystem.Files
 {
@@ -57,12 +58,7 @@ namespace Nova.LCT.GigabitSystem.Files
         {
             int[] curve;
             CountGammaCurve(out curve, gamma, 16);
-            table = new byte[curve.Length * 2];
-            for (int i = 0; i < curve.Length; i++)
-            {
-                table[i * 2] = (byte)curve[i];
-                table[i * 2 + 1] = (byte)(curve[i] >> 8);
-            }
+            table = GammaTableInfo.GetGammaTableValue(curve);
             WriteGammaTable(path, table, isOverwrite);
         }
     }

@@ -67,8 +67,7 @@ namespace Nova.LCT.GigabitSystem.HWConfigAccessor
 
         public void GetSenderFunctionList(string commPort, byte senderIndex, Action<bool, GetSenderFunctionListInfoEventArgs> callback)
         {
-            PackageRequestReadData request = new PackageRequestReadData(commPort, 0xFE, senderIndex, 0, 0, 0,
-                (ushort)(TGRegister.SenderFunctionList >> 16), unchecked((ushort)TGRegister.SenderFunctionList), 0,
+            PackageRequestReadData request = TGProtocolParser.ReadSender(commPort, senderIndex, TGRegister.SenderFunctionList,
                 CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "GetSenderFunctionList", 4, null, null);
             _proxy.SendRequestReadData(request);
             bool ok = request.PackResult == PackageResults.Success;
