@@ -242,7 +242,7 @@ namespace ImagequalityEngine
                 {
 
                     SystemLogCtrl.Error(
-                          sokConnection.RemoteEndPoint.ToString() + "断开" +
+                          sokConnection.RemoteEndPoint?.ToString() + "断开" +
                           ",异常消息：" + ex.Message + "\r\n");
                     break;
                 }

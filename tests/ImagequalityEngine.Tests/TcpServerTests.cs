@@ -119,5 +119,45 @@ namespace ImagequalityEngine.Tests
                 server.stopService();
             }
         }
+
+        [Fact]
+        public void ResetByClientIsLoggedAndNextClientIsServed()
+        {
+            int port = FreePort();
+            File.WriteAllText(IniPath, "127.0.0.1:" + port);
+            TcpServer server = new TcpServer();
+            AutoResetEvent got = new AutoResetEvent(false);
+            server.ReceiveMsgEvent += (s, e) => got.Set();
+            StringWriter log = new StringWriter();
+            TextWriter oldError = Console.Error;
+            Console.SetError(TextWriter.Synchronized(log));
+            server.startService();
+            try
+            {
+                Socket first = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                first.Connect(IPAddress.Loopback, port);
+                Send(first, "{\"cmd\":58,\"data\":\"1\"}");
+                Assert.True(got.WaitOne(5000));
+                first.LingerState = new LingerOption(true, 0);
+                first.Close();
+                for (int i = 0; i < 50 && !log.ToString().Contains("断开"); i++)
+                {
+                    Thread.Sleep(100);
+                }
+                Assert.Contains("断开", log.ToString());
+
+                using (Socket second = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    second.Connect(IPAddress.Loopback, port);
+                    Send(second, "{\"cmd\":45}");
+                    Assert.True(got.WaitOne(5000));
+                }
+            }
+            finally
+            {
+                Console.SetError(oldError);
+                server.stopService();
+            }
+        }
     }
 }
