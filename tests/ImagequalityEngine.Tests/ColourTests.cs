@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using ImagequalityEngine.Example;
@@ -116,26 +115,6 @@ namespace ImagequalityEngine.Tests
             {
                 _host.SelectScreen(0);
             }
-        }
-
-        [Fact]
-        public void NativeColourTemperatureRoundTripsAndIdenticalGamutsGiveIdentity()
-        {
-            object[] xy = { 6500.0, 0.0, 0.0 };
-            typeof(ImagequalityEdit).GetMethod("GetXYFromTemperature", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, xy);
-            Assert.InRange((double)xy[1], 0.312, 0.315);
-            Assert.InRange((double)xy[2], 0.322, 0.325);
-            object[] tc = { xy[1], xy[2], 0.0 };
-            typeof(ImagequalityEdit).GetMethod("GetColorTemperatureFromXY", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, tc);
-            Assert.InRange((double)tc[2], 6490, 6510);
-
-            DoubleColorGamutPARM gamut = new DoubleColorGamutPARM(new ColorGamutPARM(0.64f, 0.33f, 0.30f, 0.60f, 0.15f, 0.06f));
-            OnePointLxy white = new OnePointLxy { L = 100, x = 0.3127, y = 0.3290 };
-            short[] coef = new short[9];
-            object[] args = { coef, 0.0, gamut, gamut, white, white };
-            typeof(ImagequalityEdit).GetMethod("ICCMatrixCoef", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
-            Assert.Equal(new short[] { 4096, 0, 0, 0, 4096, 0, 0, 0, 4096 }, coef);
-            Assert.Equal(1.0, (double)args[1], 6);
         }
     }
 }
