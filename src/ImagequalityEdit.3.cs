@@ -509,7 +509,7 @@ namespace ImagequalityEngine
                 int _index = comboBox_SerilPort.Items.IndexOf(_selectedPortName);
                 // Selecting the port is queued, so the selection-changed handler runs after
                 // loading finishes.
-                Task.Factory.StartNew(new Action(() =>
+                this.BeginInvoke(new Action(() =>
                 {
                     if (this.InvokeRequired)
                     {

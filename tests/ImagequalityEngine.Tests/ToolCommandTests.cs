@@ -144,10 +144,10 @@ namespace ImagequalityEngine.Tests
         {
             Ok("{\"cmd\":20}");
             Assert.False(_host.OnUi(() => _host.Form.Visible));
-            Assert.False(MonitorClient.Instance().IsSmartBrightEnabled(Program.CommPort, 0));
+            _host.WaitFor(() => !MonitorClient.Instance().IsSmartBrightEnabled(Program.CommPort, 0));
             Ok("{\"cmd\":21}");
             _host.WaitFor(() => _host.Form.Visible);
-            Assert.True(MonitorClient.Instance().IsSmartBrightEnabled(Program.CommPort, 0));
+            _host.WaitFor(() => MonitorClient.Instance().IsSmartBrightEnabled(Program.CommPort, 0));
             _host.WaitFor(() => _host.Get<Control>("crystalButton_start").Enabled);
         }
 

@@ -81,7 +81,8 @@ namespace ImagequalityEngine.Tests
         {
             _host.Send("{\"cmd\":1}");
             _host.Send("{\"cmd\":2}");
-            Assert.NotEqual(0, _host.OnUi(() => _host.Get<ListBox>("listBox_communication").Items.Count));
+            ListBox log = _host.Get<ListBox>("listBox_communication");
+            _host.WaitFor(() => log.Items.Count > 0 && ((string)log.Items[log.Items.Count - 1]).EndsWith("已退出精细灰度采集"));
             _host.Run(() => _host.Get<Button>("crystalButton_clearLog").PerformClick());
             Assert.Equal(0, _host.OnUi(() => _host.Get<ListBox>("listBox_communication").Items.Count));
         }
