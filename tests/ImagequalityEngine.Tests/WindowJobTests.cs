@@ -84,7 +84,7 @@ namespace ImagequalityEngine.Tests
             ListBox log = _host.Get<ListBox>("listBox_communication");
             _host.WaitFor(() => log.Items.Count > 0 && ((string)log.Items[log.Items.Count - 1]).EndsWith("已退出精细灰度采集"));
             _host.Run(() => _host.Get<Button>("crystalButton_clearLog").PerformClick());
-            Assert.Equal(0, _host.OnUi(() => _host.Get<ListBox>("listBox_communication").Items.Count));
+            Assert.Equal(0, _host.OnUi(() => log.Items.Count));
         }
 
         [Fact]
