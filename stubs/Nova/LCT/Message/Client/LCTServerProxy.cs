@@ -1,7 +1,8 @@
 // Stand-in for the host's connection to the LED control system: ILCTServerBaseProxy, and LCTServerProxy,
 // a simulated control system. The host configures its communication ports and screens; every card keeps a
 // register memory. Each package is executed on every card it addresses (broadcast addresses reach all): a
-// write stores its bytes, a read returns what is stored, else the card's initial configuration.
+// write stores its bytes, a read returns what is stored, else the card's initial configuration. Replies
+// come at once, or after ReplyDelay ms (a slow link), when the caller's wait may have ended already.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,6 +53,11 @@ namespace Nova.LCT.Message.Client
         public object EquimentObject { get; } = new object();
 
         public bool IsAutoConnect { get; private set; } = true;
+
+        /// <summary>
+        /// 链路延时（毫秒）：大于0时，包执行后过这么久才回应（完成事件在另一线程上）
+        /// </summary>
+        public int ReplyDelay { get; set; }
 
         /// <summary>
         /// 每个通讯端口的屏体
@@ -132,6 +138,11 @@ namespace Nova.LCT.Message.Client
             lock (_memory)
             {
                 ok = request.ToSender ? ExecuteOnSenders(request, writeData) : ExecuteOnScanners(request, writeData);
+            }
+            if (ReplyDelay > 0)
+            {
+                System.Threading.Tasks.Task.Delay(ReplyDelay).ContinueWith(t => request.Complete(this, ok));
+                return true;
             }
             request.Complete(this, ok);
             return ok;
