@@ -41,6 +41,11 @@ namespace ImagequalityEngine
                 _scanBdProperty.ChipPropey = new Nova.LCT.GigabitSystem.Common.ChipICN2065RGBVExtendProperty();
             }
 
+            // Each channel's advanced flag is kept here and put back after conversion.
+            bool greenAdvanced = (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).GreenProperty.IsAdvancedMode;
+            bool blueAdvanced = (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).BlueProperty.IsAdvancedMode;
+            bool vredAdvanced = (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).VRedProperty.IsAdvancedMode;
+
             // VRed is written first and switched to advanced mode, so its raw registers stay as
             // read. The compensation-enable bytes at 198, 206 and 214 fall inside the 8-byte
             // records, one per colour channel.
@@ -69,9 +74,8 @@ namespace ImagequalityEngine
                 redValue[i] = data[i * 8];
                 redValue[i] += (ushort)(data[i * 8 + 1] << 8);
             }
-            // The red advanced flag is saved before the loop forces it on, and all four channels
-            // get this saved value back after conversion. So green, blue and VRed end up matching
-            // red's earlier mode, not their own.
+            // The red advanced flag is saved before the loop forces it on; after conversion each
+            // channel gets its own earlier mode back.
             bool setAdvanced = (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.IsAdvancedMode;
             (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.IsAdvancedMode = true;
             (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.RegValue = redValue;
@@ -95,9 +99,9 @@ namespace ImagequalityEngine
             ConvertDataAndProp(_scanBdProperty);
 
             (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.IsAdvancedMode = setAdvanced;
-            (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).GreenProperty.IsAdvancedMode = setAdvanced;
-            (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).BlueProperty.IsAdvancedMode = setAdvanced;
-            (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).VRedProperty.IsAdvancedMode = setAdvanced;
+            (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).GreenProperty.IsAdvancedMode = greenAdvanced;
+            (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).BlueProperty.IsAdvancedMode = blueAdvanced;
+            (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).VRedProperty.IsAdvancedMode = vredAdvanced;
         }
 
         /// <summary>

@@ -184,9 +184,8 @@ namespace ImagequalityEngine
             SystemLogCtrl.Info("开始下发gamma到硬件");
 
             strInfo = GetLanguageInfo("SendGamma", "发送gamma:");
-            // Integer division shows the value divided by ten with the fraction dropped, e.g. 22
-            // shows as 2 and 10 as 1.
-            UpdateRecv(strInfo + (gammaval / 10));
+            // The value is shown divided by ten, e.g. 22 shows as 2.2 and 10 as 1.
+            UpdateRecv(strInfo + (gammaval / 10.0));
             for (int i = 0; i < screenPortList.Count; i++)
             {
                 // Only the call for the last port gets lastDataSend true, so a receiver can tell

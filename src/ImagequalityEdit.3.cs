@@ -103,7 +103,10 @@ namespace ImagequalityEngine
             // taken, so measurements are made on the plain gamma path.
             SetXbitSwitchStatue(0x64);
             SetGrayCoeffSwitchStatue(false);
-            GetGammaBackUpInfo();
+            if (!GetGammaBackUpInfo())
+            {
+                return false;
+            }
             ScanBoardGammaBackUpInfo info = new ScanBoardGammaBackUpInfo();
             // Full brightness on every channel during measurement. The backup taken just above is
             // restored on exit.
@@ -121,8 +124,10 @@ namespace ImagequalityEngine
         private bool ExitToColorManage()
         {
             bool flag = true;
-            // Undoes the entry steps and puts back the original brightness and calibration switch.
-            // The bit-depth and fine-grayscale switches set on entry are not restored here.
+            // Undoes the entry steps and puts back the original brightness and calibration switch,
+            // and the bit-depth and fine-grayscale switches as the window shows them.
+            SetXbitSwitchStatue(xbitdata);
+            SetGrayCoeffSwitchStatue(panel_Ver2.Visible ? _isopenSGrayCoefficient2 : _isopenSGrayCoefficient);
             SetBrightness(_scanBoardGammaBackUp);
             SendGamma(0x100);
             SetSelfTestMode(TestMode.NORMAL_TEST);
@@ -839,8 +844,11 @@ namespace ImagequalityEngine
                 colotri2.Triangle.BlueLum = measured.Blum;
                 list.Add(colotri2);
             }
-            // The second triangle always gets the target white x, but keeps its own white y.
-            list[1].Triangle.Whihte = new PointF(target.wp.X, list[1].Triangle.Whihte.Y);
+            // Only a target triangle takes the target white x; a measured one keeps its own white.
+            if (isVisible == true)
+            {
+                list[1].Triangle.Whihte = new PointF(target.wp.X, list[1].Triangle.Whihte.Y);
+            }
             colorGamutColorAdjust.ChromaList = list;
             colorGamutColorAdjust.RefreshArea();
         }

@@ -248,12 +248,12 @@ namespace ImagequalityEngine
         
         /// <summary>
         /// This rebuilds the whole file from _colorGamuts on every call and overwrites the previous
-        /// content. A null or empty list returns false before anything is written, so the file
-        /// keeps what it had.
+        /// content; an empty list leaves an empty root. A null list, or a failure while writing
+        /// (such as a gamut name that is no valid element name), returns false.
         /// </summary>
         bool SaveColorGamutInfo()
         {
-            if (_colorGamuts == null || _colorGamuts.Count < 1)
+            if (_colorGamuts == null)
             {
                 return false;
             }
@@ -330,6 +330,7 @@ namespace ImagequalityEngine
             catch (Exception e)
             {
                 e.ToString();
+                return false;
             }
             
             return true;
@@ -422,16 +423,16 @@ namespace ImagequalityEngine
 
         /// <summary>
         /// This resets the gamut overlay using the original gamut, together with the target gamut
-        /// when the original one is complete.
+        /// when both are complete; a complete original alone is drawn without the target.
         /// </summary>
         private void ResetColorGamut(bool isVisible)
         {
             var originalInfo = _colorCoordinatesSource.Find(c => c.ColorGamutName == _originalName);
             var targetInfo = _colorCoordinatesSource.Find(c => c.ColorGamutName == _targetName);
 
-            if (originalInfo == null || originalInfo.ColorItemList?.Count != 4)
+            if (originalInfo == null || originalInfo.ColorItemList?.Count != 4 || targetInfo == null || targetInfo.ColorItemList?.Count != 4)
             {
-                if (originalInfo != null)
+                if (originalInfo?.ColorItemList?.Count == 4)
                 {
                     ColorGamutMode ocolorMode = new ColorGamutMode
                     {
@@ -444,13 +445,12 @@ namespace ImagequalityEngine
                         bp = new PointF(originalInfo.ColorItemList.Find(c => c.ColLedType == LedType.BlueLed).LedCx, originalInfo.ColorItemList.Find(c => c.ColLedType == LedType.BlueLed).LedCy),
                         wp = new PointF(originalInfo.ColorItemList.Find(c => c.ColLedType == LedType.WhiteLed).LedCx, originalInfo.ColorItemList.Find(c => c.ColLedType == LedType.WhiteLed).LedCy)
                     };
-                    ResetColorGamut(null, ocolorMode, isVisible);
+                    ResetColorGamut(null, ocolorMode, false);
                 }
             }
             else
             {
-                // In this branch only the original gamut has been checked for four items, so the
-                // target gamut must also be present and complete.
+                // Both gamuts have four items here.
                 ColorGamutMode tcolorMode = new ColorGamutMode
                 {
                     Rlum = targetInfo.ColorItemList.Find(c => c.ColLedType == LedType.RedLed).LedLum,

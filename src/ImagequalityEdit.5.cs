@@ -491,15 +491,16 @@ namespace ImagequalityEngine
                     white.LedCx = (float)xx;
                     white.LedCy = (float)yy;
                     SaveColorGamutInfo();
-                    // Failures while applying the change are ignored here, and the saved gamut
+                    // Failures while applying the change are logged and shown, and the saved gamut
                     // data stays updated.
                     try
                     {
                         ColorTypeChangeByUI(ImageType.TypeTwo, false);
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        SystemLogCtrl.Error(string.Format("Error:{0}", ex.Message));
+                        UpdateRecv(ex.Message);
                     }
                 }
                 textBox_TargetColorTemp.ValueChanged += textBox_TargetColorTemp_TextChanged;

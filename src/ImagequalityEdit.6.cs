@@ -187,9 +187,9 @@ namespace ImagequalityEngine
 				}
 			}
 			
-			// This is a separate if, not an else-if: for ICN2053 the else branch below still runs
-			// and can replace the 2053 table with a curve chosen by GammaMode.
-			if (_lastInfoList?.ScanBdProp?.StandardLedModuleProp?.DriverChipType == ChipType.Chip_ICND2076)
+			// ICN2053 and ICND2076 keep their chip tables; other chips take the curve chosen by
+			// GammaMode below.
+			else if (_lastInfoList?.ScanBdProp?.StandardLedModuleProp?.DriverChipType == ChipType.Chip_ICND2076)
 			{
 				if (!GammaFileCreator.Generate2055GammaTable(_lastInfoList?.ScanBdProp, out gammaValue, true))
 				{

@@ -33,6 +33,11 @@ namespace ImagequalityEngine.Tests
             int tc = 0;
             Assert.Equal(0, new AlgorithmLibrary().GetColorTemperatureNew(0.3135, 0.3237, ref tc));
             Assert.InRange(tc, 6400, 6600);
+            // 4800 K and 2620 K on the Planckian locus
+            new AlgorithmLibrary().GetColorTemperatureNew(0.3509, 0.3559, ref tc);
+            Assert.InRange(tc, 4750, 4850);
+            new AlgorithmLibrary().GetColorTemperatureNew(0.4667, 0.4123, ref tc);
+            Assert.InRange(tc, 2600, 2640);
             Assert.Equal(-1, new AlgorithmLibrary().GetColorTemperatureNew(0.64, 0.33, ref tc));
         }
 

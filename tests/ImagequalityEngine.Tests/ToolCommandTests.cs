@@ -172,10 +172,21 @@ namespace ImagequalityEngine.Tests
                 Ok("{\"cmd\":34,\"data\":\"MyGamut\"}");
                 doc.Load(path);
                 Assert.Null(doc.SelectSingleNode("ColorGamutInfo/MyGamut"));
+
+                // the last gamut deleted leaves none in the file
+                foreach (XmlNode gamut in doc.DocumentElement.ChildNodes)
+                {
+                    Ok("{\"cmd\":34,\"data\":\"" + gamut.Name + "\"}");
+                }
+                doc.Load(path);
+                Assert.Empty(doc.DocumentElement.ChildNodes);
             }
             finally
             {
                 File.WriteAllText(path, saved);
+                // the tool's reload of the gamut lists
+                Ok("{\"cmd\":35}");
+                _host.WaitFor(() => _host.Get<System.Collections.Generic.List<ColorGamut>>("_colorGamuts").Count > 0);
                 _host.SelectScreen(1);
                 _host.SelectScreen(0);
             }
