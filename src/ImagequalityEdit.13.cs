@@ -349,7 +349,7 @@ namespace ImagequalityEngine
         /// <param name="unZipDestination"></param>
         private void UnZip(string fileToUnZip, string unZipDestination)
         {
-            var inputStream = new ZipInputStream(File.OpenRead(fileToUnZip));
+            using var inputStream = new ZipInputStream(File.OpenRead(fileToUnZip));
             ZipEntry entry;
             // entryName is the archive's file name without its extension. For example,
             // C:\in\coef.zip gives "coef".
@@ -394,21 +394,28 @@ namespace ImagequalityEngine
                   
                     int size = 2048;
                     var data = new byte[2048];
-                    while (true)
+                    try
                     {
-                        // Read returns 0 at the end of the current entry, not the archive.
-                        // GetNextEntry then moves on.
-                        size = inputStream.Read(data, 0, data.Length);
-                        if (size > 0)
+                        while (true)
                         {
-                            streamWriter.Write(data, 0, size);
-                        }
-                        else
-                        {
-                            break;
+                            // Read returns 0 at the end of the current entry, not the archive.
+                            // GetNextEntry then moves on.
+                            size = inputStream.Read(data, 0, data.Length);
+                            if (size > 0)
+                            {
+                                streamWriter.Write(data, 0, size);
+                            }
+                            else
+                            {
+                                break;
+                            }
                         }
                     }
-                    streamWriter.Close();
+                    finally
+                    {
+                        // A read or write error still closes the output file.
+                        streamWriter.Close();
+                    }
                 }
             }
             inputStream.Close();

@@ -271,8 +271,12 @@ namespace ImagequalityEngine
 
                         });
                         // Blocks for up to 100 seconds waiting for the polling to finish. If it
-                        // times out, the code goes on as if the polling had succeeded.
-                        waitForMoudelInfo.WaitOne(100000, false);
+                        // times out, the code goes on as if the polling had succeeded. The handle
+                        // is released once set; after a timeout the callback may still set it.
+                        if (waitForMoudelInfo.WaitOne(100000, false))
+                        {
+                            waitForMoudelInfo.Dispose();
+                        }
                     }
                     if (writeFlag)
                     {

@@ -406,8 +406,12 @@ namespace ImagequalityEngine
 						});
 
 						// Waits at most 100 s for the scanner polling; after a timeout the code
-						// goes on as if polling had ended.
-						waitForMoudelInfo.WaitOne(100 * 1000, false);
+						// goes on as if polling had ended. The handle is released once set; after
+						// a timeout the callback may still set it.
+						if (waitForMoudelInfo.WaitOne(100 * 1000, false))
+						{
+							waitForMoudelInfo.Dispose();
+						}
 					}
 
 					if (isSuccessGloble)
@@ -438,8 +442,10 @@ namespace ImagequalityEngine
 				}
 
 				// This is read even when the package had no bin file; if the read fails,
-				// firstColorSpace is unusable and the gray branch below would index it.
+				// firstColorSpace is not the card's data, so the gray branch below does not write
+				// it back.
 				isSuccess = ReadColorManageCoefData(out byte[] firstColorSpace, 0x0100, 1);
+				bool isReadSoftSpace = isSuccess;
 				if (isSuccess)
 				{
 					// Byte 0 == 5 marks colour-management coefficients present, and byte 1 == 5
@@ -499,12 +505,16 @@ namespace ImagequalityEngine
 							UpdateRecv(sTip);
 
 							_haveGary = true;
-							// The gray-present flag is written back into the software space and
-							// saved, so a later read-back shows the gray UI.
-							firstColorSpace[1] = 0x05;
 							SetGrayUIEnable(true);
-							SetColorManageCoefData(firstColorSpace);
-							SaveToHardware(13);
+							// The gray-present flag is written back into the software space and
+							// saved, so a later read-back shows the gray UI. This needs the space
+							// as read from the card; else the write would wipe its other flags.
+							if (isReadSoftSpace)
+							{
+								firstColorSpace[1] = 0x05;
+								SetColorManageCoefData(firstColorSpace);
+								SaveToHardware(13);
+							}
 						}
 						else
 						{

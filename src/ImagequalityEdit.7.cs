@@ -524,6 +524,10 @@ namespace ImagequalityEngine
                     {
                         binPath = item;
                     }
+                    else if (Path.GetExtension(item) == ".gray")
+                    {
+                        HDBinPath = item;
+                    }
                 }
                 bool ret = true;
 
@@ -570,8 +574,12 @@ namespace ImagequalityEngine
                         });
                         // This blocks the calling thread for up to 100000 ms (100 s) until the
                         // polling callback sets the event. If the poll never answers, the upload
-                        // continues after the timeout anyway.
-                        waitForMoudelInfo.WaitOne(100000, false);
+                        // continues after the timeout anyway. The handle is released once set;
+                        // after a timeout the callback may still set it.
+                        if (waitForMoudelInfo.WaitOne(100000, false))
+                        {
+                            waitForMoudelInfo.Dispose();
+                        }
                     }
 
                     if (ret)
@@ -613,7 +621,7 @@ namespace ImagequalityEngine
 
                     this.Invoke(new Action(() =>
                     {
-                        LoadColorManageType2(this.GetColorGamutInfo());
+                        LoadColorManageType3(this.GetColorGamutInfo());
                     }));
 
 

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;
@@ -82,6 +83,65 @@ namespace ImagequalityEngine.Tests
             Assert.Equal(0x5A, _host.Card(TGRegister.ParamBlock + 100, 1, 0, 1, 1)[0]);
             Assert.Equal(new byte[] { 4, 5, 6 }, _host.Card(TGRegister.GrayScaleCoef + 0x10000, 3));
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 }, _host.Card(TGRegister.Magnitudes, 9));
+        }
+
+        private static byte[] Grey(string magnitudes)
+        {
+            return Encoding.UTF8.GetBytes("{\"rGrayCoeffs\":\"[1,2,3]\",\"gGrayCoeffs\":\"[4,5,6]\",\"bGrayCoeffs\":\"[7,8,9]\",\"magnitudes\":\"" + magnitudes + "\"}");
+        }
+
+        private static string Package(string name, params (string Name, byte[] Data)[] entries)
+        {
+            string package = Path.Combine(Path.GetTempPath(), "iqe-vglc", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(package));
+            using (ZipOutputStream zip = new ZipOutputStream(File.Create(package)))
+            {
+                foreach (var entry in entries)
+                {
+                    zip.PutNextEntry(new ZipEntry(entry.Name));
+                    zip.Write(entry.Data, 0, entry.Data.Length);
+                }
+            }
+            return package;
+        }
+
+        [Fact]
+        public void ThreeInOnePackageSetsXbitForItsGreyFileAndReloadsType3Gamuts()
+        {
+            string path = _host.Get<string>("_colorPath");
+            string saved = File.ReadAllText(path);
+            try
+            {
+                Ok("{\"cmd\":33,\"data\":{\"enable\":0,\"type\":0}}");
+                string package = Package("three.vglcx", ("param.bin", _host.Card(TGRegister.ParamBlock, ScanBoardProperty.ParamLength)),
+                    ("screen.gray", Grey("[1,2,3]")), ("colorgamut2.cfg", Encoding.UTF8.GetBytes(saved.Replace("PAL>", "PkgGamut>"))));
+                Ok("{\"cmd\":56,\"data\":\"" + package + "\"}");
+                _host.WaitFor(() => _host.Card(TGRegister.XBitEnable, 1)[0] == 0x65);
+                ComboBox type3 = _host.Get<ComboBox>("comboBox_colorManageType3");
+                _host.WaitFor(() => type3.Items.Cast<ColorGamutModel>().Any(m => m.name == "PkgGamut"));
+            }
+            finally
+            {
+                File.WriteAllText(path, saved);
+            }
+        }
+
+        [Fact]
+        public void GreyPackageLeavesTheSoftwareSpaceItCouldNotRead()
+        {
+            byte[] soft = _host.Card(TGRegister.ColorManageCoef + 0x1000, 256);
+            string package = Package("grey.vglcx", ("screen.gray", Grey("[9,8,7]")));
+            _host.Proxy.ReplyDelay = 100;
+            try
+            {
+                Ok("{\"cmd\":29,\"data\":\"" + package + "\"}");
+            }
+            finally
+            {
+                _host.Proxy.ReplyDelay = 0;
+            }
+            _host.WaitFor(() => _host.Card(TGRegister.Magnitudes, 3).SequenceEqual(new byte[] { 9, 8, 7 }));
+            Assert.Equal(soft, _host.Card(TGRegister.ColorManageCoef + 0x1000, 256));
         }
 
         [Fact]
