@@ -709,9 +709,7 @@ namespace ImagequalityEngine
             {
                 this.Invoke(new Action(() =>
                 {
-                    // isClose is not passed through when re-invoked, so a call from another thread
-                    // always shows values.
-                    PanelDraw(targetcolorGamut, measuredcolorGamut);
+                    PanelDraw(targetcolorGamut, measuredcolorGamut, isClose);
                 }));
                 return;
             }
@@ -945,8 +943,16 @@ namespace ImagequalityEngine
             g.DrawLine(p, 100, 2, 100, panel_draw.Height - 2);
             g.DrawLine(p, 195, 2, 195, panel_draw.Height - 2);
             g.Dispose();
+            p.Dispose();
+            // The header labels are added once; PanelDraw clears them and the next paint adds
+            // them again.
+            if (panel_draw.Controls.ContainsKey("CoverageRate"))
+            {
+                return;
+            }
             var language = GetLanguageInfo("CoverageRate", "色域覆盖率");
             Label color_coverage = new Label();
+            color_coverage.Name = "CoverageRate";
             color_coverage.Text = language;
             color_coverage.Location = new Point(3, (panel_draw.Height - 4) / 6);
             color_coverage.AutoSize = false;

@@ -68,7 +68,7 @@ namespace ImagequalityEngine
                 // GetFiles is called a second time here, so the file that gets picked comes from a
                 // fresh listing of the folder.
                 string SearchfileName = (Dir.GetFiles().Length > 0) ? Dir.GetFiles()[0].FullName : "";
-                if (SearchfileName != null)
+                if (!string.IsNullOrEmpty(SearchfileName))
                 {
                     System.Diagnostics.Process.Start(SearchfileName);
                 }

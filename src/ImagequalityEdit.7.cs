@@ -255,6 +255,7 @@ namespace ImagequalityEngine
                     };
                     pro.Start();
                     Nova.Lct.Framework.Global.Global.ImagequalityEditPID = pro.Id;
+                    pro.Dispose();
 
                 }
                 else
@@ -262,10 +263,13 @@ namespace ImagequalityEngine
                     var pros = Process.GetProcesses();
                     foreach (var item in pros)
                     {
+                        // The listed process objects are only compared by id and released afterwards.
                         if (item.Id == Nova.Lct.Framework.Global.Global.ImagequalityEditPID)
                         {
+                            Array.ForEach(pros, one => one.Dispose());
                             return;
                         }
+                        item.Dispose();
                     }
                     Process pro = new Process();
                     pro.StartInfo = new ProcessStartInfo()
@@ -278,6 +282,7 @@ namespace ImagequalityEngine
                     };
                     pro.Start();
                     Nova.Lct.Framework.Global.Global.ImagequalityEditPID = pro.Id;
+                    pro.Dispose();
                 }
 
             }

@@ -235,13 +235,14 @@ namespace ImagequalityEngine
                 _allCommPortLedDisplayDic = _allCommPortLedDisplayDic = value;
                 if (_serverProxy != null)
                 {
-                    string[] tableIDs = new string[_serverProxy.EquipmentTable.Keys.Count];
+                    string[] tableIDs;
                     this.comboBox_SerilPort.Items.Clear();
-                    // The keys are copied into an array and the module lookups are done under the
-                    // equipment lock, so the loop never walks the live table while another thread
-                    // changes it.
+                    // The array is sized, the keys are copied into it and the module lookups are
+                    // done under the equipment lock, so the loop never walks the live table while
+                    // another thread changes it.
                     lock (_serverProxy.EquimentObject)
                     {
+                        tableIDs = new string[_serverProxy.EquipmentTable.Keys.Count];
                         _serverProxy.EquipmentTable.Keys.CopyTo(tableIDs, 0);
                         // Only ports whose module is a system controller are listed in the combo
                         // box.
@@ -252,11 +253,11 @@ namespace ImagequalityEngine
                                 this.comboBox_SerilPort.Items.Add(tableIDs[i]);
                             }
                         }
-                        // The selected port is the first table key whether or not it passed the
-                        // controller filter above. It stays empty when the table has no entries.
-                        if (tableIDs.Count() > 0)
+                        // The selected port is the first port listed above. It stays as it was when no
+                        // port is a system controller.
+                        if (this.comboBox_SerilPort.Items.Count > 0)
                         {
-                            _selectedPortName = tableIDs[0];
+                            _selectedPortName = (string)this.comboBox_SerilPort.Items[0];
                         }
                     }
                 }
@@ -344,8 +345,9 @@ namespace ImagequalityEngine
 
             _senderProp = senderProp;
             // The watcher is built once, watches the config folder under the tool's process name,
-            // and is started on every run and stopped on close.
+            // is started on every run and stopped on close, and is released with the form.
             fileWather = new NovaFileSystemWather(ConstValue.CONFIG_FOLDER, NewImagequalityEngineName);
+            this.Disposed += (s, e) => fileWather.Dispose();
             _testToolsLangFlag = lang;
             // Monitor data sending and the proxy's auto-connect are switched off while this window
             // is open. Nothing in this form switches them back on.
@@ -371,7 +373,7 @@ namespace ImagequalityEngine
 
                 // Picks the tool variant by receiving-card capability: cards with ScannerLED9935
                 // get the QualityAdjust2 build, all others get the first build. The indexer throws
-                // if func is null or lacks this key, and the catch below then ends the click
+                // if func is null or lacks this key, and the catch below then shows the error
                 // without starting any tool.
                 if (func[ScannerFunctionListEnum.ScannerLED9935])
                 {
@@ -385,7 +387,7 @@ namespace ImagequalityEngine
             catch (Exception ex)
             {
 
-                ex.ToString();
+                ShowCustomMessage(this, GetLanguageInfo("StartToolFailed", "启动校准工具失败：") + ex.Message, "", MessageBoxButtons.OK, Nova.Windows.Forms.MessageBoxIconType.ERROR);
             }
         }
 
@@ -444,8 +446,11 @@ namespace ImagequalityEngine
             p.StartInfo.WorkingDirectory = strtPath;
 
             // Process.Start returns false when no new process was started. That result is returned
-            // but not checked by RunNewImagequalityEngine.
-            if (p.Start() == true)
+            // but not checked by RunNewImagequalityEngine. The Process object is not needed once
+            // the tool is started, so its handle is released.
+            bool started = p.Start();
+            p.Dispose();
+            if (started == true)
                 return true;
             else
                 return false;
@@ -462,8 +467,10 @@ namespace ImagequalityEngine
                 server.stopService();
             }
             // Close order: the TCP service stops first, then every QualityAdjust process is killed
-            // and the config watcher stopped, and only after that do HClosedEvent listeners run.
+            // and the config watcher stopped, the thread's culture set on load is restored, and
+            // only after that do HClosedEvent listeners run.
             StopNewImagequalityEngine();
+            ST.Thread.CurrentThread.CurrentCulture = current;
             if (HClosedEvent != null)
             {
                 HClosedEvent();

@@ -1,9 +1,10 @@
+using System;
 using System.IO;
 using System.Windows.Forms;
 
 namespace ImagequalityEngine
 {
-    public class NovaFileSystemWather
+    public class NovaFileSystemWather : IDisposable
     {
         private FileSystemWatcher fsWather;
 
@@ -45,6 +46,11 @@ namespace ImagequalityEngine
         public void Stop()
         {
             fsWather.EnableRaisingEvents = false;
+        }
+
+        public void Dispose()
+        {
+            fsWather.Dispose();
         }
 
         void fsWather_Renamed(object sender, RenamedEventArgs e)

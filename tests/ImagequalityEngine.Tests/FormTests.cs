@@ -62,6 +62,26 @@ namespace ImagequalityEngine.Tests
         }
 
         [Fact]
+        public void GamutPanelKeepsItsLabelsWhenRepainted()
+        {
+            _host.SelectScreen(1);
+            try
+            {
+                Panel draw = _host.Get<Panel>("panel_draw");
+                for (int i = 0; i < 3; i++)
+                {
+                    _host.OnUi(() => draw.Refresh());
+                }
+                // 三个表头标签和三个数值标签
+                Assert.Equal(6, _host.OnUi(() => draw.Controls.Count));
+            }
+            finally
+            {
+                _host.SelectScreen(0);
+            }
+        }
+
+        [Fact]
         public void Gen1ScreenShowsPanelV1WithItsGamutList()
         {
             _host.SelectScreen(1);
