@@ -121,11 +121,12 @@ namespace ImagequalityEngine
                     }
 
                 _serverProxy.SendRequestWriteData(writeData);
-                // A timeout is only logged and the loop moves on to the next port. re keeps its
-                // previous value, so a run where every wait times out returns true.
+                // A timeout ends the write with false, so a late reply cannot release the next
+                // port's wait on the shared event.
                 if (!waitForMoudelInfo.WaitOne(2000, false))
                 {
                     SystemLogCtrl.Info("灰度打图或上传系数超时！");
+                    return false;
                 }
                 //如果中间某个端口出错，那直接返回false。
                 else if (!re)
@@ -202,6 +203,7 @@ namespace ImagequalityEngine
                 if (!waitForMoudelInfo.WaitOne(2000, false))
                 {
                     SystemLogCtrl.Info("灰度打图或上传系数超时！");
+                    return false;
                 }
                 //如果中间某个端口出错，那直接返回false。
                 else if (!re)
@@ -256,9 +258,11 @@ namespace ImagequalityEngine
                         locker.Set();
                     }); // CompletedWriteSingleScanner
             _serverProxy.SendRequestReadData(writeData);
-            // On timeout nothing is logged, data stays all zeros, and res stays true. The caller
-            // then gets zero coefficients reported as success.
-            locker.WaitOne(2000, false);
+            // A timeout returns false with da all zeros, before a late reply can fill data.
+            if (!locker.WaitOne(2000, false))
+            {
+                return false;
+            }
 
             // The reply must hold at least lenth bytes, or Array.Copy throws. Any extra bytes
             // beyond lenth are dropped.
@@ -333,6 +337,7 @@ namespace ImagequalityEngine
                 if (!waitForMoudelInfo.WaitOne(2000, false))
                 {
                     SystemLogCtrl.Info("灰度打图或上传系数超时！");
+                    return false;
                 }
                 //如果中间某个端口出错，那直接返回false。
                 else if (!re)
@@ -505,6 +510,12 @@ namespace ImagequalityEngine
             }
 
             int mode_num = keys.Count;
+            // The 256-byte block holds six 32-byte gamut slots before the header at 192, so a file
+            // with more than six targets aborts the upload before anything is sent.
+            if (mode_num > 6)
+            {
+                return false;
+            }
 
             var byteEntry = new byte[64];
             // The mode count is the number of target gamuts read from the file, not counting
@@ -669,28 +680,24 @@ namespace ImagequalityEngine
             AutoResetEvent waitForMoudelInfo = new AutoResetEvent(false);
             for (int i = 0; i < screenPorts.Count; i++)
             {
-                // Only the last port gets a completion handler and a wait. Earlier ports are sent
-                // without waiting, so the result reflects the last port alone.
-                CompletePackageRequestEventHandler rd = null;
-                if (i == screenPorts.Count - 1)
-                {
-                    rd = new CompletePackageRequestEventHandler((sender, e) =>
+                // Every port gets a completion handler and is waited on in turn, so a port that
+                // fails or does not answer in time ends the upload with false.
+                var rd = new CompletePackageRequestEventHandler((sender, e) =>
+                    {
+                        if (e.Request.PackResult != PackageResults.Successful ||
+                            e.Request.CommResult != CommResults.Successful ||
+                            e.Request.AckCode != 0)
                         {
-                            if (e.Request.PackResult != PackageResults.Successful ||
-                                e.Request.CommResult != CommResults.Successful ||
-                                e.Request.AckCode != 0)
-                            {
-                                exceptionInfo = GetLanguageInfo("ColorManageCoefFild", "色彩管理系数上传失败");
-                                re = false;
-                                SystemLogCtrl.Info(string.Format("ImagequalityEdit >> SetGrayScaleState >> 色彩管理上传系数 Faild!!!!!e.Request.PackResult：{0}, e.Request.CommResult:{1}, e.Request.AckCode:{2}", e.Request.PackResult, e.Request.CommResult, e.Request.AckCode));
-                            }
-                            else
-                            {
-                                re = true;
-                            }
-                            waitForMoudelInfo.Set();
-                        });
-                }
+                            exceptionInfo = GetLanguageInfo("ColorManageCoefFild", "色彩管理系数上传失败");
+                            re = false;
+                            SystemLogCtrl.Info(string.Format("ImagequalityEdit >> SetGrayScaleState >> 色彩管理上传系数 Faild!!!!!e.Request.PackResult：{0}, e.Request.CommResult:{1}, e.Request.AckCode:{2}", e.Request.PackResult, e.Request.CommResult, e.Request.AckCode));
+                        }
+                        else
+                        {
+                            re = true;
+                        }
+                        waitForMoudelInfo.Set();
+                    });
                 var writeData = TGProtocolParser.SetScanner_ColorManageCoefData(
                 _selectedPortName,
                 screenPorts[i].SenderIndex,  // Sender
@@ -703,10 +710,9 @@ namespace ImagequalityEngine
                null,
                     rd); // CompletedWriteSingleScanner
                 _serverProxy.SendRequestWriteData(writeData);
-                if (i == screenPorts.Count - 1)
+                if (!waitForMoudelInfo.WaitOne(2000, false) || !re)
                 {
-                    // On a 2000 ms timeout, re stays true and the method reports success.
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    return false;
                 }
             }
             return re;

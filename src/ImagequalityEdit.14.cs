@@ -43,32 +43,26 @@ namespace ImagequalityEngine
             AutoResetEvent waitForMoudelInfo = new AutoResetEvent(false);
             for (int i = 0; i < ScreenInfo.Count; i++)
             {
-                CompletePackageRequestEventHandler comHandler = null;
-                // Only the last port gets a completion handler, so the result and the wait reflect
-                // just that port's acknowledgement; the earlier ports are sent without any check.
-                if (i == ScreenInfo.Count - 1)
+                // Every port gets a completion handler and is waited on in turn; a port that fails
+                // or does not answer within 2000 ms ends the write with false.
+                CompletePackageRequestEventHandler comHandler = (object sender, CompletePackageRequestEventArgs e) =>
                 {
-                    comHandler = (object sender, CompletePackageRequestEventArgs e) =>
+                    if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != (byte)AckCode.ACK)
                     {
-                        if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != (byte)AckCode.ACK)
-                        {
-                            res = false;
-                            SystemLogCtrl.Info($"ImagequalityEdit >> SetMagnitudes >> 精细灰度权重下发失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
-                        }
-                        else res = true;
-                        waitForMoudelInfo.Set();
-                    };
-                }
+                        res = false;
+                        SystemLogCtrl.Info($"ImagequalityEdit >> SetMagnitudes >> 精细灰度权重下发失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
+                    }
+                    else res = true;
+                    waitForMoudelInfo.Set();
+                };
                 PackageRequestWriteData req = TGProtocolParser.SetMagnitudes(_selectedPortName, ScreenInfo[i].SenderIndex,
                         ScreenInfo[i].PortIndex, SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
                         CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "SetGrayScaleState",
                         false, data, null, comHandler);
                 _serverProxy.SendRequestWriteData(req);
-                if (i == ScreenInfo.Count - 1)
+                if (!waitForMoudelInfo.WaitOne(2000, false) || !res)
                 {
-                    // If no reply arrives within 2000 ms, the wait gives up and res keeps its last
-                    // value, which is true unless the handler set it to false.
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    return false;
                 }
             }
             return res;
@@ -105,9 +99,12 @@ namespace ImagequalityEngine
                                   locker.Set();
                               });
             _serverProxy.SendRequestReadData(req);
-            // If the reply is slower than 2000 ms, the copy below still runs on the zero-filled
-            // buffer while res stays true.
-            locker.WaitOne(2000, false);
+            // A reply slower than 2000 ms returns false with da all zeros, before a late reply can
+            // fill data.
+            if (!locker.WaitOne(2000, false))
+            {
+                return false;
+            }
             // On a successful reply, the copy throws when Data is null or shorter than lenth; with
             // the default of 9, the reply must carry at least 9 bytes.
             Array.Copy(data, 0, da, 0, lenth);
@@ -221,28 +218,24 @@ namespace ImagequalityEngine
             }
             for (int i = 0; i < ScreenInfo.Count; i++)
             {
-                CompletePackageRequestEventHandler comHandler = null;
-                if (i == ScreenInfo.Count - 1)
+                CompletePackageRequestEventHandler comHandler = (object sender, CompletePackageRequestEventArgs e) =>
                 {
-                    comHandler = (object sender, CompletePackageRequestEventArgs e) =>
+                    if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != (byte)AckCode.ACK)
                     {
-                        if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != (byte)AckCode.ACK)
-                        {
-                            res = false;
-                            SystemLogCtrl.Info($"ImagequalityEdit >> SetGrayCoeffSwitchStatue >> 精细灰度开关设置失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
-                        }
-                        else res = true;
-                        waitForMoudelInfo.Set();
-                    };
-                }
+                        res = false;
+                        SystemLogCtrl.Info($"ImagequalityEdit >> SetGrayCoeffSwitchStatue >> 精细灰度开关设置失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
+                    }
+                    else res = true;
+                    waitForMoudelInfo.Set();
+                };
                 PackageRequestWriteData req = TGProtocolParser.SetGrayCoefficientEN(_selectedPortName, ScreenInfo[i].SenderIndex,
                         ScreenInfo[i].PortIndex, SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
                         CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "SetGrayScaleState",
                         isopenbyte, false, null, comHandler);
                 _serverProxy.SendRequestWriteData(req);
-                if (i == ScreenInfo.Count - 1)
+                if (!waitForMoudelInfo.WaitOne(2000, false) || !res)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    return false;
                 }
             }
             return res;
@@ -289,8 +282,8 @@ namespace ImagequalityEngine
         }
 
         /// <summary>
-        /// Sets the 18-bit enable flag on every port; only the last port's acknowledgement decides
-        /// the result.
+        /// Sets the 18-bit enable flag on every port; each port's acknowledgement is waited on in
+        /// turn, and the first that fails or times out decides the result.
         /// </summary>
         private bool Set18bitSwitchStatue(bool enable)
         {
@@ -312,30 +305,26 @@ namespace ImagequalityEngine
             AutoResetEvent waitForMoudelInfo = new AutoResetEvent(false);
             for (int i = 0; i < ScreenInfo.Count; i++)
             {
-                CompletePackageRequestEventHandler comHandler = null;
-                if (i == ScreenInfo.Count - 1)
+                CompletePackageRequestEventHandler comHandler = (object sender, CompletePackageRequestEventArgs e) =>
                 {
-                    comHandler = (object sender, CompletePackageRequestEventArgs e) =>
+                    if (e.Request.PackResult != PackageResults.Success ||
+                        e.Request.CommResult != CommResults.Success ||
+                        e.Request.AckCode != (byte)AckCode.ACK)
                     {
-                        if (e.Request.PackResult != PackageResults.Success ||
-                            e.Request.CommResult != CommResults.Success ||
-                            e.Request.AckCode != (byte)AckCode.ACK)
-                        {
-                            res = false;
-                            SystemLogCtrl.Info($"ImagequalityEditFunction >> SetXbitSwitchStatue >> 设置xbit开关状态失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
-                        }
-                        else res = true;
-                        waitForMoudelInfo.Set();
-                    };
-                }
+                        res = false;
+                        SystemLogCtrl.Info($"ImagequalityEditFunction >> SetXbitSwitchStatue >> 设置xbit开关状态失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
+                    }
+                    else res = true;
+                    waitForMoudelInfo.Set();
+                };
                 PackageRequestWriteData req = TGProtocolParser.SetScanner18BitEnable(_selectedPortName, ScreenInfo[i].SenderIndex,
                         ScreenInfo[i].PortIndex, SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
                         CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "",
                         false, enable, null, comHandler);
                 _serverProxy.SendRequestWriteData(req);
-                if (i == ScreenInfo.Count - 1)
+                if (!waitForMoudelInfo.WaitOne(2000, false) || !res)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    return false;
                 }
             }
             return res;
@@ -365,22 +354,18 @@ namespace ImagequalityEngine
             AutoResetEvent waitForMoudelInfo = new AutoResetEvent(false);
             for (int i = 0; i < ScreenInfo.Count; i++)
             {
-                CompletePackageRequestEventHandler comHandler = null;
-                if (i == ScreenInfo.Count - 1)
+                CompletePackageRequestEventHandler comHandler = (object sender, CompletePackageRequestEventArgs e) =>
                 {
-                    comHandler = (object sender, CompletePackageRequestEventArgs e) =>
+                    if (e.Request.PackResult != PackageResults.Success ||
+                        e.Request.CommResult != CommResults.Success ||
+                        e.Request.AckCode != (byte)AckCode.ACK)
                     {
-                        if (e.Request.PackResult != PackageResults.Success ||
-                            e.Request.CommResult != CommResults.Success ||
-                            e.Request.AckCode != (byte)AckCode.ACK)
-                        {
-                            res = false;
-                            SystemLogCtrl.Info($"ImagequalityEditFunction >> SetXbitSwitchStatue >> 设置xbit开关状态失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
-                        }
-                        else res = true;
-                        waitForMoudelInfo.Set();
-                    };
-                }
+                        res = false;
+                        SystemLogCtrl.Info($"ImagequalityEditFunction >> SetXbitSwitchStatue >> 设置xbit开关状态失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
+                    }
+                    else res = true;
+                    waitForMoudelInfo.Set();
+                };
 
                 // The scan-board properties are copied into a fresh object before the capability
                 // update, so the update runs on the copy rather than on _lastInfoList.ScanBdProp.
@@ -426,9 +411,9 @@ namespace ImagequalityEngine
                         CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "",
                         false, data, null, comHandler);
                 _serverProxy.SendRequestWriteData(req);
-                if (i == ScreenInfo.Count - 1)
+                if (!waitForMoudelInfo.WaitOne(2000, false) || !res)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    return false;
                 }
             }
             return res;
@@ -476,8 +461,8 @@ namespace ImagequalityEngine
         }
 
         /// <summary>
-        /// Broadcasts the extended-bit data bytes to every port; as with the other setters, only
-        /// the last port's reply is checked.
+        /// Broadcasts the extended-bit data bytes to every port; as with the other setters, each
+        /// port's reply is checked in turn.
         /// </summary>
         private bool SetScannerxBit1d8(byte[] data)
         {
@@ -495,30 +480,26 @@ namespace ImagequalityEngine
             AutoResetEvent waitForMoudelInfo = new AutoResetEvent(false);
             for (int i = 0; i < ScreenInfo.Count; i++)
             {
-                CompletePackageRequestEventHandler comHandler = null;
-                if (i == ScreenInfo.Count - 1)
+                CompletePackageRequestEventHandler comHandler = (object sender, CompletePackageRequestEventArgs e) =>
                 {
-                    comHandler = (object sender, CompletePackageRequestEventArgs e) =>
+                    if (e.Request.PackResult != PackageResults.Success ||
+                        e.Request.CommResult != CommResults.Success ||
+                        e.Request.AckCode != (byte)AckCode.ACK)
                     {
-                        if (e.Request.PackResult != PackageResults.Success ||
-                            e.Request.CommResult != CommResults.Success ||
-                            e.Request.AckCode != (byte)AckCode.ACK)
-                        {
-                            res = false;
-                            SystemLogCtrl.Info($"ImagequalityEditFunction >> SetScannerxBit1d7 >> 设置xbit开关状态失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
-                        }
-                        else res = true;
-                        waitForMoudelInfo.Set();
-                    };
-                }
+                        res = false;
+                        SystemLogCtrl.Info($"ImagequalityEditFunction >> SetScannerxBit1d7 >> 设置xbit开关状态失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
+                    }
+                    else res = true;
+                    waitForMoudelInfo.Set();
+                };
                 PackageRequestWriteData req = TGProtocolParser.SetScannerxBit1d8(_selectedPortName, ScreenInfo[i].SenderIndex,
                         ScreenInfo[i].PortIndex, SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
                         CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "",
                         false, data, null, comHandler);
                 _serverProxy.SendRequestWriteData(req);
-                if (i == ScreenInfo.Count - 1)
+                if (!waitForMoudelInfo.WaitOne(2000, false) || !res)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    return false;
                 }
             }
             return res;

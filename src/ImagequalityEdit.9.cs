@@ -540,9 +540,10 @@ namespace ImagequalityEngine
                             }
                             locker.Set();
                         });
-                    // Unlike the other chip branches, this request is not waited on, so the
-                    // special registers may be parsed after the method has returned.
+                    // As in the other chip branches, the reply is waited on for up to 1500 ms, so
+                    // the special registers are parsed before the method returns.
                     this._serverProxy.SendRequestReadData(readReq);
+                    locker.WaitOne(1500);
                 }
                 else if (_lastInfoList.ScanBdProp.StandardLedModuleProp.DriverChipType == ChipType.Chip_ICND2200)
                 {

@@ -84,6 +84,60 @@ namespace ImagequalityEngine.Tests
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 }, _host.Card(TGRegister.Magnitudes, 9));
         }
 
+        /// <summary>
+        /// A coefficient package holding only a colour-management file with the given number of targets.
+        /// </summary>
+        private static string NiccPackage(int targets)
+        {
+            string gamuts = string.Join(",", Enumerable.Range(0, targets).Select(i =>
+                "\"T" + i + "\":{\"index\":" + i + ",\"Standard\":{\"COEF\":\"[4096,0,0,0,4096,0,0,0,4096]\"}}"));
+            byte[] nicc = System.Text.Encoding.UTF8.GetBytes("{\"Screen Info\":{\"RLum\":\"180\",\"GLum\":\"610\",\"BLum\":\"90\"},"
+                + "\"TargetColorGamnut\":{" + gamuts + "},\"LEDColorGamnut\":{\"redPoint\":{\"lum\":180,\"x\":0.69,\"y\":0.305}}}");
+            string package = Path.Combine(Path.GetTempPath(), "iqe-nicc-" + targets + ".vglc");
+            using (ZipOutputStream zip = new ZipOutputStream(File.Create(package)))
+            {
+                zip.PutNextEntry(new ZipEntry("screen.nicc"));
+                zip.Write(nicc, 0, nicc.Length);
+            }
+            return "{\"cmd\":10,\"data\":\"" + package + "\"}";
+        }
+
+        [Fact]
+        public void ColourManagementPackageIsRefusedWhenItCannotBeWritten()
+        {
+            byte[] saved = _host.Card(TGRegister.ColorManageCoef + 0x1000, 256);
+            try
+            {
+                Ok(NiccPackage(2));
+                Assert.Equal(2, _host.Card(TGRegister.ColorManageCoef + 0x1000, 256, 0, 1, 1)[192]);
+                Assert.Equal(1, (int)_host.Send(NiccPackage(7))["error"]);
+                _host.Proxy.ReplyDelay = 2500;
+                Assert.Equal(1, (int)_host.Send(NiccPackage(2))["error"]);
+            }
+            finally
+            {
+                _host.Proxy.ReplyDelay = 0;
+                _host.Proxy.SendRequestWriteData(TGProtocolParser.SetScanner_ColorManageCoefData(Program.CommPort, 0, SystemAddress.PORT_BROADCAST_ADDRESS,
+                    SystemAddress.SCANBOARD_BROADCAST_ADDRESS, 0, "", false, saved, null, null));
+                _host.SelectScreen(1);
+                _host.SelectScreen(0);
+            }
+        }
+
+        [Fact]
+        public void GreyPatternTheCardsDoNotAnswerInTimeReportsError()
+        {
+            _host.Proxy.ReplyDelay = 2500;
+            try
+            {
+                Assert.Equal(1, (int)_host.Send("{\"cmd\":7,\"data\":{\"rgbMode\":\"3\",\"gray\":\"128\"}}")["error"]);
+            }
+            finally
+            {
+                _host.Proxy.ReplyDelay = 0;
+            }
+        }
+
         [Fact]
         public void GreyCoefficientsWrittenAreReadBack()
         {
