@@ -43,26 +43,34 @@ namespace ImagequalityEngine
             AutoResetEvent waitForMoudelInfo = new AutoResetEvent(false);
             for (int i = 0; i < ScreenInfo.Count; i++)
             {
-                // Every port gets a completion handler and is waited on in turn; a port that fails
-                // or does not answer within 2000 ms ends the write with false.
-                CompletePackageRequestEventHandler comHandler = (object sender, CompletePackageRequestEventArgs e) =>
+                CompletePackageRequestEventHandler comHandler = null;
+                // Only the last port gets a completion handler, so the result and the wait reflect
+                // just that port's acknowledgement; the earlier ports are sent without any check.
+                if (i == ScreenInfo.Count - 1)
                 {
-                    if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != (byte)AckCode.ACK)
+                    comHandler = (object sender, CompletePackageRequestEventArgs e) =>
                     {
-                        res = false;
-                        SystemLogCtrl.Info($"ImagequalityEdit >> SetMagnitudes >> 精细灰度权重下发失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
-                    }
-                    else res = true;
-                    waitForMoudelInfo.Set();
-                };
+                        if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != (byte)AckCode.ACK)
+                        {
+                            res = false;
+                            SystemLogCtrl.Info($"ImagequalityEdit >> SetMagnitudes >> 精细灰度权重下发失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
+                        }
+                        else res = true;
+                        waitForMoudelInfo.Set();
+                    };
+                }
                 PackageRequestWriteData req = TGProtocolParser.SetMagnitudes(_selectedPortName, ScreenInfo[i].SenderIndex,
                         ScreenInfo[i].PortIndex, SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
                         CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "SetGrayScaleState",
                         false, data, null, comHandler);
                 _serverProxy.SendRequestWriteData(req);
-                if (!waitForMoudelInfo.WaitOne(2000, false) || !res)
+                if (i == ScreenInfo.Count - 1)
                 {
-                    return false;
+                    // A reply that does not come within 2000 ms ends the write with false.
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
             }
             return res;
@@ -218,24 +226,32 @@ namespace ImagequalityEngine
             }
             for (int i = 0; i < ScreenInfo.Count; i++)
             {
-                CompletePackageRequestEventHandler comHandler = (object sender, CompletePackageRequestEventArgs e) =>
+                CompletePackageRequestEventHandler comHandler = null;
+                if (i == ScreenInfo.Count - 1)
                 {
-                    if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != (byte)AckCode.ACK)
+                    comHandler = (object sender, CompletePackageRequestEventArgs e) =>
                     {
-                        res = false;
-                        SystemLogCtrl.Info($"ImagequalityEdit >> SetGrayCoeffSwitchStatue >> 精细灰度开关设置失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
-                    }
-                    else res = true;
-                    waitForMoudelInfo.Set();
-                };
+                        if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != (byte)AckCode.ACK)
+                        {
+                            res = false;
+                            SystemLogCtrl.Info($"ImagequalityEdit >> SetGrayCoeffSwitchStatue >> 精细灰度开关设置失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
+                        }
+                        else res = true;
+                        waitForMoudelInfo.Set();
+                    };
+                }
                 PackageRequestWriteData req = TGProtocolParser.SetGrayCoefficientEN(_selectedPortName, ScreenInfo[i].SenderIndex,
                         ScreenInfo[i].PortIndex, SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
                         CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "SetGrayScaleState",
                         isopenbyte, false, null, comHandler);
                 _serverProxy.SendRequestWriteData(req);
-                if (!waitForMoudelInfo.WaitOne(2000, false) || !res)
+                if (i == ScreenInfo.Count - 1)
                 {
-                    return false;
+                    // A reply that does not come within 2000 ms ends the write with false.
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
             }
             return res;
@@ -282,8 +298,8 @@ namespace ImagequalityEngine
         }
 
         /// <summary>
-        /// Sets the 18-bit enable flag on every port; each port's acknowledgement is waited on in
-        /// turn, and the first that fails or times out decides the result.
+        /// Sets the 18-bit enable flag on every port; only the last port's acknowledgement decides
+        /// the result.
         /// </summary>
         private bool Set18bitSwitchStatue(bool enable)
         {
@@ -305,26 +321,34 @@ namespace ImagequalityEngine
             AutoResetEvent waitForMoudelInfo = new AutoResetEvent(false);
             for (int i = 0; i < ScreenInfo.Count; i++)
             {
-                CompletePackageRequestEventHandler comHandler = (object sender, CompletePackageRequestEventArgs e) =>
+                CompletePackageRequestEventHandler comHandler = null;
+                if (i == ScreenInfo.Count - 1)
                 {
-                    if (e.Request.PackResult != PackageResults.Success ||
-                        e.Request.CommResult != CommResults.Success ||
-                        e.Request.AckCode != (byte)AckCode.ACK)
+                    comHandler = (object sender, CompletePackageRequestEventArgs e) =>
                     {
-                        res = false;
-                        SystemLogCtrl.Info($"ImagequalityEditFunction >> SetXbitSwitchStatue >> 设置xbit开关状态失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
-                    }
-                    else res = true;
-                    waitForMoudelInfo.Set();
-                };
+                        if (e.Request.PackResult != PackageResults.Success ||
+                            e.Request.CommResult != CommResults.Success ||
+                            e.Request.AckCode != (byte)AckCode.ACK)
+                        {
+                            res = false;
+                            SystemLogCtrl.Info($"ImagequalityEditFunction >> SetXbitSwitchStatue >> 设置xbit开关状态失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
+                        }
+                        else res = true;
+                        waitForMoudelInfo.Set();
+                    };
+                }
                 PackageRequestWriteData req = TGProtocolParser.SetScanner18BitEnable(_selectedPortName, ScreenInfo[i].SenderIndex,
                         ScreenInfo[i].PortIndex, SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
                         CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "",
                         false, enable, null, comHandler);
                 _serverProxy.SendRequestWriteData(req);
-                if (!waitForMoudelInfo.WaitOne(2000, false) || !res)
+                if (i == ScreenInfo.Count - 1)
                 {
-                    return false;
+                    // A reply that does not come within 2000 ms ends the write with false.
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
             }
             return res;
@@ -354,18 +378,22 @@ namespace ImagequalityEngine
             AutoResetEvent waitForMoudelInfo = new AutoResetEvent(false);
             for (int i = 0; i < ScreenInfo.Count; i++)
             {
-                CompletePackageRequestEventHandler comHandler = (object sender, CompletePackageRequestEventArgs e) =>
+                CompletePackageRequestEventHandler comHandler = null;
+                if (i == ScreenInfo.Count - 1)
                 {
-                    if (e.Request.PackResult != PackageResults.Success ||
-                        e.Request.CommResult != CommResults.Success ||
-                        e.Request.AckCode != (byte)AckCode.ACK)
+                    comHandler = (object sender, CompletePackageRequestEventArgs e) =>
                     {
-                        res = false;
-                        SystemLogCtrl.Info($"ImagequalityEditFunction >> SetXbitSwitchStatue >> 设置xbit开关状态失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
-                    }
-                    else res = true;
-                    waitForMoudelInfo.Set();
-                };
+                        if (e.Request.PackResult != PackageResults.Success ||
+                            e.Request.CommResult != CommResults.Success ||
+                            e.Request.AckCode != (byte)AckCode.ACK)
+                        {
+                            res = false;
+                            SystemLogCtrl.Info($"ImagequalityEditFunction >> SetXbitSwitchStatue >> 设置xbit开关状态失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
+                        }
+                        else res = true;
+                        waitForMoudelInfo.Set();
+                    };
+                }
 
                 // The scan-board properties are copied into a fresh object before the capability
                 // update, so the update runs on the copy rather than on _lastInfoList.ScanBdProp.
@@ -411,9 +439,13 @@ namespace ImagequalityEngine
                         CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "",
                         false, data, null, comHandler);
                 _serverProxy.SendRequestWriteData(req);
-                if (!waitForMoudelInfo.WaitOne(2000, false) || !res)
+                if (i == ScreenInfo.Count - 1)
                 {
-                    return false;
+                    // A reply that does not come within 2000 ms ends the write with false.
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
             }
             return res;
@@ -461,8 +493,8 @@ namespace ImagequalityEngine
         }
 
         /// <summary>
-        /// Broadcasts the extended-bit data bytes to every port; as with the other setters, each
-        /// port's reply is checked in turn.
+        /// Broadcasts the extended-bit data bytes to every port; as with the other setters, only
+        /// the last port's reply is checked.
         /// </summary>
         private bool SetScannerxBit1d8(byte[] data)
         {
@@ -480,26 +512,34 @@ namespace ImagequalityEngine
             AutoResetEvent waitForMoudelInfo = new AutoResetEvent(false);
             for (int i = 0; i < ScreenInfo.Count; i++)
             {
-                CompletePackageRequestEventHandler comHandler = (object sender, CompletePackageRequestEventArgs e) =>
+                CompletePackageRequestEventHandler comHandler = null;
+                if (i == ScreenInfo.Count - 1)
                 {
-                    if (e.Request.PackResult != PackageResults.Success ||
-                        e.Request.CommResult != CommResults.Success ||
-                        e.Request.AckCode != (byte)AckCode.ACK)
+                    comHandler = (object sender, CompletePackageRequestEventArgs e) =>
                     {
-                        res = false;
-                        SystemLogCtrl.Info($"ImagequalityEditFunction >> SetScannerxBit1d7 >> 设置xbit开关状态失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
-                    }
-                    else res = true;
-                    waitForMoudelInfo.Set();
-                };
+                        if (e.Request.PackResult != PackageResults.Success ||
+                            e.Request.CommResult != CommResults.Success ||
+                            e.Request.AckCode != (byte)AckCode.ACK)
+                        {
+                            res = false;
+                            SystemLogCtrl.Info($"ImagequalityEditFunction >> SetScannerxBit1d7 >> 设置xbit开关状态失败 Faild!!!!!e.Request.PackResult：{e.Request.PackResult}, e.Request.CommResult:{e.Request.CommResult}, e.Request.AckCode:{e.Request.AckCode}");
+                        }
+                        else res = true;
+                        waitForMoudelInfo.Set();
+                    };
+                }
                 PackageRequestWriteData req = TGProtocolParser.SetScannerxBit1d8(_selectedPortName, ScreenInfo[i].SenderIndex,
                         ScreenInfo[i].PortIndex, SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
                         CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "",
                         false, data, null, comHandler);
                 _serverProxy.SendRequestWriteData(req);
-                if (!waitForMoudelInfo.WaitOne(2000, false) || !res)
+                if (i == ScreenInfo.Count - 1)
                 {
-                    return false;
+                    // A reply that does not come within 2000 ms ends the write with false.
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
             }
             return res;
