@@ -66,9 +66,11 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(req);
                 if (i == ScreenInfo.Count - 1)
                 {
-                    // If no reply arrives within 2000 ms, the wait gives up and res keeps its last
-                    // value, which is true unless the handler set it to false.
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    // A reply that does not come within 2000 ms ends the write with false.
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
             }
             return res;
@@ -105,9 +107,12 @@ namespace ImagequalityEngine
                                   locker.Set();
                               });
             _serverProxy.SendRequestReadData(req);
-            // If the reply is slower than 2000 ms, the copy below still runs on the zero-filled
-            // buffer while res stays true.
-            locker.WaitOne(2000, false);
+            // A reply slower than 2000 ms returns false with da all zeros, before a late reply can
+            // fill data.
+            if (!locker.WaitOne(2000, false))
+            {
+                return false;
+            }
             // On a successful reply, the copy throws when Data is null or shorter than lenth; with
             // the default of 9, the reply must carry at least 9 bytes.
             Array.Copy(data, 0, da, 0, lenth);
@@ -242,7 +247,11 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(req);
                 if (i == ScreenInfo.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    // A reply that does not come within 2000 ms ends the write with false.
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
             }
             return res;
@@ -335,7 +344,11 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(req);
                 if (i == ScreenInfo.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    // A reply that does not come within 2000 ms ends the write with false.
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
             }
             return res;
@@ -428,7 +441,11 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(req);
                 if (i == ScreenInfo.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    // A reply that does not come within 2000 ms ends the write with false.
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
             }
             return res;
@@ -518,7 +535,11 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(req);
                 if (i == ScreenInfo.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    // A reply that does not come within 2000 ms ends the write with false.
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
             }
             return res;
