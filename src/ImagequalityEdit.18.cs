@@ -185,10 +185,9 @@ namespace ImagequalityEngine
             }
 
             byte[] byData = Encoding.UTF8.GetBytes(str);
-            // The prefix holds the character count, not the byte count. They differ for non-ASCII
-            // text; for example, "色" is 1 character but 3 UTF-8 bytes, so the payload is 3 bytes
-            // long while the prefix says 01 00 00 00.
-            int length = str.Length;
+            // The prefix holds the UTF-8 byte count, not the character count; for example, "色" is
+            // 1 character but 3 UTF-8 bytes, so the prefix says 03 00 00 00.
+            int length = byData.Length;
 
             byte[] inbytes = new byte[byData.Length + 4];
             inbytes[0] = (byte)length;

@@ -151,6 +151,8 @@ namespace ImagequalityEngine
                     // Background threads do not keep the process alive once the main thread ends.
                     threadReceive1.IsBackground = true;
                     threadReceive1.Start(socketListen);
+                    // stopService aborts the receive thread of the latest client.
+                    threadReceive = threadReceive1;
                 }
                 catch (Exception ex)
                 {
@@ -176,23 +178,22 @@ namespace ImagequalityEngine
             Socket sokConnection = sokConnectionparn as Socket;
             while (true)
             {
-                // Each Receive is treated as one whole message of at most 1 MiB; a message split
-                // across reads or joined with the next is not reassembled.
+                // One message of at most 1 MiB, its 4-byte header included.
                 byte[] bytesToRecieve = new byte[1024 * 1024];
                 //获取发送过来的消息  
                 int receiveCount = -1;
                 try
                 {
 
-                    // Blocks until data arrives; a return of 0 means the client closed the
-                    // connection.
-                    receiveCount = sokConnection.Receive(bytesToRecieve);
+                    // Reads exactly one message, however TCP splits or joins them: the 4-byte
+                    // little-endian header (the UTF-8 byte count of the JSON), then that many
+                    // bytes. 0 means the client closed the connection.
+                    receiveCount = ReceiveFull(sokConnection, bytesToRecieve, 0, 4) < 4 ? 0
+                        : 4 + ReceiveFull(sokConnection, bytesToRecieve, 4, BitConverter.ToInt32(bytesToRecieve, 0));
 
                     if (receiveCount > 0)
                     {
-                        // The first 4 bytes are a header and are skipped. A read shorter than 4
-                        // bytes makes the array size negative, which throws and ends this
-                        // connection.
+                        // The first 4 bytes are the length header and are skipped.
                         byte[] tmp = new byte[receiveCount - 4];
                         Array.Copy(bytesToRecieve, 4, tmp, 0, tmp.Length);
                         // Trailing NUL and newline characters are trimmed before JSON parsing.
@@ -253,7 +254,26 @@ namespace ImagequalityEngine
                     break;
                 }
             }
+            sokConnection.Close();
+        }
 
+        /// <summary>
+        /// Receives until count bytes are in buffer from offset on, or the client closes; returns
+        /// the number of bytes received.
+        /// </summary>
+        int ReceiveFull(Socket socket, byte[] buffer, int offset, int count)
+        {
+            int received = 0;
+            while (received < count)
+            {
+                int n = socket.Receive(buffer, offset + received, count - received, SocketFlags.None);
+                if (n == 0)
+                {
+                    break;
+                }
+                received += n;
+            }
+            return received;
         }
 
         string[] ReadAddress()

@@ -13,14 +13,12 @@
  *    server's own default). The ip part is printed but not used.
  * 3. Connects to 127.0.0.1:port (always loopback).
  * 4. For each line of standard input (trailing CR/LF removed, empty lines skipped) sends one
- *    frame in a single send(): 4 zero header bytes + the line's bytes (a JSON command such as
- *    {"cmd":30}). The server reads each receive as one whole message, so frames are spaced by
- *    IQE_SEND_GAP_MS milliseconds (default 200) to keep them from coalescing.
- * 5. A reader thread prints every reply frame: a 4-byte little-endian length, then UTF-8 JSON.
- *    The server's length is the string's UTF-16 code unit count, not its byte count, so the
- *    reader takes UTF-8 characters until that many UTF-16 units are complete (the same as the
- *    byte count for ASCII). Each reply is printed on its own line as "reply: <json>" and stdout
- *    is flushed.
+ *    frame in a single send(): a 4-byte little-endian header holding the line's byte count +
+ *    the line's bytes (a JSON command such as {"cmd":30}). Frames are spaced by
+ *    IQE_SEND_GAP_MS milliseconds (default 200).
+ * 5. A reader thread prints every reply frame: a 4-byte little-endian length (the UTF-8 byte
+ *    count), then that many bytes of UTF-8 JSON. Each reply is printed on its own line as
+ *    "reply: <json>" and stdout is flushed.
  * 6. After standard input ends it stays connected and keeps printing replies until it is killed
  *    or the server closes the connection (then it prints that and exits with status 0).
  * Diagnostics go to stdout prefixed "QualityAdjust:"; exit status 1 when it cannot connect.
@@ -77,46 +75,22 @@ static int read_full(int fd, void *buf, size_t n)
     return 0;
 }
 
-/* Number of bytes of a UTF-8 sequence from its lead byte, and its UTF-16 unit count. */
-static void utf8_lead(unsigned char c, int *bytes, int *units)
-{
-    if (c < 0x80) { *bytes = 1; *units = 1; }
-    else if ((c & 0xE0) == 0xC0) { *bytes = 2; *units = 1; }
-    else if ((c & 0xF0) == 0xE0) { *bytes = 3; *units = 1; }
-    else if ((c & 0xF8) == 0xF0) { *bytes = 4; *units = 2; }
-    else { *bytes = 1; *units = 1; } /* stray byte: count it as one unit */
-}
-
 static void *reader(void *arg)
 {
     int fd = *(int *)arg;
     for (;;) {
         unsigned char hdr[4];
         if (read_full(fd, hdr, 4) != 0) break;
-        unsigned long units_wanted = (unsigned long)hdr[0] | ((unsigned long)hdr[1] << 8) |
-                                     ((unsigned long)hdr[2] << 16) | ((unsigned long)hdr[3] << 24);
-        if (units_wanted > 64UL * 1024 * 1024) {
-            say("reply length %lu is not plausible, stopping", units_wanted);
+        unsigned long len = (unsigned long)hdr[0] | ((unsigned long)hdr[1] << 8) |
+                            ((unsigned long)hdr[2] << 16) | ((unsigned long)hdr[3] << 24);
+        if (len > 64UL * 1024 * 1024) {
+            say("reply length %lu is not plausible, stopping", len);
             break;
         }
-        size_t cap = units_wanted * 4 + 1, len = 0;
-        char *text = malloc(cap);
+        char *text = malloc(len + 1);
         if (!text) break;
-        unsigned long units = 0;
-        int ok = 1;
-        while (units < units_wanted) {
-            unsigned char lead;
-            int nbytes, nunits;
-            if (read_full(fd, &lead, 1) != 0) { ok = 0; break; }
-            utf8_lead(lead, &nbytes, &nunits);
-            text[len++] = (char)lead;
-            if (nbytes > 1) {
-                if (read_full(fd, text + len, (size_t)nbytes - 1) != 0) { ok = 0; break; }
-                len += (size_t)nbytes - 1;
-            }
-            units += (unsigned long)nunits;
-        }
-        text[len] = '\0';
+        int ok = read_full(fd, text, len) == 0;
+        text[ok ? len : 0] = '\0';
         pthread_mutex_lock(&out_lock);
         printf("reply: %s\n", text);
         fflush(stdout);
@@ -221,7 +195,10 @@ int main(int argc, char **argv)
         if (n == 0) continue;
         unsigned char *frame = malloc((size_t)n + 4);
         if (!frame) break;
-        memset(frame, 0, 4);
+        frame[0] = (unsigned char)n;
+        frame[1] = (unsigned char)(n >> 8);
+        frame[2] = (unsigned char)(n >> 16);
+        frame[3] = (unsigned char)(n >> 24);
         memcpy(frame + 4, line, (size_t)n);
         size_t off = 0, total = (size_t)n + 4;
         while (off < total) {

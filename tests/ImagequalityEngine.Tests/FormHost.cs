@@ -159,26 +159,16 @@ namespace ImagequalityEngine.Tests
                 _tool.Connect(IPAddress.Loopback, Port);
             }
             TcpServerTests.Send(_tool, json);
-            return ReadReply();
+            return ReadReply(_tool);
         }
 
         /// <summary>
-        /// Reads one reply frame: 4-byte little-endian length in characters, then UTF-8 JSON.
+        /// Reads one reply frame: 4-byte little-endian length in UTF-8 bytes, then the JSON.
         /// </summary>
-        public JObject ReadReply()
+        public static JObject ReadReply(Socket tool)
         {
-            byte[] header = Receive(4);
-            int length = BitConverter.ToInt32(header, 0);
-            StringBuilder text = new StringBuilder();
-            Decoder decoder = Encoding.UTF8.GetDecoder();
-            while (text.Length < length)
-            {
-                byte[] one = Receive(1);
-                char[] chars = new char[2];
-                int n = decoder.GetChars(one, 0, 1, chars, 0);
-                text.Append(chars, 0, n);
-            }
-            return JObject.Parse(text.ToString());
+            int length = BitConverter.ToInt32(Receive(tool, 4), 0);
+            return JObject.Parse(Encoding.UTF8.GetString(Receive(tool, length)));
         }
 
         public byte[] Card(uint register, int length, byte sender = 0, byte port = 0, ushort card = 0)
@@ -186,13 +176,13 @@ namespace ImagequalityEngine.Tests
             return Proxy.ReadRegister(Program.CommPort, sender, port, card, register, length);
         }
 
-        private byte[] Receive(int count)
+        private static byte[] Receive(Socket tool, int count)
         {
             byte[] data = new byte[count];
             int got = 0;
             while (got < count)
             {
-                int n = _tool.Receive(data, got, count - got, SocketFlags.None);
+                int n = tool.Receive(data, got, count - got, SocketFlags.None);
                 if (n == 0)
                 {
                     throw new IOException("connection closed");

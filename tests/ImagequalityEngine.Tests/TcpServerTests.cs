@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -24,12 +26,21 @@ namespace ImagequalityEngine.Tests
             return port;
         }
 
-        internal static void Send(Socket client, string json)
+        /// <summary>
+        /// One request as the tool frames it: 4-byte little-endian UTF-8 byte count, then the JSON.
+        /// </summary>
+        internal static byte[] Frame(string json)
         {
             byte[] body = Encoding.UTF8.GetBytes(json);
             byte[] frame = new byte[body.Length + 4];
+            BitConverter.GetBytes(body.Length).CopyTo(frame, 0);
             Array.Copy(body, 0, frame, 4, body.Length);
-            client.Send(frame);
+            return frame;
+        }
+
+        internal static void Send(Socket client, string json)
+        {
+            client.Send(Frame(json));
         }
 
         [Fact]
@@ -55,6 +66,39 @@ namespace ImagequalityEngine.Tests
                     Assert.Equal(json, args.Request.Data);
                     Assert.Equal(PackageIntegralityType.Integrality, args.RecvPackIntegrality);
                     Assert.Equal(client.LocalEndPoint, ((Socket)sender).RemoteEndPoint);
+                }
+            }
+            finally
+            {
+                server.stopService();
+            }
+        }
+
+        [Fact]
+        public void MessageInTwoWritesAndTwoMessagesInOneWriteAreEachRaised()
+        {
+            int port = FreePort();
+            File.WriteAllText(IniPath, "127.0.0.1:" + port);
+            TcpServer server = new TcpServer();
+            BlockingCollection<int> cmds = new BlockingCollection<int>();
+            server.ReceiveMsgEvent += (s, e) => cmds.Add(e.Request.Cmd);
+            server.startService();
+            try
+            {
+                using (Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    client.NoDelay = true;
+                    client.Connect(IPAddress.Loopback, port);
+                    byte[] one = Frame("{\"cmd\":30,\"data\":\"色\"}");
+                    client.Send(one, 0, 2, SocketFlags.None);
+                    Thread.Sleep(300);
+                    client.Send(one, 2, one.Length - 2, SocketFlags.None);
+                    client.Send(Frame("{\"cmd\":31}").Concat(Frame("{\"cmd\":45}")).ToArray());
+                    foreach (int expected in new[] { 30, 31, 45 })
+                    {
+                        Assert.True(cmds.TryTake(out int cmd, 5000));
+                        Assert.Equal(expected, cmd);
+                    }
                 }
             }
             finally
