@@ -513,6 +513,11 @@ namespace ImagequalityEngine
                                     + "}}";
                                     socket.Send(GetReComMessage(message));
                                 }
+                                else
+                                {
+                                    message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.ReflashScannerBlc + ",\"error\": 1}";
+                                    socket.Send(GetReComMessage(message));
+                                }
                                 break;
                             case (byte)ImagequalityEngineCmd.ReadConfigInfo://读取系统参数
                                 {
@@ -547,7 +552,7 @@ namespace ImagequalityEngine
                                     else
                                     {
                                         message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.ReadConfigInfo
-                                            + ",\"error\": 1,\"data\":{\"graybit\":16,\"gamma\":}}";
+                                            + ",\"error\": 1,\"data\":{\"graybit\":16,\"gamma\":\"\"}}";
                                     }
                                     socket.Send(GetReComMessage(message));
                                 }
@@ -803,8 +808,8 @@ namespace ImagequalityEngine
                                 else
                                 {
                                     message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.RefreshCoef + ",\"error\": 1,\"data\":"
-                                    + "{\"rGrayCoeffs\":" + rBuilder.ToString()
-                                    + ",\"gGrayCoeffs\":" + "" + ",\"bGrayCoeffs\":" + "" + ",\"magnitude\":" + "" + "}}";
+                                    + "{\"rGrayCoeffs\":\"" + rBuilder.ToString() + "\""
+                                    + ",\"gGrayCoeffs\":" + "\"\"" + ",\"bGrayCoeffs\":" + "\"\"" + ",\"magnitude\":" + "\"\"" + "}}";
                                     socket.Send(GetReComMessage(message));
                                 }
 
@@ -826,11 +831,11 @@ namespace ImagequalityEngine
                                 }
                                 if (ret)
                                 {
-                                    message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.UploadCoef + ",\"error\": 0}";
+                                    message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.UploadThreeCoef + ",\"error\": 0}";
                                 }
                                 else
                                 {
-                                    message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.UploadCoef + ",\"error\": 1}";
+                                    message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.UploadThreeCoef + ",\"error\": 1}";
                                 }
                                 socket.Send(GetReComMessage(message));
                                 break;
@@ -961,7 +966,7 @@ namespace ImagequalityEngine
                             case (byte)ImagequalityEngineCmd.HiddenSub2://禁用子窗体显示
                                 {
                                     ContronlFormShow(true);
-                                    message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.ShowSub + ",\"error\": 0}";
+                                    message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.HiddenSub2 + ",\"error\": 0}";
                                     socket.Send(GetReComMessage(message));
                                     SetIsEnableSmartBright(_curSelectScreenIndex, true);
                                     DoEvent2();
@@ -976,6 +981,11 @@ namespace ImagequalityEngine
                                     + ",\"xbit\":" + (func[ScannerFunctionListEnum.FN_XBPP_MAX] ? "0" : "1")
                                     + ",\"bit18\":" + (func[ScannerFunctionListEnum.FN_DLC_LevelNum] ? "0" : "1")
                                     + "}}";
+                                    socket.Send(GetReComMessage(message));
+                                }
+                                else
+                                {
+                                    message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.ReflashScannerBlc2 + ",\"error\": 1}";
                                     socket.Send(GetReComMessage(message));
                                 }
                                 break;
@@ -1346,13 +1356,14 @@ namespace ImagequalityEngine
                                 socket.Send(GetReComMessage(message));
                                 break;
                             case (byte)ImagequalityEngineCmd.SetSuperGray3Statue://设置二合一2.0开关
-                                ret = true;
+                                ret = false;
                                 if (!string.IsNullOrEmpty((((Package)args.Request)).Data))
                                 {
                                     JObject cmdJo = (JObject)JsonConvert.DeserializeObject((((Package)args.Request).Data));
                                     bool statues = ((JValue)cmdJo["data"]["enable"]).Value.ToString() == "1";
                                     int pwm = int.Parse(((JValue)cmdJo["data"]["xbitMode"]).Value.ToString());
                                     SetSuperGray3State(statues, pwm);
+                                    ret = true;
                                 }
                                 if (ret)
                                 {
@@ -1365,7 +1376,7 @@ namespace ImagequalityEngine
                                 socket.Send(GetReComMessage(message));
                                 break;
                             case (byte)ImagequalityEngineCmd.SetImageQualityEn3Statue://设置图像质量增强开关
-                                ret = true;
+                                ret = false;
                                 if (!string.IsNullOrEmpty((((Package)args.Request)).Data))
                                 {
                                     JObject cmdJo = (JObject)JsonConvert.DeserializeObject((((Package)args.Request).Data));
@@ -1490,7 +1501,11 @@ namespace ImagequalityEngine
                                     SetIsEnableSmartBright(_curSelectScreenIndex, true);
                                     DoEvent3();
                                 }
-                                socket.Send(GetReComMessage(message));
+                                else
+                                {
+                                    message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.AdoptionEDE + ",\"error\": 1}";
+                                    socket.Send(GetReComMessage(message));
+                                }
                                 break;
                         #region ICN2061_色彩管理
                         case (byte)ImagequalityEngineCmd.ReadyToColorManage_3://进入色彩管理采集

@@ -1,5 +1,8 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;
@@ -148,6 +151,8 @@ namespace ImagequalityEngine.Tests
             Ok("{\"cmd\":21}");
             _host.WaitFor(() => _host.Form.Visible);
             _host.WaitFor(() => MonitorClient.Instance().IsSmartBrightEnabled(Program.CommPort, 0));
+            Assert.Equal(58, (int)Ok("{\"cmd\":58,\"data\":\"1\"}")["cmd"]);
+            Assert.Equal(35, (int)Ok("{\"cmd\":35}")["cmd"]);
             _host.WaitFor(() => _host.Get<Control>("crystalButton_start").Enabled);
         }
 
@@ -158,20 +163,20 @@ namespace ImagequalityEngine.Tests
             string saved = File.ReadAllText(path);
             try
             {
-                Ok("{\"cmd\":23,\"data\":{\"name\":\"MyGamut\"," + Lxy + "}}");
+                Ok("{\"cmd\":23,\"data\":{\"name\":\"我的色域\"," + Lxy + "}}");
                 JToken read = Ok("{\"cmd\":24}")["data"];
-                Assert.Equal("MyGamut", (string)read["name"]);
+                Assert.Equal("我的色域", (string)read["name"]);
                 Assert.Equal(0.64, (double)read["rLxy"]["cx"], 3);
                 XmlDocument doc = new XmlDocument();
                 doc.Load(path);
-                Assert.NotNull(doc.SelectSingleNode("ColorGamutInfo/MyGamut"));
+                Assert.NotNull(doc.SelectSingleNode("ColorGamutInfo/我的色域"));
 
                 Ok("{\"cmd\":25,\"data\":{" + Lxy + "}}");
                 Assert.Equal(0.06, (double)Ok("{\"cmd\":26}")["data"]["bLxy"]["cy"], 3);
 
-                Ok("{\"cmd\":34,\"data\":\"MyGamut\"}");
+                Ok("{\"cmd\":34,\"data\":\"我的色域\"}");
                 doc.Load(path);
-                Assert.Null(doc.SelectSingleNode("ColorGamutInfo/MyGamut"));
+                Assert.Null(doc.SelectSingleNode("ColorGamutInfo/我的色域"));
             }
             finally
             {
@@ -214,6 +219,33 @@ namespace ImagequalityEngine.Tests
         }
 
         [Fact]
+        public void ConfigReadOfAWindowWithNoGammaBackupRepliesWithParsableError()
+        {
+            int port = TcpServerTests.FreePort();
+            File.WriteAllText(ConstValue.CONFIG_FOLDER + "ImageEqualityAddress.ini", "127.0.0.1:" + port);
+            ImagequalityEdit form = null;
+            _host.Run(() =>
+            {
+                form = Program.CreateForm(Program.CreateSystem(), null);
+                form.Show();
+            });
+            try
+            {
+                _host.WaitFor(() => ((Control)typeof(ImagequalityEdit).GetField("crystalButton_start", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).Enabled);
+                using (Socket tool = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    tool.Connect(IPAddress.Loopback, port);
+                    TcpServerTests.Send(tool, "{\"cmd\":19}");
+                    Assert.Equal(1, (int)FormHost.ReadReply(tool)["error"]);
+                }
+            }
+            finally
+            {
+                _host.Run(() => form.Close());
+            }
+        }
+
+        [Fact]
         public void RequestsThatCannotBeDoneReplyWithError()
         {
             Assert.Equal(1, (int)_host.Send("{\"cmd\":12}")["error"]);
@@ -221,6 +253,23 @@ namespace ImagequalityEngine.Tests
             JObject unknown = _host.Send("{\"cmd\":99}");
             Assert.Equal(99, (int)unknown["cmd"]);
             Assert.Equal(1, (int)unknown["error"]);
+            JObject upload = _host.Send("{\"cmd\":29,\"data\":\"/nonexistent/file.vglc\"}");
+            Assert.Equal(29, (int)upload["cmd"]);
+            Assert.Equal(1, (int)upload["error"]);
+            try
+            {
+                // A slow link: no receiving card answers in time, so the screen has no function list.
+                _host.Proxy.ReplyDelay = 1;
+                Assert.False(_host.Form.NewChangeImageQE("", _host.Proxy.Screens[Program.CommPort], 0, _host.Proxy, Program.CommPort));
+                Assert.Equal(1, (int)_host.Send("{\"cmd\":18}")["error"]);
+                Assert.Equal(1, (int)_host.Send("{\"cmd\":36}")["error"]);
+            }
+            finally
+            {
+                _host.Proxy.ReplyDelay = 0;
+                _host.SelectScreen(1);
+                _host.SelectScreen(0);
+            }
         }
     }
 }
