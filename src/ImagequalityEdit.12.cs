@@ -327,7 +327,8 @@ namespace ImagequalityEngine
             }
 
             // One event is reused for every board. The callback sets it, and each loop pass waits
-            // on it before sending the next request.
+            // on it before sending the next request; a timeout ends the loop, so a late reply
+            // cannot release the next board's wait.
             AutoResetEvent waitForMoudelInfo = new AutoResetEvent(false);
             //一个箱里每个模组写入精细灰度使能开关
             for (int i = 0; i < screenPortAddrList.Count; i++)
@@ -376,16 +377,17 @@ namespace ImagequalityEngine
                 {
                     SystemLogCtrl.Info(
                         "设置精细灰度使能开关状态超时！");
+                    return false;
                 }
                 else
                 {
-                    // Stops at the first board that answers with a failure, so later boards are
-                    // not written.
+                    // Stops at the first board that answers with a failure or not at all, so
+                    // later boards are not written.
                     if (!re) return re;
                 }
             }
-            // The result reflects the last board answered; if every board timed out it stays
-            // false.
+            // Every board answered with success here.
+            waitForMoudelInfo.Close();
             return re;
         }
 
@@ -452,14 +454,16 @@ namespace ImagequalityEngine
                 if (!waitForMoudelInfo.WaitOne(2000, false))
                 {
                     SystemLogCtrl.Info("设置自测试模式超时！");
+                    return false;
                 }
                 else
                 {
-                    // Same rule as the other per-board writes: an explicit failure stops the loop,
-                    // a timeout does not.
+                    // Same rule as the other per-board writes: a failure or a timeout stops the
+                    // loop.
                     if (!re) return re;
                 }
             }
+            waitForMoudelInfo.Close();
             SystemLogCtrl.Info("设置自测试模式完成！");
             return re;
         }
@@ -527,12 +531,14 @@ namespace ImagequalityEngine
                 if (!waitForMoudelInfo.WaitOne(2000, false))
                 {
                     SystemLogCtrl.Info("自测试画面RGB超时！");
+                    return false;
                 }
                 else
                 {
                     if (!re) return re;
                 }
             }
+            waitForMoudelInfo.Close();
             return re;
         }
 
@@ -718,21 +724,21 @@ namespace ImagequalityEngine
             }
 
 
-            // The result of this write is not checked, so true means only that the clearing writes
-            // (if any) succeeded.
+            // The result of this write is the method's result; a colour other than red, green or
+            // blue sends nothing and returns true.
             if (color == System.Drawing.Color.Red)
             {
-                this.SetGrayScaleState((int)0, ValByte, true);
+                return this.SetGrayScaleState((int)0, ValByte, true);
                
             }
             else if (color == System.Drawing.Color.Green)
             {
-                this.SetGrayScaleState((int)1, ValByte, true);
+                return this.SetGrayScaleState((int)1, ValByte, true);
                
             }
             else if (color == System.Drawing.Color.Blue)
             {
-                this.SetGrayScaleState((int)2, ValByte, true);
+                return this.SetGrayScaleState((int)2, ValByte, true);
              
             }
             return true;
