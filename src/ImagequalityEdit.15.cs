@@ -149,22 +149,24 @@ namespace ImagequalityEngine
                                      waitForMoudelInfo.Set();
                                  });
             _serverProxy.SendRequestReadData(request);
-            // The wait is capped at 2 s, and the result of WaitOne is ignored. On timeout, ret
-            // still holds its initial 0, and a callback that fires later can still write to ret
-            // after the method has returned.
-            waitForMoudelInfo.WaitOne(2000, false);
+            // The wait is capped at 2 s; on timeout 0 is returned. The event is then left open,
+            // since a callback that fires later still sets it.
+            if (!waitForMoudelInfo.WaitOne(2000, false))
+            {
+                return 0;
+            }
+            waitForMoudelInfo.Close();
             return ret;
         }
 
         /// <summary>
         /// Reads the matrix-and-enable byte through the first port only. The feature counts as
-        /// enabled only when that byte is 0x04 or 0x14. Any other value, or a failed reply, gives
-        /// false.
+        /// enabled only when that byte is 0x04 or 0x14. Any other value, a failed reply, or no
+        /// reply within 2 s gives false.
         /// </summary>
         private bool ReadAdjustMatrixAndEnable()
         {
             var tag = string.Empty;
-            // ret starts true, so if no reply arrives within the 2 s wait the method reports true.
             bool ret = true;
             List<ScreenPortAddrInfo> portAddrInfoList;
             LEDDisplayInfoList[_curSelectScreenIndex].GetScreenPortAddrInfo(out portAddrInfoList);
@@ -206,13 +208,17 @@ namespace ImagequalityEngine
                                      waitForMoudelInfo.Set();
                                  });
             _serverProxy.SendRequestReadData(request);
-            waitForMoudelInfo.WaitOne(2000, false);
+            if (!waitForMoudelInfo.WaitOne(2000, false))
+            {
+                return false;
+            }
+            waitForMoudelInfo.Close();
             return ret;
         }
 
         /// <summary>
         /// Sends the enable flag to every port in turn and waits up to 2 s for each reply. The
-        /// first failed reply stops the loop and returns false.
+        /// first failed or missing reply stops the loop and returns false.
         /// </summary>
         private bool SetColorAdjustMatrixAndEnableNew(bool enable)
         {
@@ -227,8 +233,8 @@ namespace ImagequalityEngine
                 SystemLogCtrl.Info("获取屏体信息失败！");
                 return false;
             }
-            // One AutoResetEvent is shared by all ports. A late reply from a port that timed out
-            // can therefore signal the wait for the next port.
+            // One AutoResetEvent is shared by all ports. A timeout ends the loop, so a late reply
+            // from that port cannot signal the wait for the next port.
             var waitForMoudelInfo = new AutoResetEvent(false);
             for (var i = 0; i < portAddrInfoList.Count; i++)
             {
@@ -256,11 +262,12 @@ namespace ImagequalityEngine
                                  null,
                                  callback);
                 _serverProxy.SendRequestWriteData(request);
-                // A timeout is logged but does not stop the loop, so the remaining ports are still
-                // written. In that case ret keeps the result from the previous port.
+                // A timeout is logged and stops the loop like a failed reply; the remaining ports
+                // are not written.
                 if (!waitForMoudelInfo.WaitOne(2000, false))
                 {
                     SystemLogCtrl.Info("设置颜色管理开关状态超时！");
+                    return false;
                 }
                 else
                 {
@@ -270,13 +277,13 @@ namespace ImagequalityEngine
                     }
                 }
             }
+            waitForMoudelInfo.Close();
             return ret;
         }
 
         /// <summary>
         /// Works like SetColorAdjustMatrixAndEnableNew, except that it sends a data byte instead of
-        /// an enable flag. It stops at the first failed reply, and timeouts only produce a log
-        /// entry.
+        /// an enable flag. It stops at the first failed reply or timeout.
         /// </summary>
         private bool SetColorAdjustMatrixAndDataNew(byte data)
         {
@@ -321,6 +328,7 @@ namespace ImagequalityEngine
                 if (!waitForMoudelInfo.WaitOne(2000, false))
                 {
                     SystemLogCtrl.Info("设置颜色管理开关状态超时！");
+                    return false;
                 }
                 else
                 {
@@ -330,12 +338,13 @@ namespace ImagequalityEngine
                     }
                 }
             }
+            waitForMoudelInfo.Close();
             return ret;
         }
 
         /// <summary>
         /// Writes the matrix type to every port, but only the last port gets a callback and a wait.
-        /// The return value reflects just that final reply, and stays true if the 2 s wait times
+        /// The return value reflects just that final reply, and is false if the 2 s wait times
         /// out.
         /// </summary>
         private bool SetColorAdjustMatrixType(int index)
@@ -388,7 +397,11 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(request);
                 if (i == portAddrInfoList.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
+                    waitForMoudelInfo.Close();
                 }
             }
             return ret;
@@ -492,7 +505,11 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(request);
                 if (i == portaddrinfolist.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return;
+                    }
+                    waitForMoudelInfo.Close();
                 }
             }
         }
@@ -660,11 +677,11 @@ namespace ImagequalityEngine
                                 null,
                                 callback);
                 _serverProxy.SendRequestWriteData(request);
-                // On timeout, the log entry is written and the next port is still processed; only
-                // a failed reply returns early.
+                // On timeout, the log entry is written and false returned, as for a failed reply.
                 if (!waitForMoudelInfo.WaitOne(2000, false))
                 {
                     SystemLogCtrl.Info("设置系数！");
+                    return false;
                 }
                 else
                 {
@@ -674,6 +691,7 @@ namespace ImagequalityEngine
                     }
                 }
             }
+            waitForMoudelInfo.Close();
             return ret;
         }
         #endregion
@@ -707,7 +725,7 @@ namespace ImagequalityEngine
         /// <summary>
         /// Switches the mask mode on every port with a fixed six-byte payload. Only the last byte
         /// differs: 0xE0 when opening and 0x00 when closing. Only the reply from the last port is
-        /// checked, and a 2 s timeout leaves ret true.
+        /// checked, and a 2 s timeout returns false.
         /// </summary>
         private bool SetMGStatue(bool isopen)
         {
@@ -767,7 +785,11 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(request);
                 if (i == portaddrinfolist.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
+                    waitForMoudelInfo.Close();
                 }
             }
             return ret;
