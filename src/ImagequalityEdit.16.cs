@@ -179,11 +179,12 @@ namespace ImagequalityEngine
                     );
 
                 _serverProxy.SendRequestWriteData(wData);
-                // A 2 s timeout is only logged, and the loop moves on to the next sender. A reply
-                // that arrives late will set the event and release a later wait early.
+                // A 2 s timeout is logged and returns false, so a reply that arrives late cannot
+                // release the next sender's wait. The event is then left open for that reply.
                 if (!waitForMoudelInfo.WaitOne(2000, false))
                 {
                     SystemLogCtrl.Info("超时！");
+                    return false;
                 }
                 else if (!ret)
                 {
@@ -193,6 +194,7 @@ namespace ImagequalityEngine
                 }
             }
 
+            waitForMoudelInfo.Close();
             return ret;
         }
 
@@ -274,8 +276,11 @@ namespace ImagequalityEngine
             }
             byte[] colorInfo;
             // Colour-management data is read back and only byte 2 is replaced with 0x5. The other
-            // bytes are written back unchanged.
-            this.ReadColorManageCoefData(out colorInfo, 256, 1);
+            // bytes are written back unchanged; if the read fails, nothing is written back.
+            if (!this.ReadColorManageCoefData(out colorInfo, 256, 1))
+            {
+                return false;
+            }
             _haveMG = true;
             colorInfo[2] = 0x5;
             this.SetColorManageCoefData(colorInfo);
@@ -381,8 +386,12 @@ namespace ImagequalityEngine
 
                 if (i == (screenAddr.Count - 1))
                 {
-                    // The 2 s timeout result is ignored. If no reply comes, ret stays true.
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    // If no reply comes within 2 s, false is returned.
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
+                    waitForMoudelInfo.Close();
                 }
             }
 
@@ -447,8 +456,12 @@ namespace ImagequalityEngine
                 if (i == (screenAddr.Count - 1))
                 {
                     // The wait here is longer, 10 s, than the 2 s used for the table and enable
-                    // uploads. A timeout still leaves ret true.
-                    waitForMoudelInfo.WaitOne(10000, false);
+                    // uploads. A timeout returns false.
+                    if (!waitForMoudelInfo.WaitOne(10000, false))
+                    {
+                        return false;
+                    }
+                    waitForMoudelInfo.Close();
                 }
             }
 
@@ -512,7 +525,11 @@ namespace ImagequalityEngine
 
                 if (i == (screenAddr.Count - 1))
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
+                    waitForMoudelInfo.Close();
                 }
             }
 
@@ -565,9 +582,12 @@ namespace ImagequalityEngine
                );
             _serverProxy.SendRequestReadData(requestParming);
 
-            // If this times out, ret stays true and data stays all zero. Callers cannot tell a
-            // timeout from a table of zeros.
-            waitForMoudelInfo.WaitOne(2000, false);
+            // If this times out, false is returned and data stays all zero.
+            if (!waitForMoudelInfo.WaitOne(2000, false))
+            {
+                return false;
+            }
+            waitForMoudelInfo.Close();
 
             if (da != null)
             {
@@ -620,7 +640,11 @@ namespace ImagequalityEngine
                );
             _serverProxy.SendRequestReadData(requestParming);
 
-            waitForMoudelInfo.WaitOne(10000, false);
+            if (!waitForMoudelInfo.WaitOne(10000, false))
+            {
+                return false;
+            }
+            waitForMoudelInfo.Close();
 
             if (da != null)
             {
@@ -672,7 +696,11 @@ namespace ImagequalityEngine
                );
             _serverProxy.SendRequestReadData(requestParming);
 
-            waitForMoudelInfo.WaitOne(10000, false);
+            if (!waitForMoudelInfo.WaitOne(10000, false))
+            {
+                return false;
+            }
+            waitForMoudelInfo.Close();
 
             if (da != null)
             {
@@ -731,7 +759,11 @@ namespace ImagequalityEngine
             );
             _serverProxy.SendRequestReadData(requestParming);
 
-            waitForMoudelInfo.WaitOne(2000, false);
+            if (!waitForMoudelInfo.WaitOne(2000, false))
+            {
+                return false;
+            }
+            waitForMoudelInfo.Close();
 
             if (da != null && da.Length > 1)
             {
@@ -790,9 +822,13 @@ namespace ImagequalityEngine
             );
             _serverProxy.SendRequestReadData(requestParming);
 
-            waitForMoudelInfo.WaitOne(2000, false);
+            if (!waitForMoudelInfo.WaitOne(2000, false))
+            {
+                return false;
+            }
+            waitForMoudelInfo.Close();
 
-            // On a timeout or an empty reply, data stays 0 and the method still returns true.
+            // On an empty reply, data stays 0 and the method still returns true.
             if (da != null && da.Length > 0)
             {
                 data = da[0];
@@ -872,7 +908,11 @@ namespace ImagequalityEngine
 
                 if (i == (screenAddr.Count - 1))
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
+                    waitForMoudelInfo.Close();
                 }
 
             }
