@@ -28,8 +28,8 @@ namespace ImagequalityEngine
         /// <summary>
         /// Sends the same enable byte to every sending card of the display. Requests go out back to
         /// back, and only the last one gets a completion handler and is waited on, so the result
-        /// reflects only that card. If no reply comes within 2000 ms, success keeps its initial
-        /// true. An empty or null sender list returns false and sends nothing.
+        /// reflects only that card. If no reply comes within 2000 ms, the result is false. An
+        /// empty or null sender list returns false and sends nothing.
         /// </summary>
         private bool SetImageEn3Statue(ILEDDisplayInfo ledDisplay, Byte data)
         {
@@ -41,7 +41,8 @@ namespace ImagequalityEngine
             for (int i = 0; i < list.Count; i++)
             {
                 // A new event is made on every pass, but only the last pass's event is ever set or
-                // waited on.
+                // waited on. Each is closed at the end of its pass, except after a timeout, when a
+                // late reply may still set it.
                 System.Threading.AutoResetEvent waitForMoudelInfo = new System.Threading.AutoResetEvent(false);
                 compPacketHandler = null;
                 // Only the last request carries a handler; earlier requests are sent with a null
@@ -75,11 +76,13 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(request);
                 if (i == list.Count - 1)
                 {
-                    // The wait is capped at 2000 ms. If it runs out, the method still returns
-                    // whatever success holds, which is true unless the handler already ran and
-                    // failed.
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    // The wait is capped at 2000 ms. If it runs out, the method returns false.
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
+                waitForMoudelInfo.Close();
             }
             return success;
         }
@@ -123,8 +126,12 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(request);
                 if (i == list.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
+                waitForMoudelInfo.Close();
             }
             return success;
         }
@@ -191,8 +198,12 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(request);
                 if (i == list.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
+                waitForMoudelInfo.Close();
             }
             return success;
         }
@@ -242,8 +253,12 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(request);
                 if (i == senderAreaInfoList.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
+                waitForMoudelInfo.Close();
             }
             return success;
         }
@@ -289,8 +304,12 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(request);
                 if (i == list.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
+                waitForMoudelInfo.Close();
             }
             return success;
         }
@@ -349,8 +368,12 @@ namespace ImagequalityEngine
 
                 if (i == list.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
+                waitForMoudelInfo.Close();
             }
             return success;
         }
@@ -482,7 +505,11 @@ namespace ImagequalityEngine
                     waitForModuleInfo.Set();
                 });
             _serverProxy.SendRequestReadData(request);
-            waitForModuleInfo.WaitOne(2000, false);
+            if (!waitForModuleInfo.WaitOne(2000, false))
+            {
+                return null;
+            }
+            waitForModuleInfo.Close();
             return dataArr;
         }
         /// <summary>
@@ -526,8 +553,12 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(request);
                 if (i == list.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
+                waitForMoudelInfo.Close();
             }
             return success;
         }
@@ -572,8 +603,12 @@ namespace ImagequalityEngine
                 _serverProxy.SendRequestWriteData(request);
                 if (i == list.Count - 1)
                 {
-                    waitForMoudelInfo.WaitOne(2000, false);
+                    if (!waitForMoudelInfo.WaitOne(2000, false))
+                    {
+                        return false;
+                    }
                 }
+                waitForMoudelInfo.Close();
             }
             return success;
         }
