@@ -28,8 +28,8 @@ namespace ImagequalityEngine
         /// <summary>
         /// Reads the correction switch byte from the first sender and port of the selected screen
         /// and waits at most 2000 ms for the reply. Returns false when the list or the port
-        /// addresses are empty, or when the reply reports a failure. A timeout leaves data at 0 and
-        /// still returns true.
+        /// addresses are empty, when the reply reports a failure, or when no reply comes in time;
+        /// data is then 0.
         /// </summary>
         private bool ReadCorrectData(out byte data)
         {
@@ -67,9 +67,12 @@ namespace ImagequalityEngine
                                                                                                                 }
                                                                                                          );
             _serverProxy.SendRequestReadData(request);
-            // The result of WaitOne is ignored. After a timeout, re keeps its initial true and da
-            // stays null, so the caller cannot tell a timeout from a zero reply.
-            waitForMoudelInfo.WaitOne(2000, false);
+            // After a timeout the event is left open, since a late reply still sets it.
+            if (!waitForMoudelInfo.WaitOne(2000, false))
+            {
+                return false;
+            }
+            waitForMoudelInfo.Close();
             if (da != null)
             {
                 // Only the first byte of the reply is used as the switch state.
@@ -80,7 +83,7 @@ namespace ImagequalityEngine
         /// <summary>
         /// Writes the correction byte to every sender of the selected screen, broadcast to all of
         /// its ports and scan boards. The senders are handled one at a time, and the method stops
-        /// at the first reply that reports a failure.
+        /// at the first reply that reports a failure or does not come within 2000 ms.
         /// </summary>
         private bool SetCorrectData(byte data)
         {
@@ -93,8 +96,8 @@ namespace ImagequalityEngine
             }
 
             var waitForMoudelInfo = new AutoResetEvent(false);
-            // All senders share one AutoResetEvent. A late reply from a sender that timed out can
-            // set it and release the wait meant for the next sender.
+            // All senders share one AutoResetEvent. A timeout ends the loop, so a late reply from
+            // that sender cannot release the wait meant for the next sender.
             for (int i = 0; i < screenPortAddrInfos.Count; i++)
             {
                 CompletePackageRequestEventHandler de = null;
@@ -128,13 +131,12 @@ namespace ImagequalityEngine
                 }
                 else
                 {
-                    // A timeout is only logged and the loop moves on, so the method can return
-                    // true even though a sender never acknowledged.
                     SystemLogCtrl.Info("超时！");
+                    return false;
                 }
             }
-            // After the last sender, re holds the result of the last reply received. If that
-            // sender timed out, re keeps the value from the sender before it.
+            // Every sender acknowledged here.
+            waitForMoudelInfo.Close();
             return re;
         }
 
@@ -206,8 +208,8 @@ namespace ImagequalityEngine
         /// <summary>
         /// First writes dataByte to select which coefficient block to read back, then reads that
         /// block from one live receiving card. The result is always lenth bytes long. On a read
-        /// failure or timeout those bytes are all zero, yet the method still returns true; it
-        /// returns false only when no live card is found.
+        /// failure or timeout those bytes are all zero and the method returns false, as it does
+        /// when no live card is found.
         /// </summary>
         private bool ReadColorManageCoefData(out byte[] da, int lenth = 256, byte dataByte = 0)
         {
@@ -228,12 +230,14 @@ namespace ImagequalityEngine
             // Gives the card time to apply the select command before the read request goes out.
             // The write above is sent without a completion callback, so nothing else waits for it.
             CustomTransform.Delay(20, 1);
+            bool re = true;
             var waitForMoudelInfo = new AutoResetEvent(false);
             PackageRequestReadData request = TGProtocolParser.ReadColorManageCoefData(_selectedPortName, aliveScanner.Sender, aliveScanner.Port, aliveScanner.Scanner, CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "",
                                                                           null, delegate(object sender, CompletePackageRequestEventArgs e)
                                                                                 {
                                                                                     if (e.Request.PackResult != PackageResults.Success || e.Request.CommResult != CommResults.Success || e.Request.AckCode != 0)
                                                                                     {
+                                                                                        re = false;
                                                                                         SystemLogCtrl.Info(string.Format("ImagequalityEditFunction >> ReadAdjustMatrixAndEnable >> 读取颜色管理系数失败 Faild!!!!!e.Request.PackResult：{0}, e.Request.CommResult:{1}, e.Request.AckCode:{2}",
                                                                                                                          e.Request.PackResult, e.Request.CommResult, e.Request.AckCode));
                                                                                     }
@@ -246,10 +250,14 @@ namespace ImagequalityEngine
                                                                                 }
                                                                          );
             _serverProxy.SendRequestReadData(request);
-            waitForMoudelInfo.WaitOne(2000, false);
+            if (!waitForMoudelInfo.WaitOne(2000, false))
+            {
+                return false;
+            }
+            waitForMoudelInfo.Close();
             // Throws if the reply is shorter than lenth bytes.
             Array.Copy(data, 0, da, 0, lenth);
-            return true;
+            return re;
 
         }
         /// <summary>
