@@ -620,7 +620,10 @@ namespace ImagequalityEngine
         private bool ReadyToColorManage3()
         {
             bool success = true;
-            GetGammaBackUpInfo();
+            if (!GetGammaBackUpInfo())
+            {
+                return false;
+            }
             ScanBoardGammaBackUpInfo scanBoardGBInfo = new ScanBoardGammaBackUpInfo();
             scanBoardGBInfo.Brightness = 255;
             scanBoardGBInfo.RBrightness = 255;

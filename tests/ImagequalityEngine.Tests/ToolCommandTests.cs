@@ -129,6 +129,34 @@ namespace ImagequalityEngine.Tests
             }
         }
 
+        [Fact]
+        public void PackageWithAnIncompleteMeasuredGamutShowsNoValuesForTheOriginal()
+        {
+            string path = _host.Get<string>("_colorPath");
+            string saved = File.ReadAllText(path);
+            byte[] soft = _host.Card(TGRegister.ColorManageCoef + 0x1000, 256);
+            ComboBox combo = _host.Get<ComboBox>("comboBox_colorManageType2");
+            try
+            {
+                _host.Run(() => combo.SelectedIndex = combo.Items.Cast<ColorGamutModel>().ToList().FindIndex(m => m.name == "BT709"));
+                string point = "\"redpoint\":{\"lum\":20,\"x\":0.69,\"y\":0.3},\"greenpoint\":{\"lum\":70,\"x\":0.17,\"y\":0.7},\"bluepoint\":{\"lum\":8,\"x\":0.14,\"y\":0.05}";
+                byte[] nicc = Encoding.UTF8.GetBytes("{\"IsOpen\":\"true\",\"LEDColorGamnut\":{" + point + "},\"TargetColorGamnut\":{\"name\":\"BT709\"," + point
+                    + ",\"whitepoint\":{\"lum\":100,\"x\":0.3127,\"y\":0.329}}}");
+                _host.Send("{\"cmd\":29,\"data\":\"" + Package("gamut.vglcx", ("screen.nicc", nicc)) + "\"}");
+                _host.Run(() => combo.SelectedIndex = 0);
+                Panel panel = _host.Get<Panel>("panel_draw");
+                _host.WaitFor(() => panel.Controls.Cast<Control>().Any(c => c.Text == "--"));
+            }
+            finally
+            {
+                File.WriteAllText(path, saved);
+                _host.Proxy.SendRequestWriteData(TGProtocolParser.SetScanner_ColorManageCoefData(Program.CommPort, 0, SystemAddress.PORT_BROADCAST_ADDRESS,
+                    SystemAddress.SCANBOARD_BROADCAST_ADDRESS, 0, "", false, soft, null, null));
+                _host.SelectScreen(1);
+                _host.SelectScreen(0);
+            }
+        }
+
         /// <summary>
         /// A coefficient package holding only a colour-management file with the given number of targets.
         /// </summary>
