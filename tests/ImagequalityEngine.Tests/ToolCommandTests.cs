@@ -129,6 +129,17 @@ namespace ImagequalityEngine.Tests
             }
         }
 
+        /// <summary>
+        /// Puts the cards' second software space back and reads the screen again.
+        /// </summary>
+        private void RestoreSoftSpace(byte[] soft)
+        {
+            _host.Proxy.SendRequestWriteData(TGProtocolParser.SetScanner_ColorManageCoefData(Program.CommPort, 0, SystemAddress.PORT_BROADCAST_ADDRESS,
+                SystemAddress.SCANBOARD_BROADCAST_ADDRESS, 0, "", false, soft, null, null));
+            _host.SelectScreen(1);
+            _host.SelectScreen(0);
+        }
+
         [Fact]
         public void PackageWithAnIncompleteMeasuredGamutShowsNoValuesForTheOriginal()
         {
@@ -150,10 +161,7 @@ namespace ImagequalityEngine.Tests
             finally
             {
                 File.WriteAllText(path, saved);
-                _host.Proxy.SendRequestWriteData(TGProtocolParser.SetScanner_ColorManageCoefData(Program.CommPort, 0, SystemAddress.PORT_BROADCAST_ADDRESS,
-                    SystemAddress.SCANBOARD_BROADCAST_ADDRESS, 0, "", false, soft, null, null));
-                _host.SelectScreen(1);
-                _host.SelectScreen(0);
+                RestoreSoftSpace(soft);
             }
         }
 
@@ -184,10 +192,7 @@ namespace ImagequalityEngine.Tests
             finally
             {
                 _host.Proxy.ReplyDelay = 0;
-                _host.Proxy.SendRequestWriteData(TGProtocolParser.SetScanner_ColorManageCoefData(Program.CommPort, 0, SystemAddress.PORT_BROADCAST_ADDRESS,
-                    SystemAddress.SCANBOARD_BROADCAST_ADDRESS, 0, "", false, saved, null, null));
-                _host.SelectScreen(1);
-                _host.SelectScreen(0);
+                RestoreSoftSpace(saved);
             }
         }
 
