@@ -619,9 +619,8 @@ namespace ImagequalityEngine
                                         LedCy = Convert.ToSingle(((JValue)(cmdjo["data"]["wLxy"]["cy"])).ToString()),
                                         LedLum = Convert.ToDouble(((JValue)(cmdjo["data"]["wLxy"]["lum"])).ToString())
                                     });
-                                    UpdateColorGamuts(newItem);
+                                    ret = UpdateColorGamuts(newItem);
                                     SetColourGamut(name, false);
-                                    ret = true;
                                 }
                                 else
                                 {
@@ -953,8 +952,8 @@ namespace ImagequalityEngine
                                 if (!string.IsNullOrEmpty((((Package)args.Request)).Data))
                                 {
                                     JObject cmdjo = (JObject)JsonConvert.DeserializeObject((((Package)args.Request).Data));
-                                    DeleteColorGamuts(((JValue)cmdjo["data"]).ToString());
-                                    message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.DeleteComGamut + ",\"error\": 0}";
+                                    ret = DeleteColorGamuts(((JValue)cmdjo["data"]).ToString());
+                                    message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.DeleteComGamut + ",\"error\": " + (ret ? "0" : "1") + "}";
                                     socket.Send(GetReComMessage(message));
                                 }
                                 else

@@ -125,9 +125,10 @@ namespace ImagequalityEngine
         {
             bool flag = true;
             // Undoes the entry steps and puts back the original brightness and calibration switch,
-            // and the bit-depth and fine-grayscale switches as the window shows them.
+            // and the bit-depth and fine-grayscale switches as they were read from the card. The
+            // card generation, not the shown panel, picks the fine-grayscale flag, as in the reads.
             SetXbitSwitchStatue(xbitdata);
-            SetGrayCoeffSwitchStatue(panel_Ver2.Visible ? _isopenSGrayCoefficient2 : _isopenSGrayCoefficient);
+            SetGrayCoeffSwitchStatue(func?[ScannerFunctionListEnum.Func_CorrectCoefStoreType] == true ? _isopenSGrayCoefficient2 : _isopenSGrayCoefficient);
             SetBrightness(_scanBoardGammaBackUp);
             SendGamma(0x100);
             SetSelfTestMode(TestMode.NORMAL_TEST);

@@ -496,9 +496,9 @@ namespace ImagequalityEngine
         /// <summary>
         /// Gamuts are matched by name. An existing entry is overwritten in place through CopyTo, so
         /// other references to that instance see the new values. A new name is appended as a fresh
-        /// copy. The file is rewritten in either case.
+        /// copy. The file is rewritten in either case, and false is returned when that write fails.
         /// </summary>
-        private void UpdateColorGamuts(ColorGamut color)
+        private bool UpdateColorGamuts(ColorGamut color)
         {
             if (_colorGamuts == null)
             {
@@ -515,7 +515,7 @@ namespace ImagequalityEngine
                 color.CopyTo(data);
                 _colorGamuts.Add(data);
             }
-            SaveColorGamutInfo();
+            return SaveColorGamutInfo();
         }
         #endregion
         /// <summary>

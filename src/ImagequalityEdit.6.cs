@@ -672,9 +672,10 @@ namespace ImagequalityEngine
 				}
 			}
 
+			bool isSaved = true;
 			if (!string.IsNullOrEmpty(targetColorGamut.ColorGamutName))
 			{
-				UpdateColorGamuts(targetColorGamut);
+				isSaved = UpdateColorGamuts(targetColorGamut);
 			}
 			// IsOpen "true" applies the gamut; any other value sends closeColorGamut = true, which
 			// writes the coordinates with the matrix off.
@@ -686,7 +687,8 @@ namespace ImagequalityEngine
 			{
 				SetColourGamut(targetColorGamut.ColorGamutName, true);
 			}
-			return true;
+			// A target gamut that could not be saved to the gamut file fails the upload.
+			return isSaved;
 		}
 
 		/// <summary>

@@ -787,6 +787,7 @@ namespace ImagequalityEngine
             catch (Exception e)
             {
                 Nova.LCT.GigabitSystem.Log.SystemLogCtrl.Error(string.Format("Error:{0}", e.Message));
+                UpdateRecv(e.Message);
             }
 
         }

@@ -398,8 +398,16 @@ namespace ImagequalityEngine
             // already seen.
             fileWather.Start();
             // The language flag is the only command-line argument the tool gets, for example
-            // "zh-CN".
-            StartProcess(ImagequalityEnginePath, _testToolsLangFlag);
+            // "zh-CN". A tool that cannot be started stops the watcher again.
+            try
+            {
+                StartProcess(ImagequalityEnginePath, _testToolsLangFlag);
+            }
+            catch
+            {
+                fileWather.Stop();
+                throw;
+            }
         }
 
         public void StopNewImagequalityEngine()

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Text;
+using System.Collections.Generic;
 using SiteManagerSystem = Nova.SiteManager;
 using System.Net.Sockets;
 using System.Net;
@@ -35,6 +36,11 @@ namespace ImagequalityEngine
         /// 接收线程
         /// </summary>
         private Thread threadReceive;
+
+        /// <summary>
+        /// 已连接的客户端
+        /// </summary>
+        private readonly List<Socket> clientSockets = new List<Socket>();
 
         /// <summary>
         /// 最新收到的请求消息通知事件
@@ -128,6 +134,14 @@ namespace ImagequalityEngine
                 {
                     threadReceive.Abort();
                 }
+                // Closing every client's socket ends each receive loop, not only the latest one.
+                lock (clientSockets)
+                {
+                    foreach (Socket client in clientSockets)
+                    {
+                        client.Close();
+                    }
+                }
             }
             catch { }
         }
@@ -143,6 +157,10 @@ namespace ImagequalityEngine
                 try
                 {
                     Socket socketListen = serverSocket.Accept();
+                    lock (clientSockets)
+                    {
+                        clientSockets.Add(socketListen);
+                    }
 
                     SystemLogCtrl.Info(
                         socketListen.RemoteEndPoint.ToString() + "新客户端连接成功！");
@@ -176,6 +194,8 @@ namespace ImagequalityEngine
             }
 
             Socket sokConnection = sokConnectionparn as Socket;
+            // Read once, because stopService may close the socket while a receive waits on it.
+            string remoteEndPoint = sokConnection.RemoteEndPoint.ToString();
             while (true)
             {
                 // One message of at most 1 MiB, its 4-byte header included.
@@ -235,7 +255,7 @@ namespace ImagequalityEngine
                     else
                     {
                         SystemLogCtrl.Info(
-                            sokConnection.RemoteEndPoint.ToString() + "断开连接\r\n");
+                            remoteEndPoint + "断开连接\r\n");
                         break;
                     }
                 }
@@ -243,7 +263,7 @@ namespace ImagequalityEngine
                 {
 
                     SystemLogCtrl.Error(
-                          sokConnection.RemoteEndPoint?.ToString() + "断开" +
+                          remoteEndPoint + "断开" +
                           ",异常消息：" + ex.Message + "\r\n");
                     break;
                 }
@@ -253,6 +273,10 @@ namespace ImagequalityEngine
                         "异常消息：" + ex.Message + "\r\n");
                     break;
                 }
+            }
+            lock (clientSockets)
+            {
+                clientSockets.Remove(sokConnection);
             }
             sokConnection.Close();
         }

@@ -157,6 +157,12 @@ namespace ImagequalityEngine.Tests
                 _host.Run(() => combo.SelectedIndex = 0);
                 Panel panel = _host.Get<Panel>("panel_draw");
                 _host.WaitFor(() => panel.Controls.Cast<Control>().Any(c => c.Text == "--"));
+
+                // a target whose name is no element name cannot be saved, so the upload fails
+                point += ",\"whitepoint\":{\"lum\":100,\"x\":0.3127,\"y\":0.329}";
+                nicc = Encoding.UTF8.GetBytes("{\"IsOpen\":\"true\",\"LEDColorGamnut\":{" + point + "},\"TargetColorGamnut\":{\"name\":\"my gamut\"," + point + "}}");
+                Assert.Equal(1, (int)_host.Send("{\"cmd\":29,\"data\":\"" + Package("bad.vglcx", ("screen.nicc", nicc)) + "\"}")["error"]);
+                Ok("{\"cmd\":34,\"data\":\"my gamut\"}");
             }
             finally
             {
@@ -302,6 +308,7 @@ namespace ImagequalityEngine.Tests
         {
             string path = _host.Get<string>("_colorPath");
             string saved = File.ReadAllText(path);
+            byte[] soft = _host.Card(TGRegister.ColorManageCoef + 0x1000, 256);
             try
             {
                 Ok("{\"cmd\":23,\"data\":{\"name\":\"我的色域\"," + Lxy + "}}");
@@ -315,7 +322,12 @@ namespace ImagequalityEngine.Tests
                 Ok("{\"cmd\":25,\"data\":{" + Lxy + "}}");
                 Assert.Equal(0.06, (double)Ok("{\"cmd\":26}")["data"]["bLxy"]["cy"], 3);
 
-                Ok("{\"cmd\":34,\"data\":\"我的色域\"}");
+                // while a name that is no element name is listed, neither an add nor a delete is written
+                Assert.Equal(1, (int)_host.Send("{\"cmd\":23,\"data\":{\"name\":\"my gamut\"," + Lxy + "}}")["error"]);
+                Assert.Equal(1, (int)_host.Send("{\"cmd\":34,\"data\":\"我的色域\"}")["error"]);
+                doc.Load(path);
+                Assert.NotNull(doc.SelectSingleNode("ColorGamutInfo/我的色域"));
+                Ok("{\"cmd\":34,\"data\":\"my gamut\"}");
                 doc.Load(path);
                 Assert.Null(doc.SelectSingleNode("ColorGamutInfo/我的色域"));
 
@@ -333,8 +345,7 @@ namespace ImagequalityEngine.Tests
                 // the tool's reload of the gamut lists
                 Ok("{\"cmd\":35}");
                 _host.WaitFor(() => _host.Get<System.Collections.Generic.List<ColorGamut>>("_colorGamuts").Count > 0);
-                _host.SelectScreen(1);
-                _host.SelectScreen(0);
+                RestoreSoftSpace(soft);
             }
         }
 
