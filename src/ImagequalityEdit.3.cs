@@ -521,19 +521,7 @@ namespace ImagequalityEngine
                 // loading finishes.
                 this.BeginInvoke(new Action(() =>
                 {
-                    if (this.InvokeRequired)
-                    {
-
-                        this.Invoke(new MethodInvoker(delegate ()
-                        {
-                            comboBox_SerilPort.SelectedIndex = _index < 0 ? 0 : _index;
-                        }));
-                        
-                    }
-                    else
-                    {
-                        comboBox_SerilPort.SelectedIndex = _index < 0 ? 0 : _index;
-                    }
+                    comboBox_SerilPort.SelectedIndex = _index < 0 ? 0 : _index;
                 }));
             }
             else

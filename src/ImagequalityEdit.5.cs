@@ -491,16 +491,15 @@ namespace ImagequalityEngine
                     white.LedCx = (float)xx;
                     white.LedCy = (float)yy;
                     SaveColorGamutInfo();
-                    // Failures while applying the change are logged and shown, and the saved gamut
-                    // data stays updated.
+                    // Failures while applying the change are logged and shown by ColorTypeChangeByUI,
+                    // and the saved gamut data stays updated.
                     try
                     {
                         ColorTypeChangeByUI(ImageType.TypeTwo, false);
                     }
-                    catch (Exception ex)
+                    catch
                     {
-                        SystemLogCtrl.Error(string.Format("Error:{0}", ex.Message));
-                        UpdateRecv(ex.Message);
+
                     }
                 }
                 textBox_TargetColorTemp.ValueChanged += textBox_TargetColorTemp_TextChanged;
