@@ -78,7 +78,7 @@ namespace ImagequalityEngine
         private int sign(Double x)
         {
             // Values within ±1e-8 count as zero, so points almost on an edge are treated as on it.
-            double eps = (double)1e-8;
+            double eps = 1e-8;
 
             if (x > eps)
             {
@@ -378,7 +378,7 @@ namespace ImagequalityEngine
                 }
             }
             // All 70 pairs failing to bracket the point returns −1, with Tc left at 0.
-            while (conut == 70)
+            if (conut == 70)
             {
                 return -1;
             }

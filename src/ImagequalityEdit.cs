@@ -93,8 +93,8 @@ namespace ImagequalityEngine
         /// </summary>
         private string _testToolsLangFlag = "zh-CN";
 
-        private System.Threading.AutoResetEvent au = new System.Threading.AutoResetEvent(false);
-        private System.Threading.AutoResetEvent auBright = new System.Threading.AutoResetEvent(false);
+        private System.Threading.AutoResetEvent _gammaSent = new System.Threading.AutoResetEvent(false);
+        private System.Threading.AutoResetEvent _brightnessSet = new System.Threading.AutoResetEvent(false);
         private ScanBoardGammaBackUpInfo _scanBoardGammaBackUp = new ScanBoardGammaBackUpInfo();
         private SenderProperty _senderProp = new SenderProperty();
         private ColorGamutMode measuredcolorGamut = new ColorGamutMode();
@@ -232,7 +232,7 @@ namespace ImagequalityEngine
             get { return _allCommPortLedDisplayDic; }
             set
             {
-                _allCommPortLedDisplayDic = _allCommPortLedDisplayDic = value;
+                _allCommPortLedDisplayDic = value;
                 if (_serverProxy != null)
                 {
                     string[] tableIDs;
@@ -393,7 +393,6 @@ namespace ImagequalityEngine
 
         public void RunNewImagequalityEngine(String path)
         {
-            string ImagequalityEnginePath = path;
             // The watcher starts before the tool, so config changes the tool makes at startup are
             // already seen.
             fileWather.Start();
@@ -401,7 +400,7 @@ namespace ImagequalityEngine
             // "zh-CN". A tool that cannot be started stops the watcher again.
             try
             {
-                StartProcess(ImagequalityEnginePath, _testToolsLangFlag);
+                StartProcess(path, _testToolsLangFlag);
             }
             catch
             {
@@ -458,10 +457,7 @@ namespace ImagequalityEngine
             // the tool is started, so its handle is released.
             bool started = p.Start();
             p.Dispose();
-            if (started == true)
-                return true;
-            else
-                return false;
+            return started;
 
         }
 

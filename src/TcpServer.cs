@@ -1,4 +1,5 @@
 using Nova.LCT.GigabitSystem.Common;
+using Nova.LCT.GigabitSystem.Common.MessageTransmit;
 using Nova.LCT.GigabitSystem.Log;
 using Nova.SiteManager;
 using Newtonsoft.Json;
@@ -67,13 +68,13 @@ namespace ImagequalityEngine
                 // Only the port from the config file is used; the address part is ignored and
                 // listening is always on 127.0.0.1.
                 int port = int.Parse(addresses[1]);
-                bool flag = false;
+                bool listening = false;
                 // Tries successive ports until one binds; there is no upper limit, so the loop
                 // runs as long as every bind fails.
-                while (!flag)
+                while (!listening)
                 {
-                    flag = TryListen(port);
-                    if (flag == false)
+                    listening = TryListen(port);
+                    if (listening == false)
                     {
                         port += 1;
                     }
@@ -229,14 +230,14 @@ namespace ImagequalityEngine
                                 // integer; the cast to byte keeps only the low 8 bits, so 256
                                 // becomes 0.
                                 int cmd = int.Parse(((JObject)JsonConvert.DeserializeObject(receiveMess))["cmd"].ToString());
-                                SiteManagerSystem.RequestPackage requestPacka =
-                                        new SiteManagerSystem.RequestPackage((byte)0, (byte)cmd,
+                                SiteManagerSystem.RequestPackage requestPackage =
+                                        new SiteManagerSystem.RequestPackage((byte)GroupID.IMAGEQUALITY, (byte)cmd,
                                          (byte)0, false, receiveMess, 10 * 1000, null);
 
 
                                 SiteManagerSystem.RecvRequestEventArgs e =
                                     new SiteManagerSystem.RecvRequestEventArgs(
-                                        requestPacka,
+                                        requestPackage,
                                         SiteManagerSystem.PackageIntegralityType.whole);
                                 // The socket is passed as sender so handlers can reply on the same
                                 // connection.
@@ -309,8 +310,6 @@ namespace ImagequalityEngine
                 if (File.Exists(filePath))
                 {
                     string addressstr = File.ReadAllLines(filePath)[0];
-                    byte[] strBArray = Encoding.UTF8.GetBytes(addressstr);
-                    addressstr = Encoding.UTF8.GetString(strBArray);
 
                     string[] adrs = addressstr.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
                     if (adrs.Length > 1)
