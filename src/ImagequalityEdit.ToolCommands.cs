@@ -232,16 +232,16 @@ namespace ImagequalityEngine
                                 if (ret)
                                 {
                                     ScannerAddr addr = new ScannerAddr(_selectedPortName, addrinfoList[0].SenderIndex, addrinfoList[0].PortIndex, 0);
-                                    ScanBoardConfig.ScannerConfigManager.CopyAllScannerParameter(_serverProxy, addr, fPath, T =>
+                                    ScanBoardConfig.ScannerConfigManager.CopyAllScannerParameter(_serverProxy, addr, fPath, callbackResult =>
                                     {
-                                        if (T == ScanBoardConfig.ReasultCallBack.OK)
+                                        if (callbackResult == ScanBoardConfig.ReasultCallBack.OK)
                                         {
                                             ret = true;
                                         }
                                         else
                                         {
                                             ret = false;
-                                            SystemLogCtrl.Info(string.Format("获取bin失败:{0}",T));
+                                            SystemLogCtrl.Info(string.Format("获取bin失败:{0}",callbackResult));
                                         }
                                     });
                                 }
@@ -257,7 +257,7 @@ namespace ImagequalityEngine
                                 break;
                             case (byte)ImagequalityEngineCmd.UploadCoef://色彩系数文件上传
 
-                                bool b1 = false;
+                                bool uploaded = false;
                                 if (!string.IsNullOrEmpty((((Package)args.Request)).Data))
                                 {
                                     string colorPath = ((JValue)((JObject)JsonConvert.DeserializeObject((((Package)args.Request).Data)))["data"]).ToString();
@@ -270,28 +270,28 @@ namespace ImagequalityEngine
                                         {
                                             tips = GetLanguageInfo("CoefSendSuccess", "系数上传成功");
                                             UpdateRecv(tips);
-                                            b1 = true;
+                                            uploaded = true;
                                         }
                                         else
                                         {
                                             tips = GetLanguageInfo("CoefSendFild", "系数上传失败");
                                             UpdateRecv(tips);
-                                            b1 = false;
+                                            uploaded = false;
                                         }
                                     }
                                     else
                                     {
                                         tips = GetLanguageInfo("NoFile", "上传失败：系数文件不存在");
                                         UpdateRecv(tips);
-                                        b1 = false;
+                                        uploaded = false;
                                     }
                                 }
                                 else
                                 {
-                                    b1 = false;
+                                    uploaded = false;
                                 }
 
-                                if (b1)
+                                if (uploaded)
                                 {
                                     message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.UploadCoef + ",\"error\": 0}";
                                 }
@@ -568,7 +568,7 @@ namespace ImagequalityEngine
                                 message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.ShowSub + ",\"error\": 0}";
                                 socket.Send(GetReComMessage(message));
                                 SetIsEnableSmartBright(_curSelectScreenIndex, true);
-                                DoEvent();
+                                ReadHardwareDataOnUiThread();
                                 break;
                             case (byte)ImagequalityEngineCmd.ReadMaxGamma://读最大gamma值
                                 
@@ -636,7 +636,7 @@ namespace ImagequalityEngine
                                 }
                                 socket.Send(GetReComMessage(message));
                                 break;
-                            case (byte)ImagequalityEngineCmd.ReadColorCoordinates://08 读取当前选中名称的色域信息
+                            case (byte)ImagequalityEngineCmd.ReadColorCoordinates://读取当前选中名称的色域信息
                                 ColorGamut item = _colorGamuts.Find(c => c.ColorGamutName == _curOriginalName);
                                 if (item != null)
                                 {
@@ -814,13 +814,13 @@ namespace ImagequalityEngine
 
                                 break;
                             case (byte)ImagequalityEngineCmd.UploadThreeCoef:
-                                string coefvalue;
+                                string coefPath;
                                 if (!string.IsNullOrEmpty((((Package)args.Request)).Data))
                                 {
-                                    coefvalue = ((JValue)((JObject)JsonConvert.DeserializeObject((((Package)args.Request).Data)))["data"]).ToString();
-                                    if (File.Exists(coefvalue))
+                                    coefPath = ((JValue)((JObject)JsonConvert.DeserializeObject((((Package)args.Request).Data)))["data"]).ToString();
+                                    if (File.Exists(coefPath))
                                     {
-                                        ret = UploadTwoCoef(coefvalue);
+                                        ret = UploadTwoCoef(coefPath);
                                     }
                                     else
                                     {
@@ -844,12 +844,12 @@ namespace ImagequalityEngine
                                 socket.Send(GetReComMessage(message));
                                 break;
                             case (byte)ImagequalityEngineCmd.GetColorManageEn://色域开关
-                                int values = ReadAdjustMatrixAndEnable() ? 1 : 0;
-                                message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.GetColorManageEn + ",\"error\": 0,\"data\":" + values + "}";
+                                int colorManageEnabled = ReadAdjustMatrixAndEnable() ? 1 : 0;
+                                message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.GetColorManageEn + ",\"error\": 0,\"data\":" + colorManageEnabled + "}";
                                 socket.Send(GetReComMessage(message));
                                 break;
                             case (byte)ImagequalityEngineCmd.GetSuperGrayScaleInfo://获取二合一信息
-                                int values2 = ReadXbitSwitchStatue() == 0x65 ? 1 : 0;
+                                int superGrayEnabled = ReadXbitSwitchStatue() == 0x65 ? 1 : 0;
                                 string gammType = "";
                                 byte type = ReadGammaType();
                                 if (type == 81)
@@ -865,7 +865,7 @@ namespace ImagequalityEngine
                                     gammType = "0";
                                 }
                                 message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.GetSuperGrayScaleInfo + ",\"error\": 0,"
-                                    + "\"data\":{\"enable\":" + values2 + ",\"type\":" + gammType + "}}";
+                                    + "\"data\":{\"enable\":" + superGrayEnabled + ",\"type\":" + gammType + "}}";
                                 socket.Send(GetReComMessage(message));
                                 break;
                             case (byte)ImagequalityEngineCmd.SetSuperGrayScaleInfo://设置二合一信息
@@ -875,14 +875,14 @@ namespace ImagequalityEngine
                                     JObject cmdjo = (JObject)JsonConvert.DeserializeObject((((Package)args.Request).Data));
                                     int tgVal = int.Parse(((JValue)cmdjo["data"]["enable"]).Value.ToString());
                                     int typeVal = int.Parse(((JValue)cmdjo["data"]["type"]).Value.ToString());
-                                    byte values2_1 = 0;
+                                    byte xbitSwitchValue = 0;
                                     if (tgVal == 1)
                                     {
-                                        values2_1 = 0x65;
+                                        xbitSwitchValue = 0x65;
                                     }
                                     else
                                     {
-                                        values2_1 = 0x64;
+                                        xbitSwitchValue = 0x64;
                                     }
                                     if (tgVal == 1)
                                     {
@@ -910,7 +910,7 @@ namespace ImagequalityEngine
                                             }
                                         }
                                     }
-                                    if (SetXbitSwitchStatue(values2_1))
+                                    if (SetXbitSwitchStatue(xbitSwitchValue))
                                     {
                                         ret = true;
                                         tips = GetLanguageInfo("SetXbitSwitch", "设置xbit开关：");
@@ -968,7 +968,7 @@ namespace ImagequalityEngine
                                     message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.HiddenSub2 + ",\"error\": 0}";
                                     socket.Send(GetReComMessage(message));
                                     SetIsEnableSmartBright(_curSelectScreenIndex, true);
-                                    DoEvent2();
+                                    ReloadType2And3OnUiThread();
                                     break;
                                 }
                             case (byte)ImagequalityEngineCmd.ReflashScannerBlc2:
@@ -989,9 +989,9 @@ namespace ImagequalityEngine
                                 }
                                 break;
                             case (byte)ImagequalityEngineCmd.GetSuperGrayScaleInfo2://获取二合一信息2
-                                int values3 = (ReadXbitSwitchStatue() & 0x05) == 0x05 ? 1 : 0;
+                                int bit18Enabled = (ReadXbitSwitchStatue() & 0x05) == 0x05 ? 1 : 0;
                                 message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.GetSuperGrayScaleInfo2 + ",\"error\": 0,"
-                                    + "\"data\":" + values3 + "}";
+                                    + "\"data\":" + bit18Enabled + "}";
                                 socket.Send(GetReComMessage(message));
                                 break;
                             case (byte)ImagequalityEngineCmd.Set18bitSwitch://设置18bit开关
@@ -1300,12 +1300,12 @@ namespace ImagequalityEngine
                                     JObject cmdJo = (JObject)JsonConvert.DeserializeObject((((Package)args.Request).Data));
                                     var maxLum = int.Parse(((JValue)cmdJo["data"]["maxLum"]).Value.ToString());
                                     var peakLum = int.Parse(((JValue)cmdJo["data"]["peakLum"]).Value.ToString());
-                                    int BitDepth = 280;
+                                    int gammaTimes100 = 280;
                                     if (_lastInfoList != null && _lastInfoList.ScanBdProp != null)
                                     {
-                                        BitDepth = _lastInfoList.ScanBdProp.GammaValue * 10;
+                                        gammaTimes100 = _lastInfoList.ScanBdProp.GammaValue * 10;
                                     }
-                                    ret = SetABLParmsInfo(LEDDisplayInfoList[_curSelectScreenIndex], new byte[] { (byte)BitDepth, (byte)(BitDepth >> 8), (byte)maxLum, (byte)peakLum });
+                                    ret = SetABLParmsInfo(LEDDisplayInfoList[_curSelectScreenIndex], new byte[] { (byte)gammaTimes100, (byte)(gammaTimes100 >> 8), (byte)maxLum, (byte)peakLum });
                                 }
 
                                 if (ret)
@@ -1498,7 +1498,7 @@ namespace ImagequalityEngine
                                     message = "{\"cmd\": " + (byte)ImagequalityEngineCmd.AdoptionEDE + ",\"error\": 0}";
                                     socket.Send(GetReComMessage(message));
                                     SetIsEnableSmartBright(_curSelectScreenIndex, true);
-                                    DoEvent3();
+                                    ReloadType3OnUiThread();
                                 }
                                 else
                                 {
@@ -1555,7 +1555,7 @@ namespace ImagequalityEngine
                     }
                     catch
                     {
-                        message = "{\"cmd\": " + (byte)args.Request.Cmd + ",\"error\": 1}";
+                        message = "{\"cmd\": " + args.Request.Cmd + ",\"error\": 1}";
                         socket.Send(GetReComMessage(message));
                     }
 
