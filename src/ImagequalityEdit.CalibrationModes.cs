@@ -42,7 +42,7 @@ namespace ImagequalityEngine
             }
         }
 
-        private void DoEvent()
+        private void ReadHardwareDataOnUiThread()
         {
             if (!this.InvokeRequired)
             {
@@ -52,7 +52,7 @@ namespace ImagequalityEngine
             {
                 this.Invoke(new Action(() =>
                 {
-                    DoEvent();
+                    ReadHardwareDataOnUiThread();
                 }));
             }
         }
@@ -214,27 +214,27 @@ namespace ImagequalityEngine
                     Directory.Delete(dirPath + "tmpFile", true);
                 }
                 UnZip(path, dirPath + "tmpFile");
-                string[] dir = Directory.GetFiles(dirPath + "tmpFile");
-                string path2 = "";
-                string path0 = "";
-                string path3 = "";
+                string[] files = Directory.GetFiles(dirPath + "tmpFile");
+                string binPath = "";
+                string niccPath = "";
+                string grayPath = "";
 
                 // Each type is chosen by extension: .nicc is colour management, .gray is fine
                 // grayscale, and a file with no extension is the receiving-card bin. If there are
                 // duplicates, the last one listed wins.
-                foreach (string dirs in dir)
+                foreach (string file in files)
                 {
-                    if (Path.GetExtension(dirs) == ".nicc")
+                    if (Path.GetExtension(file) == ".nicc")
                     {
-                        path0 = dirs;
+                        niccPath = file;
                     }
-                    else if (Path.GetExtension(dirs) == ".gray")
+                    else if (Path.GetExtension(file) == ".gray")
                     {
-                        path3 = dirs;
+                        grayPath = file;
                     }
-                    else if (Path.GetExtension(dirs) == "")
+                    else if (Path.GetExtension(file) == "")
                     {
-                        path2 = dirs;
+                        binPath = file;
                     }
                 }
                 //1.下发接收卡的bin文件
@@ -242,7 +242,7 @@ namespace ImagequalityEngine
 
                 // With no bin file this step is only logged, and the .nicc and .gray uploads still
                 // run.
-                if (File.Exists(path2))
+                if (File.Exists(binPath))
                 {
                     List<ScreenPortAddrInfo> scanportList;
                     LEDDisplayInfoList[_curSelectScreenIndex].GetScreenPortAddrInfo(out scanportList);
@@ -257,7 +257,7 @@ namespace ImagequalityEngine
 
                         scanboardpos.Add(spos);
                     }
-                    var bytes = ReadBinFormFile(path2);
+                    var bytes = ReadBinFormFile(binPath);
                     var writeFlag = new ScanBoradParamAccessor(_serverProxy).SendConfigArray(_selectedPortName, scanboardpos, bytes,false);
                     if (writeFlag)
                     {
@@ -288,7 +288,7 @@ namespace ImagequalityEngine
                     {
                         // Extended bit depth and the 18-bit gamma are set before saving, and only
                         // when the package also contains a .gray file.
-                        if (Path.GetExtension(path3) == ".gray" && File.Exists(path3))
+                        if (Path.GetExtension(grayPath) == ".gray" && File.Exists(grayPath))
                         {
                             SetXbitSwitchStatue(0x65);
                             Set18BitGamma();
@@ -310,10 +310,10 @@ namespace ImagequalityEngine
                     SystemLogCtrl.Info("没有bin文件");
                 }
                 //2.下发nicc文字
-                if (Path.GetExtension(path0) == ".nicc")
+                if (Path.GetExtension(niccPath) == ".nicc")
                 {
 
-                    flag = this.UploadColorManageCoef(path0);
+                    flag = this.UploadColorManageCoef(niccPath);
                     if (flag)
                     {
                         showMsg = this.GetLanguageInfo("ColorManageCoefSucess", "色彩管理系数上传成功");
@@ -329,9 +329,9 @@ namespace ImagequalityEngine
                     }
                 }
                 //3.下发gray文件
-                if (Path.GetExtension(path3) == ".gray")
+                if (Path.GetExtension(grayPath) == ".gray")
                 {
-                    flag = this.UploadGrayCoef(path3);
+                    flag = this.UploadGrayCoef(grayPath);
                     if (flag)
                     {
                         SaveToHardware(5); // Gamma存储
@@ -769,9 +769,9 @@ namespace ImagequalityEngine
                 color_coverage.Height = 20;
                 panel_draw.Controls.Add(color_coverage);
                 int colortemperature = 0;
-                double num = 0;
-                GetColorTemperatureFromXY(targetcolorGamut.wp.X, targetcolorGamut.wp.Y, out num);
-                colortemperature = (int)num;
+                double temperatureValue = 0;
+                GetColorTemperatureFromXY(targetcolorGamut.wp.X, targetcolorGamut.wp.Y, out temperatureValue);
+                colortemperature = (int)temperatureValue;
                 Label temperature = new Label();
                 if (isClose)
                 {
@@ -865,7 +865,7 @@ namespace ImagequalityEngine
         {
             ReleaseCapture();
             // 0xF012 is the system move command, so dragging here moves the borderless window.
-            SendMessage(this.Handle, WM_SYSCOMMAND, 0xF012, 0);
+            SendMessage(this.Handle, WM_SYSCOMMAND, SC_MOVE + HTCAPTION, 0);
         }
         /// <summary>
         /// mouse down in label
@@ -875,7 +875,7 @@ namespace ImagequalityEngine
         private void label_imagequalityEngine_MouseDown(object sender, MouseEventArgs e)
         {
             ReleaseCapture();
-            SendMessage(this.Handle, WM_SYSCOMMAND, 0xF012, 0);
+            SendMessage(this.Handle, WM_SYSCOMMAND, SC_MOVE + HTCAPTION, 0);
         }
 
         private void pictureBox1_Click(object sender, EventArgs e)

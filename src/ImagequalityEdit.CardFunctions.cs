@@ -532,9 +532,9 @@ namespace ImagequalityEngine
                             {
                                 if (e.Request is PackageRequestReadData)
                                 {
-                                    PackageRequestReadData re = e.Request as PackageRequestReadData;
-                                    byte[] data = new byte[re.DataLength];
-                                    Array.Copy(re.Data, data, data.Length);
+                                    PackageRequestReadData readPack = e.Request as PackageRequestReadData;
+                                    byte[] data = new byte[readPack.DataLength];
+                                    Array.Copy(readPack.Data, data, data.Length);
                                     ParserSpecialGroupRegistor(_lastInfoList.ScanBdProp, data);
                                 }
                             }
@@ -556,9 +556,9 @@ namespace ImagequalityEngine
                         {
                             if (e.Request is PackageRequestReadData)
                             {
-                                PackageRequestReadData ss = e.Request as PackageRequestReadData;
-                                byte[] reg = new byte[ss.DataLength];
-                                Array.Copy(ss.Data, reg, reg.Length);
+                                PackageRequestReadData readPack = e.Request as PackageRequestReadData;
+                                byte[] reg = new byte[readPack.DataLength];
+                                Array.Copy(readPack.Data, reg, reg.Length);
                                 (_lastInfoList.ScanBdProp.ChipPropey as Chip2200ExtendProperty).RegisterList = reg;
                             }
                         }
@@ -582,9 +582,9 @@ namespace ImagequalityEngine
                             {
                                 if (e.Request is PackageRequestReadData)
                                 {
-                                    PackageRequestReadData ss = e.Request as PackageRequestReadData;
-                                    byte[] reg = new byte[ss.DataLength];
-                                    Array.Copy(ss.Data, reg, reg.Length);
+                                    PackageRequestReadData readPack = e.Request as PackageRequestReadData;
+                                    byte[] reg = new byte[readPack.DataLength];
+                                    Array.Copy(readPack.Data, reg, reg.Length);
                                     ChipMBI5359RegistorConfig chip5359config = new ChipMBI5359RegistorConfig(_lastInfoList.ScanBdProp.ChipPropey as Nova.LCT.GigabitSystem.Common.Chip5359RGBExtendProperty, _lastInfoList.ScanBdProp);
                                     chip5359config.FromBytes(reg);
                                     chip5359config.ScanBdPrpperty.CopyTo(_lastInfoList.ScanBdProp);

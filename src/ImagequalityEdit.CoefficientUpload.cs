@@ -232,7 +232,7 @@ namespace ImagequalityEngine
                 return false;
             }
             AutoResetEvent locker = new AutoResetEvent(false);
-            var writeData = TGProtocolParser.ReadScannerGrayScaleCoef(
+            var readRequest = TGProtocolParser.ReadScannerGrayScaleCoef(
                 _selectedPortName,
                 pollingInfo.Sender,  // Sender
                 pollingInfo.Port, // Port
@@ -257,7 +257,7 @@ namespace ImagequalityEngine
                         }
                         locker.Set();
                     }); // CompletedWriteSingleScanner
-            _serverProxy.SendRequestReadData(writeData);
+            _serverProxy.SendRequestReadData(readRequest);
             // A timeout returns false with da all zeros, before a late reply can fill data.
             if (!locker.WaitOne(2000, false))
             {
@@ -356,11 +356,11 @@ namespace ImagequalityEngine
         {
             using var inputStream = new ZipInputStream(File.OpenRead(fileToUnZip));
             ZipEntry entry;
-            // entryName is the archive's file name without its extension. For example,
+            // archiveName is the archive's file name without its extension. For example,
             // C:\in\coef.zip gives "coef".
             int posStart = fileToUnZip.LastIndexOf("\\") + 1;
             int posEnd = fileToUnZip.LastIndexOf(".") - 1;
-            string entryName = fileToUnZip.Substring(posStart, posEnd - posStart + 1);
+            string archiveName = fileToUnZip.Substring(posStart, posEnd - posStart + 1);
             // Building the base from destination plus a separator makes GetFullPath end it with a
             // separator. That is the form IsInsideFolder compares against.
             string baseFullPath = Path.GetFullPath(unZipDestination + @"/");
@@ -368,7 +368,7 @@ namespace ImagequalityEngine
             while ((entry = inputStream.GetNextEntry()) != null)
             {
                 unZipDestination = unZipDestination + @"/";
-                string directoryName = Path.GetFileName(entry.Name);
+                string fileName = Path.GetFileName(entry.Name);
                 string directoryPath = Path.GetDirectoryName(unZipDestination + entry.Name) + @"/";
                 // Entries whose folder resolves outside the destination are skipped. This blocks
                 // names like ..\x from writing elsewhere.
@@ -381,20 +381,20 @@ namespace ImagequalityEngine
 
                 // Directory entries have an empty file name. For those, only the folder is
                 // created.
-                if (directoryName != string.Empty)
+                if (fileName != string.Empty)
                 {
                     FileStream streamWriter = null;
                     try
                     {
-                        streamWriter = File.Create(directoryPath + directoryName);
+                        streamWriter = File.Create(directoryPath + fileName);
                     }
                     catch
                     {
                         // If the entry's own name cannot be created, it is saved as the archive's
                         // name plus the entry's last three characters. For example, "coef" plus
                         // "bin" gives coef.bin. A name shorter than three characters throws here.
-                        directoryName = entryName + "." + directoryName.Substring(directoryName.Length - 3, 3);
-                        streamWriter = File.Create(directoryPath + directoryName);
+                        fileName = archiveName + "." + fileName.Substring(fileName.Length - 3, 3);
+                        streamWriter = File.Create(directoryPath + fileName);
                     }
                   
                     int size = 2048;
@@ -463,11 +463,11 @@ namespace ImagequalityEngine
         /// <summary>
         /// 上传色彩管理系数
         /// </summary>
-        /// <param name="datastr"></param>
+        /// <param name="path"></param>
         /// <returns></returns>
-        private bool UploadColorManageCoef(string datastr)
+        private bool UploadColorManageCoef(string path)
         {
-            var obj = (JObject)JsonConvert.DeserializeObject(File.ReadAllText(datastr));
+            var obj = (JObject)JsonConvert.DeserializeObject(File.ReadAllText(path));
 
             // All three luminance fields must be non-empty before anything is built. A missing key
             // throws instead of returning false.
@@ -539,12 +539,12 @@ namespace ImagequalityEngine
             // Padding brings the table up to six slots with all-zero matrices. The filler keys
             // start at 51 so they never collide with a real index below 50, and they are written
             // into the slot as key 0. With six targets, nothing is added.
-            int t = 6 - dic.Keys.Count;
-            for (int k = 0; k < t; k++)
+            int padCount = 6 - dic.Keys.Count;
+            for (int k = 0; k < padCount; k++)
             {
-                int a = k + 51;
-                short[] array = new short[9];
-                dic.Add(a, array);
+                int fillerKey = k + 51;
+                short[] zeroMatrix = new short[9];
+                dic.Add(fillerKey, zeroMatrix);
             }
 
             var byteAry = new byte[256];
@@ -649,8 +649,7 @@ namespace ImagequalityEngine
 
             // This must run after the header copy at offset 192. Otherwise byteEntry[1] (always 0)
             // would overwrite the preserved byte 193.
-            byte de = _lastInfoList.softData[193];
-            byteAry[193] = de;
+            byteAry[193] = _lastInfoList.softData[193];
             // The block sent to the cards is 256 bytes. Bytes 0–191 hold six 32-byte gamut slots,
             // and bytes 192–255 hold the 64-byte header from byteEntry. Inside that header, the
             // LED primaries sit at 0xca (202) onward. Byte 193 is taken from the last read-back

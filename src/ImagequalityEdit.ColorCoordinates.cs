@@ -26,15 +26,15 @@ namespace ImagequalityEngine
         private void SetColorCoordinatesSource(byte[] data)
         {
             _colorCoordinatesSource.Clear();
-            ColorGamut colorGamut9300 = new ColorGamut();
-            colorGamut9300.ColorGamutName = _originalName;
-            colorGamut9300.ColorItemList = new List<ColorItem>();
+            ColorGamut colorGamutOriginal = new ColorGamut();
+            colorGamutOriginal.ColorGamutName = _originalName;
+            colorGamutOriginal.ColorItemList = new List<ColorItem>();
 
             ColorGamut colorGamutTarget = new ColorGamut();
             colorGamutTarget.ColorGamutName = _targetName;
             colorGamutTarget.ColorItemList = new List<ColorItem>();
 
-            _colorCoordinatesSource.Add(colorGamut9300);
+            _colorCoordinatesSource.Add(colorGamutOriginal);
             _colorCoordinatesSource.Add(colorGamutTarget);
 
 
@@ -42,7 +42,7 @@ namespace ImagequalityEngine
             // the order red, green, blue, white. Each LED holds Cx (2 bytes), Cy (2 bytes), the
             // integer part of luminance as a little-endian 16-bit value, then its fractional part
             // (2 bytes).
-            colorGamut9300.ColorItemList.Add(new ColorItem()
+            colorGamutOriginal.ColorItemList.Add(new ColorItem()
             {
                 ColLedType = LedType.RedLed,
                 LedCx = (float)ColorManageConvert.CovertToDouble(data[17], data[16]),
@@ -50,7 +50,7 @@ namespace ImagequalityEngine
                 LedLum = data[20] + (data[21] << 8) + ColorManageConvert.CovertToDouble(data[23], data[22])
             });
 
-            colorGamut9300.ColorItemList.Add(new ColorItem()
+            colorGamutOriginal.ColorItemList.Add(new ColorItem()
             {
                 ColLedType = LedType.GreenLed,
                 LedCx = (float)ColorManageConvert.CovertToDouble(data[25], data[24]),
@@ -58,7 +58,7 @@ namespace ImagequalityEngine
                 LedLum = data[28] + (data[29] << 8) + ColorManageConvert.CovertToDouble(data[31], data[30])
             });
 
-            colorGamut9300.ColorItemList.Add(new ColorItem()
+            colorGamutOriginal.ColorItemList.Add(new ColorItem()
             {
                 ColLedType = LedType.BlueLed,
                 LedCx = (float)ColorManageConvert.CovertToDouble(data[33], data[32]),
@@ -66,7 +66,7 @@ namespace ImagequalityEngine
                 LedLum = data[36] + (data[37] << 8) + ColorManageConvert.CovertToDouble(data[39], data[38])
             });
 
-            colorGamut9300.ColorItemList.Add(new ColorItem()
+            colorGamutOriginal.ColorItemList.Add(new ColorItem()
             {
                 ColLedType = LedType.WhiteLed,
                 LedCx = (float)ColorManageConvert.CovertToDouble(data[41], data[40]),
@@ -364,70 +364,70 @@ namespace ImagequalityEngine
         /// </summary>
         private void GetDataByCoord(ref byte[] data, ColorGamut originalInfo, ColorGamut targetNameInfo, string originalName)
         {
-            var temp = originalInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.RedLed; });
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(temp.LedCx), 0, data, 16, 2);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(temp.LedCy), 0, data, 18, 2);
-            int integer = (int)temp.LedLum;
+            var originalRed = originalInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.RedLed; });
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(originalRed.LedCx), 0, data, 16, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(originalRed.LedCy), 0, data, 18, 2);
+            int integer = (int)originalRed.LedLum;
             data[20] = (byte)(integer);
             data[21] = (byte)(integer >> 8);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(temp.LedLum - integer), 0, data, 22, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(originalRed.LedLum - integer), 0, data, 22, 2);
 
-            var temp2 = originalInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.GreenLed; });
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(temp2.LedCx), 0, data, 24, 2);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(temp2.LedCy), 0, data, 26, 2);
-            integer = (int)temp2.LedLum;
+            var originalGreen = originalInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.GreenLed; });
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(originalGreen.LedCx), 0, data, 24, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(originalGreen.LedCy), 0, data, 26, 2);
+            integer = (int)originalGreen.LedLum;
             data[28] = (byte)(integer);
             data[29] = (byte)(integer >> 8);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(temp2.LedLum - integer), 0, data, 30, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(originalGreen.LedLum - integer), 0, data, 30, 2);
 
-            var temp3 = originalInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.BlueLed; });
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(temp3.LedCx), 0, data, 32, 2);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(temp3.LedCy), 0, data, 34, 2);
-            integer = (int)temp3.LedLum;
+            var originalBlue = originalInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.BlueLed; });
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(originalBlue.LedCx), 0, data, 32, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(originalBlue.LedCy), 0, data, 34, 2);
+            integer = (int)originalBlue.LedLum;
             data[36] = (byte)(integer);
             data[37] = (byte)(integer >> 8);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(temp3.LedLum - integer), 0, data, 38, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(originalBlue.LedLum - integer), 0, data, 38, 2);
 
-            var temp4 = originalInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.WhiteLed; });
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(temp4.LedCx), 0, data, 40, 2);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(temp4.LedCy), 0, data, 42, 2);
-            integer = (int)temp4.LedLum;
+            var originalWhite = originalInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.WhiteLed; });
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(originalWhite.LedCx), 0, data, 40, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(originalWhite.LedCy), 0, data, 42, 2);
+            integer = (int)originalWhite.LedLum;
             data[44] = (byte)(integer);
             data[45] = (byte)(integer >> 8);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(temp4.LedLum - integer), 0, data, 46, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(originalWhite.LedLum - integer), 0, data, 46, 2);
 
 
-            var tempTarget5 = targetNameInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.RedLed; });
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(tempTarget5.LedCx), 0, data, 64, 2);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(tempTarget5.LedCy), 0, data, 66, 2);
-            integer = (int)tempTarget5.LedLum;
+            var targetRed = targetNameInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.RedLed; });
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(targetRed.LedCx), 0, data, 64, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(targetRed.LedCy), 0, data, 66, 2);
+            integer = (int)targetRed.LedLum;
             data[68] = (byte)(integer);
             data[69] = (byte)(integer >> 8);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(tempTarget5.LedLum - integer), 0, data, 70, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(targetRed.LedLum - integer), 0, data, 70, 2);
 
-            var tempTarget6 = targetNameInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.GreenLed; });
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(tempTarget6.LedCx), 0, data, 72, 2);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(tempTarget6.LedCy), 0, data, 74, 2);
-            integer = (int)tempTarget6.LedLum;
+            var targetGreen = targetNameInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.GreenLed; });
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(targetGreen.LedCx), 0, data, 72, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(targetGreen.LedCy), 0, data, 74, 2);
+            integer = (int)targetGreen.LedLum;
             data[76] = (byte)(integer);
             data[77] = (byte)(integer >> 8);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(tempTarget6.LedLum - integer), 0, data, 78, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(targetGreen.LedLum - integer), 0, data, 78, 2);
 
-            var tempTarget7 = targetNameInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.BlueLed; });
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(tempTarget7.LedCx), 0, data, 80, 2);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(tempTarget7.LedCy), 0, data, 82, 2);
-            integer = (int)tempTarget7.LedLum;
+            var targetBlue = targetNameInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.BlueLed; });
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(targetBlue.LedCx), 0, data, 80, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(targetBlue.LedCy), 0, data, 82, 2);
+            integer = (int)targetBlue.LedLum;
             data[84] = (byte)(integer);
             data[85] = (byte)(integer >> 8);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(tempTarget7.LedLum - integer), 0, data, 86, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(targetBlue.LedLum - integer), 0, data, 86, 2);
 
-            var tempTarget8 = targetNameInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.WhiteLed; });
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(tempTarget8.LedCx), 0, data, 88, 2);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(tempTarget8.LedCy), 0, data, 90, 2);
-            integer = (int)tempTarget8.LedLum;
+            var targetWhite = targetNameInfo.ColorItemList.Find((ColorItem c) => { return c.ColLedType == LedType.WhiteLed; });
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(targetWhite.LedCx), 0, data, 88, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(targetWhite.LedCy), 0, data, 90, 2);
+            integer = (int)targetWhite.LedLum;
             data[92] = (byte)(integer);
             data[93] = (byte)(integer >> 8);
-            Array.Copy(ColorManageConvert.CovertDoubleToBtye(tempTarget8.LedLum - integer), 0, data, 94, 2);
+            Array.Copy(ColorManageConvert.CovertDoubleToBtye(targetWhite.LedLum - integer), 0, data, 94, 2);
 
             byte[] OriginName = System.Text.Encoding.UTF8.GetBytes(originalName);
             Array.Resize(ref OriginName, 16);

@@ -198,10 +198,10 @@ namespace ImagequalityEngine
                 ColorGamut gamut = new ColorGamut();
                 gamut.ColorGamutName = ((XmlElement)item).Name;
                 gamut.ColorItemList = new List<ColorItem>();
-                foreach (XmlNode node1 in ((XmlElement)item).ChildNodes)//nodeChild1 属于获取的RedItem节点
+                foreach (XmlNode itemNode in ((XmlElement)item).ChildNodes)//itemNode 属于获取的RedItem节点
                 {
                     ColorItem gItem = new ColorItem();
-                    string cor = ((XmlElement)node1).Name;
+                    string cor = ((XmlElement)itemNode).Name;
                     // The LED type comes from the item element's name. An unrecognised name leaves
                     // ColLedType at its default. The saved <LedColor> child is not read back.
                     switch (cor)
@@ -219,24 +219,24 @@ namespace ImagequalityEngine
                             gItem.ColLedType = LedType.WhiteLed;
                             break;
                     }
-                    foreach (XmlNode node2 in node1)
+                    foreach (XmlNode valueNode in itemNode)
                     {
-                        string cnid = ((XmlElement)node2).Name;
+                        string cnid = ((XmlElement)valueNode).Name;
                         if (cnid == "LedLum")
                         {
                             // The numbers are parsed with the current culture, which matches the
                             // ToString used when saving. A file written under a culture with a
                             // different decimal separator will fail to parse or will parse
                             // differently.
-                            gItem.LedLum = Double.Parse(((XmlElement)node2).InnerText);
+                            gItem.LedLum = Double.Parse(((XmlElement)valueNode).InnerText);
                         } 
                         else if (cnid == "LedCx")
                         {
-                            gItem.LedCx = float.Parse(((XmlElement)node2).InnerText);
+                            gItem.LedCx = float.Parse(((XmlElement)valueNode).InnerText);
                         }
                         else if (cnid == "LedCy")
                         {
-                            gItem.LedCy = float.Parse(((XmlElement)node2).InnerText);
+                            gItem.LedCy = float.Parse(((XmlElement)valueNode).InnerText);
                         }
                     }
                     gamut.ColorItemList.Add(gItem);
@@ -534,16 +534,16 @@ namespace ImagequalityEngine
 
             // Index 0 is always the "original gamut" entry. The gamut at list position i appears
             // at combo index i+1.
-            ColorGamutModel colorManageType1T1 = new ColorGamutModel();
-            colorManageType1T1.index = 0;
-            colorManageType1T1.name = GetLanguageInfo("OriginalColor", "原始色域");
-            comboBox_colorManageType2.Items.Add(colorManageType1T1);
+            ColorGamutModel model0 = new ColorGamutModel();
+            model0.index = 0;
+            model0.name = GetLanguageInfo("OriginalColor", "原始色域");
+            comboBox_colorManageType2.Items.Add(model0);
             for (int i = 0; i < colors.Count; i++)
             {
-                ColorGamutModel colorManageType1T  = new ColorGamutModel();
-                colorManageType1T.index = i+1;
-                colorManageType1T.name = colors[i].ColorGamutName;
-                comboBox_colorManageType2.Items.Add(colorManageType1T);
+                ColorGamutModel model  = new ColorGamutModel();
+                model.index = i+1;
+                model.name = colors[i].ColorGamutName;
+                comboBox_colorManageType2.Items.Add(model);
             }
             comboBox_colorManageType2.DisplayMember = "name";
             comboBox_colorManageType2.ValueMember = "index";

@@ -101,7 +101,7 @@ namespace ImagequalityEngine
                 // The same red table and extended table paths are also passed as the green and
                 // blue files, so all three colours receive an identical curve. The byte 28 and the
                 // string keys are passed as they stand to the gamma event handler.
-                commonMethod_SetGammaEvent(bGetReplyAckCode, _selectedPortName, portAddrInfoList[portAddrListIndex], true, new object[] { "SetGamma_GammaValue", (byte)28, "SetGamma_GammaTableR", gammaFilePath, extendGammaFilePath,gammaFileGreenPath ,extendGammaFilePathGreen,gammaFileBluePath,extendGammaFilePathBlue});
+                SendGammaToPort(bGetReplyAckCode, _selectedPortName, portAddrInfoList[portAddrListIndex], true, new object[] { "SetGamma_GammaValue", (byte)28, "SetGamma_GammaTableR", gammaFilePath, extendGammaFilePath,gammaFileGreenPath ,extendGammaFilePathGreen,gammaFileBluePath,extendGammaFilePathBlue});
             }
             // The gray depth is set to 18 only after the gamma writes for every port have been
             // issued, so the depth matches the 18-bit table just sent.

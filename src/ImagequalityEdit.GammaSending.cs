@@ -194,11 +194,11 @@ namespace ImagequalityEngine
                 {
                     lastDataSend = true;
                 }
-                // The params order is fixed and commonMethod_SetGammaEvent reads it by index:
+                // The params order is fixed and SendGammaToPort reads it by index:
                 // value tag, gamma byte, table tag, then red, extended red, green, extended green,
                 // blue and extended blue files. gammaval is cast to byte, so values above 255
                 // wrap.
-                commonMethod_SetGammaEvent(lastDataSend, _selectedPortName, screenPortList[i], is22Bit,
+                SendGammaToPort(lastDataSend, _selectedPortName, screenPortList[i], is22Bit,
                     "SetGamma_GammaValue", (byte)gammaval,
                     "SetGamma_GammaTableR", gammaFile, extendgammaFile, gammaFileG,
                     extendgammaFileG, gammaFileB, extendgammaFileB);
@@ -259,7 +259,7 @@ namespace ImagequalityEngine
                 {
                     lastDataSend = true;
                 }
-                commonMethod_SetGammaEvent(lastDataSend, _selectedPortName, screenPortList[i], true,
+                SendGammaToPort(lastDataSend, _selectedPortName, screenPortList[i], true,
                     "SetGamma_GammaValue", (byte)10,
                     "SetGamma_GammaTableR", gammaFile, extendgammaFile, gammaFileG,
                     extendgammaFileG, gammaFileB, extendgammaFileB);
@@ -271,7 +271,7 @@ namespace ImagequalityEngine
         /// as files. The extended tables go out only when the scanner function list reports
         /// high-bit gamma support.
         /// </summary>
-        private void commonMethod_SetGammaEvent(bool isLast, string commPort, ScreenPortAddrInfo screenPort, bool send22bitgamma, params object[] param)
+        private void SendGammaToPort(bool isLast, string commPort, ScreenPortAddrInfo screenPort, bool send22bitgamma, params object[] param)
         {
             if (param == null || param.Count() < 4)
             {
@@ -364,9 +364,9 @@ namespace ImagequalityEngine
                     if (strTag == "SetGamma_GammaTableR")
                     {
                         SystemLogCtrl.Info("发送gamma失败");
-                        // au is signalled on failure as well as on success, so a caller waiting on
+                        // _gammaSent is signalled on failure as well as on success, so a caller waiting on
                         // it is released either way.
-                        au.Set();
+                        _gammaSent.Set();
                         strInfo = GetLanguageInfo("SendGamma", "发送gamma:");
                         UpdateRecv(strInfo + strInfofaild);
                     }
@@ -388,7 +388,7 @@ namespace ImagequalityEngine
                         SystemLogCtrl.Info("设置全局亮度蓝色分量失败");
                         strInfo = GetLanguageInfo("SetLight", "设置亮度：");
                         UpdateRecv(strInfo + strInfofaild);
-                        auBright.Set();
+                        _brightnessSet.Set();
                     }
 
                 }
@@ -398,7 +398,7 @@ namespace ImagequalityEngine
                     if (strTag == "SetGamma_GammaTableR")
                     {
                         SystemLogCtrl.Info("发送gamma完成");
-                        au.Set();
+                        _gammaSent.Set();
                         strInfo = GetLanguageInfo("SendGamma", "发送gamma：");
                         UpdateRecv(strInfo + strInfoSuccess);
                     }
@@ -415,7 +415,7 @@ namespace ImagequalityEngine
                         strInfo = GetLanguageInfo("SetLight", "设置亮度：");
                         UpdateRecv(strInfo + strInfoSuccess);
                         SystemLogCtrl.Info("设置亮度完成！");
-                        auBright.Set();
+                        _brightnessSet.Set();
                     }
                 }
             }
@@ -441,7 +441,7 @@ namespace ImagequalityEngine
             byte[] extendRedGammaTable = new byte[512];
 
             // Value 10 stands for gamma 1.0; the non-22-bit path passes it as 10 / 10f.
-            byte lastGammavalue = 10;
+            byte linearGammaValue = 10;
 
             int[] gammaArray;
             List<ScreenPortAddrInfo> screenPortList = null;
@@ -462,7 +462,7 @@ namespace ImagequalityEngine
                 || scanBoardp.StandardLedModuleProp.DriverChipType == ChipType.Chip_ICN2065
                 || scanBoardp.StandardLedModuleProp.DriverChipType == ChipType.Chip_ICND2076)
             {
-                ret = Change2055GammaTo1(ref scanBoardp, lastGammavalue, tempGammaFile);
+                ret = Change2055GammaTo1(ref scanBoardp, linearGammaValue, tempGammaFile);
                 if (!ret)
                 {
                     SystemLogCtrl.Info("Change2055GammaTo1 : False");
@@ -477,7 +477,7 @@ namespace ImagequalityEngine
             {
                 // The result of the 9929-family conversion is not checked, so this branch always
                 // goes on.
-                Change9929GammaTo1(ref scanBoardp, lastGammavalue, tempGammaFile);
+                Change9929GammaTo1(ref scanBoardp, linearGammaValue, tempGammaFile);
                 redGammaTable = scanBoardp.RedGammaTable;
             }
             else
@@ -503,7 +503,7 @@ namespace ImagequalityEngine
                 }
                 else
                 {
-                    GammaFileCreator.WriteGammaTable(tempGammaFile, lastGammavalue / 10f,
+                    GammaFileCreator.WriteGammaTable(tempGammaFile, linearGammaValue / 10f,
                            true, out redGammaTable);
                 }
             }

@@ -307,10 +307,10 @@ namespace ImagequalityEngine
                                               {
                                                   label_GrayCoefficient.Enabled = true;
                                                   button_SGrayCoefficient.Enabled = true;
-                                                  byte b = ReadGrayCoeffSwitchStatue();
+                                                  byte grayCoeffSwitch = ReadGrayCoeffSwitchStatue();
                                                   // The switch counts as on only when it reads exactly
                                                   // 0x03; any other value shows it as off.
-                                                  if (b == 0x03)
+                                                  if (grayCoeffSwitch == 0x03)
                                                   {
                                                       _isopenSGrayCoefficient = true;
                                                       button_SGrayCoefficient.Image = Properties.Resources.btnopen;
@@ -344,115 +344,114 @@ namespace ImagequalityEngine
                                                   // + 226 below the end of the 256-byte buffer.
                                                   if (labelCollor < 20)
                                                   {
-                                                      byte[] labels2 = new byte[labelCollor];
+                                                      byte[] labelBytes = new byte[labelCollor];
                                                       for (int j = 0; j < labelCollor; j++)
                                                       {
                                                           // The labels start at offset 226 (10 + 24 + 192),
                                                           // one byte per label.
                                                           labels[j] = softData[j + 10 + 24 + 192];
-                                                          labels2[j] = softData[j + 10 + 24 + 192];
+                                                          labelBytes[j] = softData[j + 10 + 24 + 192];
                                                       }
                                                       comboBox_colorManageType.Items.Clear();
                                                       List<ColorGamutModel> list = new List<ColorGamutModel>();
-                                                      SetCoefLog(labels2, "软件空间记录的所有颜色标签：");
-                                                      foreach (int t in labels)
+                                                      SetCoefLog(labelBytes, "软件空间记录的所有颜色标签：");
+                                                      foreach (int label in labels)
                                                       {
                                                           // Label 4 adds no entry. Any unknown label adds a
                                                           // "CLOSE" entry with index -1, so several unknown
                                                           // labels give duplicate entries.
-                                                          switch (t)
+                                                          switch (label)
                                                           {
                                                               case 8:
-                                                                  ColorGamutModel add409 = new ColorGamutModel();
-                                                                  add409.index = 8;
-                                                                  add409.name = "NSTC";
-                                                                  add409.datatag = "NSTC";
-                                                                  list.Add(add409);
+                                                                  ColorGamutModel nstc = new ColorGamutModel();
+                                                                  nstc.index = 8;
+                                                                  nstc.name = "NSTC";
+                                                                  nstc.datatag = "NSTC";
+                                                                  list.Add(nstc);
                                                                   break;
 
                                                               case 1:
-                                                                  ColorGamutModel add408 = new ColorGamutModel();
-                                                                  add408.index = 1;
-                                                                  add408.name = "BT.709";
-                                                                  add408.datatag = "BT.709";
-                                                                  list.Add(add408);
+                                                                  ColorGamutModel bt709 = new ColorGamutModel();
+                                                                  bt709.index = 1;
+                                                                  bt709.name = "BT.709";
+                                                                  bt709.datatag = "BT.709";
+                                                                  list.Add(bt709);
                                                                   break;
 
                                                               case 3:
-                                                                  ColorGamutModel add407 = new ColorGamutModel();
-                                                                  add407.index = 3;
-                                                                  add407.name = "DCI-P3";
-                                                                  add407.datatag = "DCI-P3";
-                                                                  list.Add(add407);
+                                                                  ColorGamutModel dciP3 = new ColorGamutModel();
+                                                                  dciP3.index = 3;
+                                                                  dciP3.name = "DCI-P3";
+                                                                  dciP3.datatag = "DCI-P3";
+                                                                  list.Add(dciP3);
                                                                   break;
 
                                                               case 9:
-                                                                  ColorGamutModel add406 = new ColorGamutModel();
-                                                                  add406.index = 9;
-                                                                  add406.name = "PAL";
-                                                                  add406.datatag = "PAL";
-                                                                  list.Add(add406);
+                                                                  ColorGamutModel pal = new ColorGamutModel();
+                                                                  pal.index = 9;
+                                                                  pal.name = "PAL";
+                                                                  pal.datatag = "PAL";
+                                                                  list.Add(pal);
                                                                   break;
 
                                                               case 2:
-                                                                  ColorGamutModel add405 = new ColorGamutModel();
-                                                                  add405.index = 2;
-                                                                  add405.name = "BT.2020";
-                                                                  add405.datatag = "BT.2020";
-                                                                  list.Add(add405);
+                                                                  ColorGamutModel bt2020 = new ColorGamutModel();
+                                                                  bt2020.index = 2;
+                                                                  bt2020.name = "BT.2020";
+                                                                  bt2020.datatag = "BT.2020";
+                                                                  list.Add(bt2020);
                                                                   break;
 
                                                               case 4:
                                                                   break;
 
                                                               case 5:
-                                                                  ColorGamutModel add403 = new ColorGamutModel();
-                                                                  add403.index = 5;
-                                                                  add403.name = "LED.2020";
-                                                                  add403.datatag = "LED.2020";
-                                                                  list.Add(add403);
+                                                                  ColorGamutModel led2020 = new ColorGamutModel();
+                                                                  led2020.index = 5;
+                                                                  led2020.name = "LED.2020";
+                                                                  led2020.datatag = "LED.2020";
+                                                                  list.Add(led2020);
                                                                   break;
 
                                                               case 6:
-                                                                  ColorGamutModel add402 = new ColorGamutModel();
-                                                                  add402.index = 6;
-                                                                   string language2 = GetLanguageInfo("custom", "自定义色域");
-                                                                  add402.name = language2;
-                                                                  add402.datatag = "CUSTOM";
-                                                                  list.Add(add402);
+                                                                  ColorGamutModel custom = new ColorGamutModel();
+                                                                  custom.index = 6;
+                                                                  custom.name = GetLanguageInfo("custom", "自定义色域");
+                                                                  custom.datatag = "CUSTOM";
+                                                                  list.Add(custom);
 
                                                                   break;
 
                                                               case 7:
-                                                                  ColorGamutModel add401 = new ColorGamutModel();
-                                                                  add401.index = 7;
-                                                                  add401.name = "sRGB";
-                                                                  add401.datatag = "sRGB";
-                                                                  list.Add(add401);
+                                                                  ColorGamutModel srgb = new ColorGamutModel();
+                                                                  srgb.index = 7;
+                                                                  srgb.name = "sRGB";
+                                                                  srgb.datatag = "sRGB";
+                                                                  list.Add(srgb);
 
                                                                   break;
 
                                                               case 10:
-                                                                  ColorGamutModel add400 = new ColorGamutModel();
-                                                                  add400.index = 10;
-                                                                  add400.name = "AdobeRGB";
-                                                                  add400.datatag = "AdobeRGB";
-                                                                  list.Add(add400);
+                                                                  ColorGamutModel adobeRgb = new ColorGamutModel();
+                                                                  adobeRgb.index = 10;
+                                                                  adobeRgb.name = "AdobeRGB";
+                                                                  adobeRgb.datatag = "AdobeRGB";
+                                                                  list.Add(adobeRgb);
                                                                   break;
 
                                                               case 11:
-                                                                  ColorGamutModel add4000 = new ColorGamutModel();
-                                                                  add4000.index = 11;
-                                                                  add4000.name = "LEDCIE";
-                                                                  add4000.datatag = "LEDCIE";
-                                                                  list.Add(add4000);
+                                                                  ColorGamutModel ledCie = new ColorGamutModel();
+                                                                  ledCie.index = 11;
+                                                                  ledCie.name = "LEDCIE";
+                                                                  ledCie.datatag = "LEDCIE";
+                                                                  list.Add(ledCie);
                                                                   break;
                                                               default:
-                                                                  ColorGamutModel add399 = new ColorGamutModel();
-                                                                  add399.index = -1;
-                                                                  add399.name = "CLOSE";
-                                                                  add399.datatag = "CLOSE";
-                                                                  list.Add(add399);
+                                                                  ColorGamutModel close = new ColorGamutModel();
+                                                                  close.index = -1;
+                                                                  close.name = "CLOSE";
+                                                                  close.datatag = "CLOSE";
+                                                                  list.Add(close);
                                                                   break;
                                                           }
                                                       }
@@ -461,10 +460,10 @@ namespace ImagequalityEngine
                                                       // first. NSTC, BT.709, DCI-P3 and PAL follow in that
                                                       // fixed order, then the rest in the order of the
                                                       // labels.
-                                                      ColorGamutModel ColorGamutModel = new ColorGamutModel();
-                                                      ColorGamutModel.index = -1;
-                                                      ColorGamutModel.name = GetLanguageInfo("OriginalColor", "原始色域");
-                                                      comboBox_colorManageType.Items.Add(ColorGamutModel);
+                                                      ColorGamutModel originalGamut = new ColorGamutModel();
+                                                      originalGamut.index = -1;
+                                                      originalGamut.name = GetLanguageInfo("OriginalColor", "原始色域");
+                                                      comboBox_colorManageType.Items.Add(originalGamut);
                                                       if (list.Find(a => a.name == "NSTC") != null)
                                                       {
                                                           comboBox_colorManageType.Items.Add(list.Find(a => a.name == "NSTC"));
@@ -488,9 +487,9 @@ namespace ImagequalityEngine
                                                           list.RemoveAll(a => a.name == "PAL");
                                                       }
 
-                                                      foreach (ColorGamutModel tt in list)
+                                                      foreach (ColorGamutModel gamut in list)
                                                       {
-                                                          comboBox_colorManageType.Items.Add(tt);
+                                                          comboBox_colorManageType.Items.Add(gamut);
                                                       }
 
                                                       comboBox_colorManageType.DisplayMember = "name";
@@ -527,7 +526,7 @@ namespace ImagequalityEngine
                                           }
                                           
                                           SystemLogCtrl.Info("开始刷新上位机内存中的硬件信息");
-                                          int num = 0;
+                                          int storedGamutIndex = 0;
                                           // Parameter byte 487 holds the stored gamut index and is
                                           // used only when byte 304 equals 4. RecvCardParam is
                                           // filled by GetHardMessage, and the array must be longer
@@ -536,11 +535,11 @@ namespace ImagequalityEngine
                                           {
                                               try
                                               {
-                                                  num = RecvCardParam[487];
+                                                  storedGamutIndex = RecvCardParam[487];
                                                   for (int index = 0; index < comboBox_colorManageType.Items.Count; index++)
                                                   {
                                                       ColorGamutModel item = (ColorGamutModel)comboBox_colorManageType.Items[index];
-                                                      if (item.index == num)
+                                                      if (item.index == storedGamutIndex)
                                                       {
                                                           // Selecting an item here raises
                                                           // SelectedIndexChanged, because the handler is
@@ -638,7 +637,7 @@ namespace ImagequalityEngine
         public delegate void IsShow(bool isshow);
         private delegate void ShowCustomMessageDele(Form parent, string sMsg, string sTitle, MessageBoxButtons Button, MessageBoxIconType messageType);
 
-        private static readonly object obj = new object();
+        private static readonly object _restartLock = new object();
 
 
         /// <summary>

@@ -295,7 +295,7 @@ namespace ImagequalityEngine
             ScreenPortAddrInfo scanBdInfo = screenPortAddrList[0];
 
             //读取数据
-            PackageRequestReadData setBrightnessEN = TGProtocolParser.GetGrayCoefficientEN(
+            PackageRequestReadData grayCoefReadReq = TGProtocolParser.GetGrayCoefficientEN(
                 _selectedPortName,
                 254,
                 scanBdInfo.SenderIndex,
@@ -305,7 +305,7 @@ namespace ImagequalityEngine
                 "GetGrayCoefficientEN",
                 null,
                 CompleteRequestDealing);
-            _serverProxy.SendRequestReadData(setBrightnessEN);
+            _serverProxy.SendRequestReadData(grayCoefReadReq);
         }
 
         /// <summary>
@@ -439,7 +439,7 @@ namespace ImagequalityEngine
                     _selectedPortName,
                     screenPortAddrList[i].SenderIndex,
                     screenPortAddrList[i].PortIndex,
-                    0xFFFF,
+                    SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
                     CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT,
                     "",
                     false,
@@ -621,9 +621,9 @@ namespace ImagequalityEngine
 
                 if (i == screenPortAddrList.Count - 1)
                 {
-                    // Waits on auBright for up to 20 s, and only after the last board. Earlier
+                    // Waits on _brightnessSet for up to 20 s, and only after the last board. Earlier
                     // boards are sent without waiting, and a timeout is only logged.
-                    if (!auBright.WaitOne(20000, false))
+                    if (!_brightnessSet.WaitOne(20000, false))
                     {
                         SystemLogCtrl.Info("设置亮度超时！");
                         return;
@@ -696,24 +696,24 @@ namespace ImagequalityEngine
                 {
                     // Red is isolated by zeroing channels 1 and 2, which shows 1 is green and 2 is
                     // blue; green and blue follow the same pattern.
-                    if (false == SetGrayScaleState((int)1, new byte[2], true) ||
-                        false == SetGrayScaleState((int)2, new byte[2], true))
+                    if (false == SetGrayScaleState(1, new byte[2], true) ||
+                        false == SetGrayScaleState(2, new byte[2], true))
                     {
                         return false;
                     }
                 }
                 else if (color == System.Drawing.Color.Green)
                 {
-                    if (false == SetGrayScaleState((int)0, new byte[2], true) ||
-                        false == SetGrayScaleState((int)2, new byte[2], true))
+                    if (false == SetGrayScaleState(0, new byte[2], true) ||
+                        false == SetGrayScaleState(2, new byte[2], true))
                     {
                         return false;
                     }
                 }
                 else if (color == System.Drawing.Color.Blue)
                 {
-                    if (false == SetGrayScaleState((int)0, new byte[2], true) ||
-                        false == SetGrayScaleState((int)1, new byte[2], true))
+                    if (false == SetGrayScaleState(0, new byte[2], true) ||
+                        false == SetGrayScaleState(1, new byte[2], true))
                     {
                         return false;
                     }
@@ -728,17 +728,17 @@ namespace ImagequalityEngine
             // blue sends nothing and returns true.
             if (color == System.Drawing.Color.Red)
             {
-                return this.SetGrayScaleState((int)0, ValByte, true);
+                return this.SetGrayScaleState(0, ValByte, true);
                
             }
             else if (color == System.Drawing.Color.Green)
             {
-                return this.SetGrayScaleState((int)1, ValByte, true);
+                return this.SetGrayScaleState(1, ValByte, true);
                
             }
             else if (color == System.Drawing.Color.Blue)
             {
-                return this.SetGrayScaleState((int)2, ValByte, true);
+                return this.SetGrayScaleState(2, ValByte, true);
              
             }
             return true;
@@ -755,9 +755,9 @@ namespace ImagequalityEngine
             // Only bits 0–15 go in this pair; for val = 0x12345 the pair is { 0x45, 0x23 } and bit
             // 16 and above are sent separately below.
             byte[] valBytes = new byte[] { (byte)val, (byte)((val & 0xFF00) >> 8) };
-            if (SetGrayScaleState((int)0, valBytes, true) &&
-                SetGrayScaleState((int)1, valBytes, true) &&
-                SetGrayScaleState((int)2, valBytes, true))
+            if (SetGrayScaleState(0, valBytes, true) &&
+                SetGrayScaleState(1, valBytes, true) &&
+                SetGrayScaleState(2, valBytes, true))
             {
                 result = true;
             }
@@ -771,9 +771,9 @@ namespace ImagequalityEngine
             {
                 // Bits 16–23 of val; e.g. 0x12345 gives 0x01. Bits above 23 are dropped.
                 byte[] gHByte = new byte[] { (byte)((val & 0xFF0000) >> 16) };
-                if (Set22bitGrayScaleState((int)0, gHByte) &&
-                Set22bitGrayScaleState((int)1, gHByte) &&
-                Set22bitGrayScaleState((int)2, gHByte))
+                if (Set22bitGrayScaleState(0, gHByte) &&
+                Set22bitGrayScaleState(1, gHByte) &&
+                Set22bitGrayScaleState(2, gHByte))
                 {
                     result = true;
                 }

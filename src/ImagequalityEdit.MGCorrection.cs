@@ -574,8 +574,7 @@ namespace ImagequalityEngine
                        }
                        else
                        {
-                           var aa = (Nova.Message.Common.PackageRequestReadData)e.Request;
-                           da = aa.Data;
+                           da = ((Nova.Message.Common.PackageRequestReadData)e.Request).Data;
                        }
                        waitForMoudelInfo.Set();
                    }
@@ -632,8 +631,7 @@ namespace ImagequalityEngine
                        }
                        else
                        {
-                           var aa = (Nova.Message.Common.PackageRequestReadData)e.Request;
-                           da = aa.Data;
+                           da = ((Nova.Message.Common.PackageRequestReadData)e.Request).Data;
                        }
                        waitForMoudelInfo.Set();
                    }
@@ -688,8 +686,7 @@ namespace ImagequalityEngine
                        }
                        else
                        {
-                           var aa = (Nova.Message.Common.PackageRequestReadData)e.Request;
-                           da = aa.Data;
+                           da = ((Nova.Message.Common.PackageRequestReadData)e.Request).Data;
                        }
                        waitForMoudelInfo.Set();
                    }
@@ -751,8 +748,7 @@ namespace ImagequalityEngine
                     }
                     else
                     {
-                        var aa = (Nova.Message.Common.PackageRequestReadData)e.Request;
-                        da = aa.Data;
+                        da = ((Nova.Message.Common.PackageRequestReadData)e.Request).Data;
                     }
                     waitForMoudelInfo.Set();
                 }
@@ -813,8 +809,7 @@ namespace ImagequalityEngine
                     }
                     else
                     {
-                        var aa = (Nova.Message.Common.PackageRequestReadData)e.Request;
-                        da = aa.Data;
+                        da = ((Nova.Message.Common.PackageRequestReadData)e.Request).Data;
 
                     }
                     waitForMoudelInfo.Set();
@@ -897,14 +892,14 @@ namespace ImagequalityEngine
                     };
                 }
 
-                var issue = Nova.Equipment.Protocol.TGProtocol.TGProtocolParser.SetMaskOpreation(_selectedPortName,
+                var wData = Nova.Equipment.Protocol.TGProtocol.TGProtocolParser.SetMaskOpreation(_selectedPortName,
                    screenAddr[i].SenderIndex,
                    screenAddr[i].PortIndex,
                    SystemAddress.SCANBOARD_BROADCAST_ADDRESS,
                    CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT,
                    string.Empty,
                    sendData, false, null, cHandle);
-                _serverProxy.SendRequestWriteData(issue);
+                _serverProxy.SendRequestWriteData(wData);
 
                 if (i == (screenAddr.Count - 1))
                 {

@@ -499,8 +499,7 @@ namespace ImagequalityEngine
                     }
                     else
                     {
-                        byte[] revdata = ((PackageRequestReadData)e.Request).Data;
-                        dataArr = revdata;
+                        dataArr = ((PackageRequestReadData)e.Request).Data;
                     }
                     waitForModuleInfo.Set();
                 });

@@ -164,9 +164,9 @@ namespace ImagequalityEngine
                              // is only logged; the wait is released either way.
                              scannerAccess.CheckOneScreenScannerState(_selectedPortName, 0, 200,
                                          500, _ledDisplayInfoList
-                             [_curSelectScreenIndex]).Then((Ren) =>
+                             [_curSelectScreenIndex]).Then((checkResult) =>
                              {
-                                 if (Ren != CheckResult.SCU_ACK)
+                                 if (checkResult != CheckResult.SCU_ACK)
                                  {
                                      SystemLogCtrl.Info($"保存系数到Flash轮询返回失败");
                                  }
@@ -426,11 +426,11 @@ namespace ImagequalityEngine
 
                 // This write has no completion handler, so its result is never checked and nothing
                 // waits for it before the enable write is sent.
-                PackageRequestWriteData req1 = TGProtocolParser.SetScannerxBit1d9(_selectedPortName, ScreenInfo[i].SenderIndex,
+                PackageRequestWriteData grayBitReq = TGProtocolParser.SetScannerxBit1d9(_selectedPortName, ScreenInfo[i].SenderIndex,
                     ScreenInfo[i].PortIndex, SystemAddress.SCANBOARD_BROADCAST_ADDRESS, 
                     CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT, "",
                     false, new byte[] { grayBit }, null, null);
-                _serverProxy.SendRequestWriteData(req1);
+                _serverProxy.SendRequestWriteData(grayBitReq);
                 // The enable write follows the gray-bit write to the same port; only this second
                 // request carries the completion handler, so the wait below covers it and not the
                 // gray-bit write.

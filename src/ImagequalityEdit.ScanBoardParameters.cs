@@ -76,7 +76,7 @@ namespace ImagequalityEngine
             }
             // The red advanced flag is saved before the loop forces it on; after conversion each
             // channel gets its own earlier mode back.
-            bool setAdvanced = (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.IsAdvancedMode;
+            bool redAdvanced = (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.IsAdvancedMode;
             (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.IsAdvancedMode = true;
             (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.RegValue = redValue;
             ushort[] GreenValue = new ushort[ChipICN2065ExtendProperty.RegLength];
@@ -98,7 +98,7 @@ namespace ImagequalityEngine
             //参数转换
             ConvertDataAndProp(_scanBdProperty);
 
-            (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.IsAdvancedMode = setAdvanced;
+            (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.IsAdvancedMode = redAdvanced;
             (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).GreenProperty.IsAdvancedMode = greenAdvanced;
             (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).BlueProperty.IsAdvancedMode = blueAdvanced;
             (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).VRedProperty.IsAdvancedMode = vredAdvanced;
@@ -137,15 +137,15 @@ namespace ImagequalityEngine
                     // TwentyEightRegValueConvert is called with true and fills the gain through
                     // ref, decoding it from the register-29 value. That value is also passed by
                     // ref, so it may be rewritten, but only the local copy changes.
-                    ushort praha29Temp = (_scanBdProperty.ChipPropey as ChipICND2055RGBVExtendProperty).RedProperty.TwentyNineRegValue; //大于等于 2056FW 26" 版本 配置寄存器30是9bit gain
+                    ushort redReg29Value = (_scanBdProperty.ChipPropey as ChipICND2055RGBVExtendProperty).RedProperty.TwentyNineRegValue; //大于等于 2056FW 26" 版本 配置寄存器30是9bit gain
 
-                    (_scanBdProperty.ChipPropey as ChipICND2055RGBVExtendProperty).RedProperty.TwentyEightRegValueConvert(true, ref (praha29Temp), ref (redGain));
-                    ushort praha301Temp = (_scanBdProperty.ChipPropey as ChipICND2055RGBVExtendProperty).GreenProperty.TwentyNineRegValue;//大于等于 2056FW 26" 版本 配置寄存器30是9bit gain
+                    (_scanBdProperty.ChipPropey as ChipICND2055RGBVExtendProperty).RedProperty.TwentyEightRegValueConvert(true, ref (redReg29Value), ref (redGain));
+                    ushort greenReg29Value = (_scanBdProperty.ChipPropey as ChipICND2055RGBVExtendProperty).GreenProperty.TwentyNineRegValue;//大于等于 2056FW 26" 版本 配置寄存器30是9bit gain
 
-                    (_scanBdProperty.ChipPropey as ChipICND2055RGBVExtendProperty).GreenProperty.TwentyEightRegValueConvert(true, ref (praha301Temp), ref (greenGain));
-                    ushort praha29Temp1 = (_scanBdProperty.ChipPropey as ChipICND2055RGBVExtendProperty).BlueProperty.TwentyNineRegValue;//大于等于 2056FW 26" 版本 配置寄存器30是9bit gain
+                    (_scanBdProperty.ChipPropey as ChipICND2055RGBVExtendProperty).GreenProperty.TwentyEightRegValueConvert(true, ref (greenReg29Value), ref (greenGain));
+                    ushort blueReg29Value = (_scanBdProperty.ChipPropey as ChipICND2055RGBVExtendProperty).BlueProperty.TwentyNineRegValue;//大于等于 2056FW 26" 版本 配置寄存器30是9bit gain
 
-                    (_scanBdProperty.ChipPropey as ChipICND2055RGBVExtendProperty).BlueProperty.TwentyEightRegValueConvert(true, ref (praha29Temp1), ref (blueGain));
+                    (_scanBdProperty.ChipPropey as ChipICND2055RGBVExtendProperty).BlueProperty.TwentyEightRegValueConvert(true, ref (blueReg29Value), ref (blueGain));
 
                     // Each gain is written both to the board and back into the chip property, so
                     // the two stay consistent for later reads.
@@ -175,15 +175,15 @@ namespace ImagequalityEngine
                     _scanBdProperty.DclkNumFor2055 = maxDclkNum + _scanBdProperty.RowChangePoint;        // '白平衡+行移位点'不等于'刷新时钟数'
 
                     ushort redGain = 0, greenGain = 0, blueGain = 0;
-                    ushort praha29Temp = (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.TwentyNineRegValue; //大于等于 2056FW 26" 版本 配置寄存器30是9bit gain
+                    ushort redReg29Value = (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.TwentyNineRegValue; //大于等于 2056FW 26" 版本 配置寄存器30是9bit gain
 
-                    (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.TwentyEightRegValueConvert(true, ref (praha29Temp), ref (redGain));
-                    ushort praha301Temp = (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).GreenProperty.TwentyNineRegValue;//大于等于 2056FW 26" 版本 配置寄存器30是9bit gain
+                    (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).RedProperty.TwentyEightRegValueConvert(true, ref (redReg29Value), ref (redGain));
+                    ushort greenReg29Value = (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).GreenProperty.TwentyNineRegValue;//大于等于 2056FW 26" 版本 配置寄存器30是9bit gain
 
-                    (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).GreenProperty.TwentyEightRegValueConvert(true, ref (praha301Temp), ref (greenGain));
-                    ushort praha29Temp1 = (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).BlueProperty.TwentyNineRegValue;//大于等于 2056FW 26" 版本 配置寄存器30是9bit gain
+                    (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).GreenProperty.TwentyEightRegValueConvert(true, ref (greenReg29Value), ref (greenGain));
+                    ushort blueReg29Value = (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).BlueProperty.TwentyNineRegValue;//大于等于 2056FW 26" 版本 配置寄存器30是9bit gain
 
-                    (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).BlueProperty.TwentyEightRegValueConvert(true, ref (praha29Temp1), ref (blueGain));
+                    (_scanBdProperty.ChipPropey as ChipICN2065RGBVExtendProperty).BlueProperty.TwentyEightRegValueConvert(true, ref (blueReg29Value), ref (blueGain));
 
                     _scanBdProperty.RedGain = redGain;
                     _scanBdProperty.GreenGain = greenGain;
@@ -274,8 +274,8 @@ namespace ImagequalityEngine
             {
                 //获取活动状态接收卡参数失败
                 SystemLogCtrl.Info("获取活动状态接收卡参数失败");
-                string Text = GetLanguageInfo("GetScanerFileFild", "获取接收卡参数失败！");
-                CustomMessageBox.ShowCustomMessageBox(this, Text, "", MessageBoxButtons.OK, MessageBoxIconType.Warning);
+                string message = GetLanguageInfo("GetScanerFileFild", "获取接收卡参数失败！");
+                CustomMessageBox.ShowCustomMessageBox(this, message, "", MessageBoxButtons.OK, MessageBoxIconType.Warning);
                 return false;
             }
             ScreenRequestParam param = new ScreenRequestParam();
@@ -295,8 +295,8 @@ namespace ImagequalityEngine
                 {
                     //获取接收卡参数失败
                     SystemLogCtrl.Info("获取接收卡参数失败");
-                    string Text = GetLanguageInfo("GetScanerFileFild", "获取接收卡参数失败！");
-                    CustomMessageBox.ShowCustomMessageBox(this, Text, "", MessageBoxButtons.OK, MessageBoxIconType.Warning);
+                    string message = GetLanguageInfo("GetScanerFileFild", "获取接收卡参数失败！");
+                    CustomMessageBox.ShowCustomMessageBox(this, message, "", MessageBoxButtons.OK, MessageBoxIconType.Warning);
                     return false;
                 }
             }

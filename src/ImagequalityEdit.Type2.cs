@@ -290,7 +290,7 @@ namespace ImagequalityEngine
 				// Only the last port gets bLastPort = true, so per-send finishing work runs once
 				// after all ports have their tables.
 				if (i == ports.Count - 1) bLastPort = true;
-				commonMethod_SetGammaEvent(bLastPort, _selectedPortName, ports[i],
+				SendGammaToPort(bLastPort, _selectedPortName, ports[i],
 					true, new object[] { "SetGamma_GammaValue",
 						(byte)0x1C, 
 						"SetGamma_GammaTableR",
@@ -547,9 +547,9 @@ namespace ImagequalityEngine
 			return false;
 		}
 
-		private bool UploadColorManageCoef2(string datastr)
+		private bool UploadColorManageCoef2(string filePath)
 		{
-			JObject jsString = (JObject)JsonConvert.DeserializeObject(File.ReadAllText(datastr));
+			JObject jsString = (JObject)JsonConvert.DeserializeObject(File.ReadAllText(filePath));
 			// The IsOpen, LEDColorGamnut and TargetColorGamnut keys must exist; a missing key or a
 			// number that does not parse throws instead of returning false.
 			var isOpen = jsString["IsOpen"].ToString();
@@ -794,8 +794,8 @@ namespace ImagequalityEngine
 
 		private void ReadTwoSoftSpace(byte colorIndex, bool isSecond = false)
 		{
-			int num = 256;
-			bool isSuccess = ReadColorManageCoefData(out byte[] firstData, num, 1);
+			int len = 256;
+			bool isSuccess = ReadColorManageCoefData(out byte[] firstData, len, 1);
 			if (isSuccess)
 			{
 				SystemLogCtrl.Info("开始解析软件空间……");
@@ -839,9 +839,9 @@ namespace ImagequalityEngine
 				}
 				
 				//保存文件
-				byte[] copyData = new byte[num];
-				Array.Copy(firstData,0, copyData, 0, num);
-				Array.Copy(firstData,0, _lastInfoList.softData, 0, num);
+				byte[] copyData = new byte[len];
+				Array.Copy(firstData,0, copyData, 0, len);
+				Array.Copy(firstData,0, _lastInfoList.softData, 0, len);
 				SetCoefLog(copyData, @"软件空间数据：");
 			}
 			else
@@ -864,12 +864,12 @@ namespace ImagequalityEngine
 			// the coefficients are computed.
 			if (name == @"LED.recommend")
 			{
-				ColorItem originalBlue =
+				ColorItem recommendBlue =
 					colorGamut.ColorItemList.Find(c => c.ColLedType == LedType.BlueLed);
 				ColorItem lEDBlue =
 					originalColorGamut.ColorItemList.Find(c => c.ColLedType == LedType.BlueLed);
-				originalBlue.LedCx = lEDBlue.LedCx;
-				originalBlue.LedCy = lEDBlue.LedCy;
+				recommendBlue.LedCx = lEDBlue.LedCx;
+				recommendBlue.LedCy = lEDBlue.LedCy;
 				SaveColorGamutInfo();
 			}
 			//为空初始化
@@ -921,7 +921,7 @@ namespace ImagequalityEngine
 			SaveToHardware(13);
 		}
 
-		private void DoEvent2()
+		private void ReloadType2And3OnUiThread()
 		{
 			// Re-enters on the UI thread, because the loaders and the read-back touch controls.
 			if (!InvokeRequired)
@@ -932,11 +932,11 @@ namespace ImagequalityEngine
 			}
 			else
 			{
-				Invoke(new Action(() => { DoEvent2(); }));
+				Invoke(new Action(() => { ReloadType2And3OnUiThread(); }));
 			}
 		}
 
-		private void DoEvent3()
+		private void ReloadType3OnUiThread()
 		{
 			if (!InvokeRequired)
 			{
@@ -945,7 +945,7 @@ namespace ImagequalityEngine
 			}
 			else
 			{
-				Invoke(new Action(() => { DoEvent3(); }));
+				Invoke(new Action(() => { ReloadType3OnUiThread(); }));
 			}
 		}
 

@@ -238,7 +238,7 @@ namespace ImagequalityEngine
         {
             // The lock keeps two callers from each starting a copy of the tool before the PID is
             // stored.
-            lock (obj)
+            lock (_restartLock)
             {
                 // A PID of 0 means the tool was never started. Otherwise it is relaunched only
                 // when no running process has the stored PID.
@@ -361,10 +361,10 @@ namespace ImagequalityEngine
                     // Byte 487 of the card parameters is passed through as the colour index.
                     ReadThreeSoftSpace(RecvCardParam[487]);
                     //获取画质引擎当前设置
-                    byte xc = ReadGrayCoeffSwitchStatue();
+                    byte grayCoeffSwitch = ReadGrayCoeffSwitchStatue();
                     xbitdata = ReadXbitSwitchStatue();
                     //画质引擎分别是 如果都是 0003 0101 时 图标改变为“开”状态
-                    if (xc == 0x03 && xbitdata == 101)
+                    if (grayCoeffSwitch == 0x03 && xbitdata == 101)
                     {
                         button_SuperGray3.Image = Properties.Resources.btnopen;
                         _superGrayState = true;
@@ -481,12 +481,12 @@ namespace ImagequalityEngine
                 {
                     _haveMG = true;
                 }
-                byte[] d = new byte[len];
-                Array.Copy(data, 0, d, 0, len);
+                byte[] copyData = new byte[len];
+                Array.Copy(data, 0, copyData, 0, len);
                 // This copies all 256 bytes into the cached soft data. That buffer must hold at
                 // least 256 bytes.
                 Array.Copy(data, 0, _lastInfoList.softData, 0, len);
-                SetCoefLog(d, "软件空间数据：");
+                SetCoefLog(copyData, "软件空间数据：");
             }
             else
             {
@@ -568,9 +568,9 @@ namespace ImagequalityEngine
                             // The poll takes the arguments 0, 200 and 500 and reports through a
                             // promise. Any result other than Success is only logged, and the event
                             // is set in every case so the wait above ends.
-                            new PollingScannerRegisterAccessor(_serverProxy).CheckOneScreenScannerState(_selectedPortName, 0, 200, 500, _ledDisplayInfoList[_curSelectScreenIndex]).Then((ren) =>
+                            new PollingScannerRegisterAccessor(_serverProxy).CheckOneScreenScannerState(_selectedPortName, 0, 200, 500, _ledDisplayInfoList[_curSelectScreenIndex]).Then((checkResult) =>
                              {
-                                 if (ren != CheckResult.Success)
+                                 if (checkResult != CheckResult.Success)
                                  {
                                      LogService.Info("画质引擎重算大表轮询失败！");
                                  }
@@ -666,8 +666,7 @@ namespace ImagequalityEngine
                                 SetOrinal3Enable(true);
                                 // Item 0 is the original gamut, so the panel is drawn in its
                                 // original mode only when that item is matched.
-                                bool flag = model.index == 0;
-                                DrawPanle(flag);
+                                DrawPanle(model.index == 0);
                                 this.comboBox_colorManageType3.SelectedIndexChanged += comboBox_colorManageType3_SelectedIndexChanged;
                                 break;
                             }
@@ -684,8 +683,7 @@ namespace ImagequalityEngine
                                 this.comboBox_colorManageType2.SelectedIndexChanged -= comboBox_colorManageType2_SelectedIndexChanged;
                                 this.comboBox_colorManageType2.SelectedIndex = model.index;
                                 SetOrinalControlEnable(true);
-                                bool flag = model.index == 0;
-                                DrawPanle(flag);
+                                DrawPanle(model.index == 0);
                                 this.comboBox_colorManageType2.SelectedIndexChanged += comboBox_colorManageType2_SelectedIndexChanged;
                                 break;
                             }
@@ -984,12 +982,12 @@ namespace ImagequalityEngine
                 return;
             }
             int[] result = null;
-            HDEnableMode _state;
-            bool _flag;
-            _flag = ReadSenderHDState(GetFirstSenderIndexByScreen(LEDDisplayInfoList[_curSelectScreenIndex]), out _state);
+            HDEnableMode hdState;
+            bool isRead;
+            isRead = ReadSenderHDState(GetFirstSenderIndexByScreen(LEDDisplayInfoList[_curSelectScreenIndex]), out hdState);
             // When HD swap is open on the first sender, no table is generated. The result stays
             // null, so the method returns early and nothing is written.
-            if (_flag && _state == HDEnableMode.SWAP_OPEN)//此情况下不需要调用生成gamma表的方法
+            if (isRead && hdState == HDEnableMode.SWAP_OPEN)//此情况下不需要调用生成gamma表的方法
             {
                 result = null;
             }
@@ -1025,8 +1023,8 @@ namespace ImagequalityEngine
             #region 生成Gamma表
 
 
-            byte[] text = GetGammaTable(result);
-            byte[] extendText = GetExtendGammaTable(result);
+            byte[] gammaTable = GetGammaTable(result);
+            byte[] extendGammaTable = GetExtendGammaTable(result);
 
             #endregion
 
@@ -1038,13 +1036,13 @@ namespace ImagequalityEngine
             string pathExtendG = ConstValue.TEMP_EXTEND_GREEN_GAMMA_FILE;
             string pathExtendB = ConstValue.TEMP_EXTEND_BLUE_GAMMA_FILE;
 
-            GammaFileCreator.WriteGammaTable(path, text);
-            GammaFileCreator.WriteGammaTable(pathG, text);
-            GammaFileCreator.WriteGammaTable(pathB, text);
+            GammaFileCreator.WriteGammaTable(path, gammaTable);
+            GammaFileCreator.WriteGammaTable(pathG, gammaTable);
+            GammaFileCreator.WriteGammaTable(pathB, gammaTable);
 
-            GammaFileCreator.WriteGammaTable(pathExtend, extendText);
-            GammaFileCreator.WriteGammaTable(pathExtendG, extendText);
-            GammaFileCreator.WriteGammaTable(pathExtendB, extendText);
+            GammaFileCreator.WriteGammaTable(pathExtend, extendGammaTable);
+            GammaFileCreator.WriteGammaTable(pathExtendG, extendGammaTable);
+            GammaFileCreator.WriteGammaTable(pathExtendB, extendGammaTable);
 
             List<Nova.LCT.GigabitSystem.Common.ScreenPortAddrInfo> _screenConnectInfoList;
             LEDDisplayInfoList[_curSelectScreenIndex].GetScreenPortAddrInfo(out _screenConnectInfoList);
@@ -1060,7 +1058,7 @@ namespace ImagequalityEngine
 
                 // The same table bytes are written to the red, green and blue files, so all three
                 // channels share one curve.
-                commonMethod_SetGammaEvent(isComplete, _selectedPortName, _screenConnectInfoList[i], true, new object[] { "SetGamma_GammaValue", (byte)28, "SetGamma_GammaTableR", path, pathExtend, pathG, pathExtendG, pathB, pathExtendB });
+                SendGammaToPort(isComplete, _selectedPortName, _screenConnectInfoList[i], true, new object[] { "SetGamma_GammaValue", (byte)28, "SetGamma_GammaTableR", path, pathExtend, pathG, pathExtendG, pathB, pathExtendB });
             }
         }
 

@@ -247,13 +247,13 @@ namespace ImagequalityEngine
             // not already on.
             if (!_ablState)
             {
-                byte enb = ReadGrayBitStatue();
+                byte grayDepth = ReadGrayBitStatue();
 
-                if (enb != 0)
+                if (grayDepth != 0)
                 {
                     if(_lastInfoList != null && _lastInfoList.ScanBdProp != null)
                     {
-                        _lastInfoList.ScanBdProp.GrayDepth = enb;
+                        _lastInfoList.ScanBdProp.GrayDepth = grayDepth;
                     }
                 }
 
