@@ -46,19 +46,19 @@ namespace ImagequalityEngine.Example
         public static LCTServerProxy CreateSystem()
         {
             LCTServerProxy proxy = new LCTServerProxy();
-            LEDDisplayInfo screen2 = new LEDDisplayInfo(new[]
+            LEDDisplayInfo gen2Screen = new LEDDisplayInfo(new[]
             {
                 Gen2Card(0, 0, 0, new Rectangle(0, 0, 128, 128)),
                 Gen2Card(0, 0, 1, new Rectangle(128, 0, 128, 128)),
                 Gen2Card(0, 1, 0, new Rectangle(0, 128, 128, 128)),
                 Gen2Card(0, 1, 1, new Rectangle(128, 128, 128, 128)),
             });
-            LEDDisplayInfo screen1 = new LEDDisplayInfo(new[]
+            LEDDisplayInfo gen1Screen = new LEDDisplayInfo(new[]
             {
                 Gen1Card(1, 0, 0, new Rectangle(0, 0, 160, 90)),
                 Gen1Card(1, 0, 1, new Rectangle(160, 0, 160, 90)),
             });
-            proxy.AddCommPort(CommPort, CustomTransform.SystemControllerModuleID, screen2, screen1);
+            proxy.AddCommPort(CommPort, CustomTransform.SystemControllerModuleID, gen2Screen, gen1Screen);
             return proxy;
         }
 

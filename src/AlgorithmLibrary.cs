@@ -206,9 +206,9 @@ namespace ImagequalityEngine
         /// </summary>
         public void ICCGamutCoverge(ref double OrgColorCoverge, ref double TargetColorCoverge, ColorGamutPARM OrgColorgamut, ColorGamutPARM TargetColorgamut)
         {
-            double len1 = 0.0;
-            double len2 = 0.0;
-            double sp = 0.0;
+            double orgArea = 0.0;
+            double targetArea = 0.0;
+            double overlapArea = 0.0;
             //必须是三角形
             int pn = 3;
             int qn = 3;
@@ -234,12 +234,12 @@ namespace ImagequalityEngine
             q[2].X = TargetColorgamut.Blue_x;
             q[2].Y = TargetColorgamut.Blue_y;
 
-            TriangularArea(p, ref len1);
-            TriangularArea(q, ref len2);
-            CPIA(p, q, pn, qn, ref sp);
+            TriangularArea(p, ref orgArea);
+            TriangularArea(q, ref targetArea);
+            CPIA(p, q, pn, qn, ref overlapArea);
 
-            OrgColorCoverge = (len1 == 0.0 ? 0.0 : sp / len1);
-            TargetColorCoverge = (len2 == 0.0 ? 0.0 : sp / len2);//交叉面积当中间过度用。
+            OrgColorCoverge = (orgArea == 0.0 ? 0.0 : overlapArea / orgArea);
+            TargetColorCoverge = (targetArea == 0.0 ? 0.0 : overlapArea / targetArea);//交叉面积当中间过度用。
         }
 
         public int GetColorTemperatureNew(double x, double y, ref int Tc)
